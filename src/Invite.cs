@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to SceneBase; the scene uses only inherited behaviour.
+/// </summary>
+public class Invite : SceneBase {
+
+}

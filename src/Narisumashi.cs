@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Narisumashi {
+    /// <summary>
+    /// This method does nothing.
+    /// </summary>
+    public static void Suru() {
+    }
+}
