@@ -1,5 +1,3 @@
-using Mu3Json;
-
 public enum APIResponseReply{
 	RESPONSE_REPLAY_MAINTE	= 0,
 	RESPONSE_REPLAY_SUCCESS,

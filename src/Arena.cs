@@ -138,7 +138,7 @@ public GameObject TopMenuObject;
 
         var resp = conn.GetResponse();
         var reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-        if (reply_flag == APIResponseReply.RESPONSE_REPLAY_ERROR)
+        if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE)
         {
             EffectEnterScene();
             xf.PushState(0, MainteDialogState);
@@ -814,7 +814,7 @@ public GameObject TopMenuObject;
 
 		// In normal rules the player is found in the member list; if the pid is missing MemberMe
 		// stays null.
-		if( SelectInfo.Rule == ArenaRule.Normal1 || SelectInfo.Rule == ArenaRule.Normal2 ){
+		if( SelectInfo.Rule == ArenaRule.Normal || SelectInfo.Rule == ArenaRule.Normal2 ){
 			// 自分を見つけてくる
 			for(int i = 0; i < MemberNum; ++i){
 				if( Member[i].Id != Player.Pid ){ continue; }
@@ -851,7 +851,7 @@ public GameObject TopMenuObject;
 		}
 
 		// Other rule values cause no scene change.
-		if( SelectInfo.Rule == ArenaRule.Normal1 || SelectInfo.Rule == ArenaRule.Normal2 ){
+		if( SelectInfo.Rule == ArenaRule.Normal || SelectInfo.Rule == ArenaRule.Normal2 ){
 			PerformSceneChange("06_InArena");
 		}
 		else if(SelectInfo.Rule == ArenaRule.Grandprix ){
@@ -881,9 +881,9 @@ public GameObject TopMenuObject;
 
 		var resp = conn.GetResponse();
 		var reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-		// Only the error and count-warning replies stop here; any other reply goes on to use
+		// Only the maintenance and count-warning replies stop here; any other reply goes on to use
 		// room_id.
-		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_ERROR)
+		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE)
 		{
 			xf.PushState(idx, MainteDialogState);
 			yield break;
@@ -927,7 +927,7 @@ public GameObject TopMenuObject;
 		var resp = conn.GetResponse();
 
 		var reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_ERROR)
+		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE)
 		{
 			xf.PushState(idx, MainteDialogState);
 			yield break;

@@ -289,20 +289,20 @@ public class Battle : SceneBase {
 				BattleUiButtonSkip.SetActive(false);
 				BattleUiButtonSkipOff.SetActive(false);
 				
-				int potion_num = ItemMaster.GetItemNum( Const.ITEM_ID_POTION );
+				int potion_num = ItemMaster.GetItemNum( Const.ITEM_HP );
 				var	potionController = BattleUiPotion.GetComponent<BattlePotionController>();
 				potionController.Set( potion_num );
 				BattleUiButtonItem.SetActive(false);
 				BattleUiButtonItemOff.SetActive(false);
 
 				var is_wp_limit = false;
-				if ( Player.Menu == Const.BATTLE_FROM_ARENA ) {
+				if ( Player.Menu == Player.MENU_ARENA ) {
 					if ( Arena.SelectInfo.WpLimit >= 0 ) {
 						is_wp_limit = true;
 					}
 				}
 
-				if ( Player.Menu == Const.BATTLE_FROM_DAILY_EVENT_QUEST || Player.Menu == Const.BATTLE_FROM_WEEKLY_EVENT_QUEST )
+				if ( Player.Menu == Player.MENU_DAILY_EVENT_QUEST || Player.Menu == Player.MENU_WEEKLY_EVENT_QUEST )
 				{
 					var bg_pathes = EventQuestMaster.GetBgAssetPathes();
 
@@ -349,7 +349,7 @@ public class Battle : SceneBase {
 				int bgm_index = 3;
 
 				// ボス出現演出
-				if( Player.Menu == Const.BATTLE_FROM_QUEST && Quest.ResultBoss == 1 ) {
+				if( Player.Menu == Player.MENU_QUEST && Quest.ResultBoss == 1 ) {
 					bgm_index = 4;
 
 					int contId = QuestMaster.GetConte( Quest.SelectQuestId );
@@ -359,7 +359,7 @@ public class Battle : SceneBase {
 				}
 				
 				// ボス出現演出
-				if( Player.Menu == Const.BATTLE_FROM_QUEST && Quest.ResultBoss == 1 ) {
+				if( Player.Menu == Player.MENU_QUEST && Quest.ResultBoss == 1 ) {
 
 					int contId = QuestMaster.GetConte( Quest.SelectQuestId );
 					if( contId >= 0 ) {
@@ -408,7 +408,7 @@ public class Battle : SceneBase {
 				BattleStart.SetActive(true);
 
 				// アリーナ：時間制ならチーム編成制限
-				if ( Player.Menu == Const.BATTLE_FROM_ARENA ) {
+				if ( Player.Menu == Player.MENU_ARENA ) {
 
 					if ( Arena.SelectInfo.WpLimit >= 0 ) {
 						logic.SetupWpLimitOver( Arena.SelectInfo.WpLimit, Arena.SelectInfo.WpLimitParamAtk, Arena.SelectInfo.WpLimitParamDef, Arena.SelectInfo.WpLimitParamSkl );
@@ -436,7 +436,7 @@ public class Battle : SceneBase {
 				BattleStart.SetActive(false);
 				BattleUiButtonSkip.SetActive(true);
 
-				int potion_num = ItemMaster.GetItemNum( Const.ITEM_ID_POTION );
+				int potion_num = ItemMaster.GetItemNum( Const.ITEM_HP );
 				var	potionController = BattleUiPotion.GetComponent<BattlePotionController>();
 				potionController.Set( potion_num );
 
@@ -450,7 +450,7 @@ public class Battle : SceneBase {
 				}
 
 				// アリーナ演出クリア
-				if ( Player.Menu == Const.BATTLE_FROM_ARENA ) {
+				if ( Player.Menu == Player.MENU_ARENA ) {
 					logic.ClearArenaEffect();
 				}
 				
@@ -539,7 +539,7 @@ public class Battle : SceneBase {
 			logic.UsePotion();
 			UsedPotionNum++;
 
-			int potion_num = ItemMaster.GetItemNum( Const.ITEM_ID_POTION );
+			int potion_num = ItemMaster.GetItemNum( Const.ITEM_HP );
 			var	potionController = BattleUiPotion.GetComponent<BattlePotionController>();
 			potionController.Set( potion_num );
 			if ( potion_num > 0 ) {
@@ -565,7 +565,7 @@ public class Battle : SceneBase {
 			
 			if (loop == 0) {
 				
-				Application.targetFrameRate = Const.DEFAULT_FPS;
+				Application.targetFrameRate = Const.DEFAULT_RENDER_FPS;
 
 				SePlay.SetOverLaying( true );
 				logic.BattleLoop();
@@ -611,7 +611,7 @@ public class Battle : SceneBase {
 					yield return new WaitForSeconds(3.0f);
 				}
 
-				if ( Player.Menu == Const.BATTLE_FROM_QUEST ) {
+				if ( Player.Menu == Player.MENU_QUEST ) {
 					
 					if ( BattleResultWin ) {
 						xf.PushState(idx, EndBattleQuestWinState);
@@ -620,25 +620,25 @@ public class Battle : SceneBase {
 						xf.PushState(idx, EndBattleQuestLoseState);
 					}
 
-				}else if( Player.Menu == Const.BATTLE_FROM_DAILY_EVENT_QUEST ){
+				}else if( Player.Menu == Player.MENU_DAILY_EVENT_QUEST ){
 					xf.PushState(idx, EndBattleDailyEventQuestState);
 					if ( BattleResultWin ) {
 						xf.PushState(idx, ExpCountUpState);
 					}
 
-				}else if( Player.Menu == Const.BATTLE_FROM_WEEKLY_EVENT_QUEST ){
+				}else if( Player.Menu == Player.MENU_WEEKLY_EVENT_QUEST ){
 					xf.PushState(idx, EndBattleWeeklyEventQuestState);
 					xf.PushState(idx, ExpCountUpState);
 					xf.PushState(idx, EventPointUpState);
-				} else if ( Player.Menu == Const.BATTLE_FROM_ARENA ) {
+				} else if ( Player.Menu == Player.MENU_ARENA ) {
 
 					xf.PushState(idx, ArenaBattleEnd);
 
-				} else if ( Player.Menu == Const.BATTLE_FROM_FRIEND_TEST ) {
+				} else if ( Player.Menu == Player.MENU_FRIEND ) {
 
 					xf.PushState(idx, FriendTestBattleEnd);
 					
-				} else if ( Player.Menu == Const.BATTLE_FROM_RANKING_TEST ) {
+				} else if ( Player.Menu == Player.MENU_RANKING ) {
 
 					xf.PushState(idx, RankingTestBattleEnd);
 				}
@@ -659,11 +659,11 @@ public class Battle : SceneBase {
 		using( xf.Bind(idx) ) {
 			// 獲得経験値
 			int exp_master = 0;
-			if ( Player.Menu == Const.BATTLE_FROM_QUEST ) {
+			if ( Player.Menu == Player.MENU_QUEST ) {
 				exp_master = Quest.ResultExp;
-			} else if ( Player.Menu == Const.BATTLE_FROM_DAILY_EVENT_QUEST ) {
+			} else if ( Player.Menu == Player.MENU_DAILY_EVENT_QUEST ) {
 				exp_master = EventQuest.ResultExp;
-			} else if ( Player.Menu == Const.BATTLE_FROM_WEEKLY_EVENT_QUEST ) {
+			} else if ( Player.Menu == Player.MENU_WEEKLY_EVENT_QUEST ) {
 				exp_master = EventQuest.ResultExp;
 			}
 			
@@ -680,11 +680,11 @@ public class Battle : SceneBase {
 				{
 					// Lv 99 以上なら、Exp は上げない
 					int exp = exp_master;
-					if (Player.Level[i] >= Const.MAX_LV) {
+					if (Player.Level[i] >= Player.LEVEL_MAX) {
 						exp = 0;
 					}
 					// Lv 98 なら次のレベルまでの分に抑える
-					if (Player.Level[i] == Const.MAX_LV - 1
+					if (Player.Level[i] == Player.LEVEL_MAX - 1
 					    && Player.Exp[i] + exp > LevelMaster.GetNextExp(Player.Level[i])) {
 						exp = LevelMaster.GetNextExp(Player.Level[i]) - Player.Exp[i];
 					}
@@ -874,7 +874,7 @@ public class Battle : SceneBase {
 
 				// 状況確認
 				APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-				if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE ) {
+				if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE ) {
 					xf.PushState(idx, MainteDialogState);
 					yield break;
 				}
@@ -1222,7 +1222,7 @@ public class Battle : SceneBase {
 		conn.AddField("bp_max",		Player.MaxBp);
 		conn.AddField("bp_now",		Player.NowBp);
 		conn.AddField("level",		Player.Level[0]);
-		conn.AddField("use_item_id",  Const.ITEM_ID_POTION);
+		conn.AddField("use_item_id",  Const.ITEM_HP);
 		conn.AddField("use_item_num",  UsedPotionNum);
 		
 		StartCoroutine(conn.connect());

@@ -251,7 +251,7 @@ public void DebugGui()
 			header.SummonData[j].ID = int.Parse((string)smn_hash["id"]);
 			header.SummonData[j].Name = (string)smn_hash["name"];
 			header.SummonData[j].Level = int.Parse((string)smn_hash["level"]);
-			header.SummonData[j].Hp = 10000f;	// あとで倍率で掛け算される。
+			header.SummonData[j].Hp = 10000;	// あとで倍率で掛け算される。
 			header.SummonData[j].Weapon = int.Parse((string)smn_hash["weapon1"]);
 			header.SummonData[j].Helmet = int.Parse((string)smn_hash["helmet1"]);
 			header.SummonData[j].Mask = int.Parse((string)smn_hash["mask1"]);

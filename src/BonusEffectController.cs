@@ -552,7 +552,7 @@ public class BonusEffectController : MonoBehaviour
 	}
  	//------------------------------------------------------------------
 
-	private string MakeGotItemStr(int id, int num)
+	public static string MakeGotItemStr(int id, int num)
 	{
 		string s = ItemNameMaster.GetName(id);
 		if (s != null) {

@@ -1585,7 +1585,7 @@ public class Boot : SceneBase
 
 			// Maintenance, server-side recovery and error replies each push their own state; any
 			// other reply is applied to the player here.
-			if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE )
+			if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE )
 			{
 				string msg = ExtensionDictionary.GetStr( resp, "mainte_msg", string.Empty ) ;
 				xf.PushState( idx, MainteDialogState, null, msg ) ;
@@ -1667,7 +1667,7 @@ public class Boot : SceneBase
 			
 			APIResponseReply	reply_flag = (APIResponseReply)ExtensionDictionary.GetInt( resp, "reply_flag" ) ;
 			
-			if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE )
+			if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE )
 			{
 				string msg = ExtensionDictionary.GetStr( resp, "mainte_msg", string.Empty ) ;
 				xf.PushState( idx, MainteDialogState, null, msg ) ;

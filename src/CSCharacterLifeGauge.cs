@@ -45,11 +45,11 @@ public class CSCharacterLifeGauge : MonoBehaviour {
 	int NowNum;
 	
 	/// <summary>
-	/// None hides the whole gauge; Green and Purple show only their own bar.
+	/// NotShow hides the whole gauge; Green and Purple show only their own bar.
 	/// </summary>
 	public void setGaugeColorType(HPGaugeType _type){
 		Type = _type;
-		if(_type == HPGaugeType.None){
+		if(_type == HPGaugeType.NotShow){
 			GaugeObjectRoot.SetActive(false);
 		}
 		if(_type == HPGaugeType.Green){
@@ -73,7 +73,7 @@ public class CSCharacterLifeGauge : MonoBehaviour {
 	/// infinite or NaN scale.
 	/// </summary>
 	public void UpdateGauge(int _maxLife, int _nowLife){
-		if(Type == HPGaugeType.None)return;
+		if(Type == HPGaugeType.NotShow)return;
 		GameObject targetGauge = null;
 		if(Type == HPGaugeType.Green){
 			targetGauge = GaugeGreen;

@@ -404,7 +404,7 @@ public class CSCharacterPartsController : MonoBehaviour {
 					
 					Vector3 pos_offset	 = new Vector3(0f,0f,0f);
 					Vector3 rotate_offset = new Vector3(0f,0f,0f);
-					if(_direction == CharacterDirection.Back){
+					if(_direction == CharacterDirection.Left){
 						pos_offset = new Vector3(posX,posY,(float)Convert.ToDouble(effectData[8]));
 						rotate_offset = new Vector3((float)Convert.ToDouble(effectData[9]),(float)Convert.ToDouble(effectData[10]),(float)Convert.ToDouble(effectData[11]));
 					}
@@ -414,7 +414,7 @@ public class CSCharacterPartsController : MonoBehaviour {
 					}
 					// When a z value is given, the columns are swapped relative to those used just
 					// above.
-					if(speedZ != -1 && _direction == CharacterDirection.Back){
+					if(speedZ != -1 && _direction == CharacterDirection.Left){
 						pos_offset.z = (float)Convert.ToDouble(effectData[4]);
 					}
 					if(speedZ != -1 && _direction == CharacterDirection.Right){
@@ -465,7 +465,7 @@ public class CSCharacterPartsController : MonoBehaviour {
 				
 				Vector3 pos_offset	 = new Vector3(0f,0f,0f);
 				Vector3 rotate_offset = new Vector3(0f,0f,0f);
-				if(_direction == CharacterDirection.Back){
+				if(_direction == CharacterDirection.Left){
 					pos_offset = new Vector3((float)Convert.ToDouble(effectData[3]),(float)Convert.ToDouble(effectData[4]),(float)Convert.ToDouble(effectData[5]));
 					rotate_offset = new Vector3((float)Convert.ToDouble(effectData[9]),(float)Convert.ToDouble(effectData[10]),(float)Convert.ToDouble(effectData[11]));
 				}

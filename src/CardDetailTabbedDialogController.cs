@@ -35,7 +35,7 @@ public class CardDetailTabbedDialogController : MonoBehaviour {
 	/// <summary>
 	/// Only SILVER or GOLD are kept here; ChangeAllSell falls back to SILVER for any other value.
 	/// </summary>
-	private int selectedAllSellButtonRare = (int)CardMaster.Rare.SILVER;	// 現在アクティブなボタン。
+	private int selectedAllSellButtonRare = Const.RARE_SILVER;	// 現在アクティブなボタン。
 	/// <summary>
 	/// Captured when tab 2 is drawn and passed as-is to ClickAllSellCallback, so the sale uses the
 	/// list the player saw.
@@ -143,13 +143,13 @@ public class CardDetailTabbedDialogController : MonoBehaviour {
 	public void OnClickAllSellSilver()
 	{
 		SePlay.Play(6);
-		ChangeAllSell((int)CardMaster.Rare.SILVER);
+		ChangeAllSell(Const.RARE_SILVER);
 	}
 
 	public void OnClickAllSellGold()
 	{
 		SePlay.Play(6);
-		ChangeAllSell((int)CardMaster.Rare.GOLD);
+		ChangeAllSell(Const.RARE_GOLD);
 	}
 
 	public void OnClickOK()
@@ -374,23 +374,23 @@ public class CardDetailTabbedDialogController : MonoBehaviour {
 				
 				// このカード1枚の売却情報
 				string rareName = string.Empty;
-	            switch ((CardMaster.Rare)CardMaster.GetRare(Card.Id)) {
-                 case CardMaster.Rare.BRONZE:
+	            switch (CardMaster.GetRare(Card.Id)) {
+                 case Const.RARE_BRONZE:
                     rareName = "Bronze";
                     break;
-                case CardMaster.Rare.SILVER:
+                case Const.RARE_SILVER:
                     rareName = "Silver";
                     break;
-                case CardMaster.Rare.GOLD:
+                case Const.RARE_GOLD:
                     rareName = "Gold";
                     break;
-                case CardMaster.Rare.PLATINUM:
+                case Const.RARE_PLATINUM:
                     rareName = "Platinum";
                     break;
-                case CardMaster.Rare.SUPER:
+                case Const.RARE_SUPER:
                     rareName = "Super";
                     break;
-                case CardMaster.Rare.SSPLATINUM:
+                case Const.RARE_SSPLATINUM:
                     rareName = "SSPlatinum";
                     break;
 					}
@@ -421,18 +421,18 @@ public class CardDetailTabbedDialogController : MonoBehaviour {
 	/// </summary>
 	void ChangeAllSell(int rare){
 		// ボタンを有効/無効に
-		if (rare == (int)CardMaster.Rare.SILVER) {
-			rareButtons [(int)CardMaster.Rare.SILVER - 1].active = true;
-			rareButtons [(int)CardMaster.Rare.GOLD - 1].active = false;
+		if (rare == Const.RARE_SILVER) {
+			rareButtons [Const.RARE_SILVER - 1].active = true;
+			rareButtons [Const.RARE_GOLD - 1].active = false;
 		}
-		else if (rare == (int)CardMaster.Rare.GOLD) {
-			rareButtons [(int)CardMaster.Rare.SILVER - 1].active = false;
-			rareButtons [(int)CardMaster.Rare.GOLD - 1].active = true;
+		else if (rare == Const.RARE_GOLD) {
+			rareButtons [Const.RARE_SILVER - 1].active = false;
+			rareButtons [Const.RARE_GOLD - 1].active = true;
 		}
 		else {
-			rare = (int)CardMaster.Rare.SILVER;
-			rareButtons [(int)CardMaster.Rare.SILVER - 1].active = true;
-			rareButtons [(int)CardMaster.Rare.GOLD - 1].active = false;
+			rare = Const.RARE_SILVER;
+			rareButtons [Const.RARE_SILVER - 1].active = true;
+			rareButtons [Const.RARE_GOLD - 1].active = false;
 		}
 		
 		selectedAllSellButtonRare = rare;

@@ -220,7 +220,7 @@ public class CardDockController : MonoBehaviour {
 	/// <summary>
 	/// 指定した位置から上にアイテムデッキを出して見せる
 	/// </summary>
-	public CardDockController Show(bool use_anim, bool is_flip = false){
+	public CardDockController Show(bool use_anim = true, bool is_flip = false){
 		StartCoroutine(_Show(use_anim, is_flip));
 		return this;
 	}
@@ -265,7 +265,7 @@ public class CardDockController : MonoBehaviour {
 	/// <summary>
 	/// 指定した位置まで下げて見せなくする
 	/// </summary>
-	public CardDockController Hide(bool use_anim, bool is_flip = false){
+	public CardDockController Hide(bool use_anim = true, bool is_flip = false){
 		if(use_anim){
 			base.gameObject.transform.SetLocalPositionY(95.0f);
 			iTween.MoveTo(base.gameObject, iTween.Hash(

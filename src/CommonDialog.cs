@@ -217,7 +217,7 @@ public class CommonDialog : MonoBehaviour
     }
 
 
-	public void SetStatus(int _status)
+	public void SetStatus(int _status = 0)
 	{
 		mStatus = _status;
 	}

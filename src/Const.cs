@@ -240,6 +240,11 @@ public class Const
     public const int COUNTRY_LED = 2;
 	public static readonly string[] CountryName = new string[]{ "ヴァスコニア", "ヴァレンティア", "レドニカ" };
 
+	// Character making: gender 0/1 and the hair master's 6 types per gender (Hound_Data_charmake.csv).
+	public enum Gender { Male, Female }
+	public enum HairType { Type01_Short = 0, Max = 6 }
+	public enum HairColor { Color01 = 0, Max = 5 }
+
 		
 	// エクイップID
     public const int PARTS_SHIELD           = 0;
@@ -483,6 +488,7 @@ public class Const
 
     public const int CARD_SLOT_INIT = 90;         // 初期所持枚数
     public const int CARD_SLOT_MAX  = 750;        // 750 最大所持枚数
+    public const int CARD_SLOT_ADD_NUM = 5;       // slots added per character made, or per trunk bought
 
 	public const int ITEM_MAX_NUM = 99;
 

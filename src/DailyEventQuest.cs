@@ -124,7 +124,7 @@ public class DailyEventQuest : EventQuest
 		EventQuestMaster.SetEventId(Player.EventId);
 		// A lost battle coming back to this scene counts as game over, so the result progress is
 		// cleared.
-		if(EventQuest.UiStatus == EventQuest.QuestUiStatus.BATTLE_RESULT)
+		if(EventQuest.UiStatus == QuestUiStatus.BATTLE_RESULT)
 		{
 			if(BattleResultWin == false)
 			{
@@ -146,7 +146,7 @@ public class DailyEventQuest : EventQuest
 			ApiRespCache = ParseAndProcessError(0, conn, new FuncStateUpdate(SceneChangeOnErrorState));
 			if(ApiRespCache == null)
 			{
-				EventQuest.UiStatus = EventQuest.QuestUiStatus.ERROR;
+				EventQuest.UiStatus = QuestUiStatus.ERROR;
 				return;
 			}
 		}));

@@ -6,6 +6,9 @@ using System.Collections.Generic;
 //データ読み書き
 public static class DataMgr
 {
+	// Save levels for Save/SaveImmediate; the one save file is kind 0, written when something changed.
+	public static class DataKind { public const int A_MOTOCHO = 0; }
+
 	/// <summary>
 	/// Guards writes to the map, the change count and the diff pool; reads through Get and Load do
 	/// not take it.

@@ -4,10 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using jp.co.quaronex.common;
-using jp.co.quaronex.web;
-using jp.co.quaronex.network;
-using jp.co.quaronex.util;
-using jp.co.quaronex.network.socket;
  
 public abstract class EventQuest : EventQuestBase {
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using jp.co.quaronex.common;
-using jp.co.quaronex.common.language;
 
 public abstract class EventQuestBase : SceneBase
 {
@@ -57,7 +56,7 @@ public abstract class EventQuestBase : SceneBase
 		case APIResponseReply.RESPONSE_REPLAY_SUCCESS:
 			// 成功時はレスポンスを戻り値で返す
 			return resp;
-		case APIResponseReply.RESPONSE_REPLAY_MENTENANCE:
+		case APIResponseReply.RESPONSE_REPLAY_MAINTE:
 			// エラー後復帰先になる状態を積む
 			if (hook_state != null) {
 				xf.PushState( idx, hook_state, null, ret );

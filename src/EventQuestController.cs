@@ -11,13 +11,13 @@ public class EventQuestController : MonoBehaviour
 	public GameObject ArenaProgramTextResult;
 	
 	/// <summary>
-	/// Event cells show start and end times; other cells show rank. Daily rules hide rank, and an
+	/// Open cells show start and end times; closed cells show rank. Daily rules hide rank, and an
 	/// open ranking shows a placeholder instead of a number.
 	/// </summary>
 	public void SetProgram(EventQuestCellType cellType, TEventQuestInfo info)
 	{
 		ArenaProgramName.SetText(info.Name);
-		if(cellType == EventQuestCellType.EVENT_CELL_TYPE_EVENT) {
+		if(cellType == EventQuestCellType.OPEN) {
 			ArenaProgramOpenTime.SetText(info.StartTime);
 			ArenaProgramCloseTime.SetText(info.EndTime);
 		} else {

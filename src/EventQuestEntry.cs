@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using jp.co.quaronex.common;
-using jp.co.quaronex.common.language;
 
 public class EventQuestEntry : EventQuestBase
 {
@@ -560,7 +559,7 @@ public class EventQuestEntry : EventQuestBase
 					rankType [i] = (BonusType)items [i].GetInt ("type");
 					// Card rewards carry their value under "rank"; other types carry it under
 					// "point".
-					if (rankType [i] == BonusType.BONUS_TYPE_CARD) {
+					if (rankType [i] == BonusType.ArenaRankBonus) {
 						rankPoint [i] = items [i].GetInt ("rank");
 					} else {
 						rankPoint [i] = items [i].GetInt ("point");

@@ -329,7 +329,7 @@ public class EventQuestRanking : SceneBase
 		   reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_END) {
 			success = true;
 		}
-		else if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+		else if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 			xf.PushState(0, MainteDialogState);
 			success = false;
 		}
@@ -373,7 +373,7 @@ public class EventQuestRanking : SceneBase
 		}
 		
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 			xf.PushState(0, MainteDialogState);
 			success = false;
 		}
@@ -412,7 +412,7 @@ public class EventQuestRanking : SceneBase
 		}
 		
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 			xf.PushState(0, MainteDialogState);
 		}
 		else if(reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_COUNT) {
@@ -1278,7 +1278,7 @@ public class EventQuestRanking : SceneBase
 			
 			Dictionary<string, object> resp = conn.GetResponse();
 			APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-			if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+			if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 				IsMemberEquipMode = false;
 				TopMenuScript.Active(true);
 				yield break;
@@ -1474,7 +1474,7 @@ public class EventQuestRanking : SceneBase
 		}
 		Dictionary<string, object> resp = conn.GetResponse();
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 			xf.PushState(0, MainteDialogState);
 			yield break;
 		}

@@ -233,7 +233,7 @@ public class ExpCounter : MonoBehaviour {
 		// Requires an object named GameSe with a SoundSe component in the scene.
 		GameObject SeObject = GameObject.Find("GameSe");
 		SoundSe SePlay = SeObject.GetComponent<SoundSe>();
-		SePlay.Play((int)SoundSe.ENM_SE.LEVELUP);
+		SePlay.Play(SoundSe.SE_CMN_LEVELUP);
 		LevelUp.SetActive (true);
 		yield return new WaitForSeconds(2f);
 		LevelUp.SetActive (false);

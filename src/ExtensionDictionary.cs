@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 // Dictionaryの拡張メソッド
 public static class ExtensionDictionary

@@ -1,4 +1,5 @@
 using System.Collections;
+using UnityEngine;
 
 public static class ExtensionHashtable {
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Collections.Generic;
+using UnityEngine;
 
 // Stringの拡張メソッド
 public static class ExtensionString

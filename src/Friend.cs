@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Extensions;
 using jp.co.quaronex.common;
 
 public class Friend : SceneBase

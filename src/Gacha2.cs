@@ -227,7 +227,7 @@ public partial class Gacha2 : SceneBase
 				// reply_flag is checked in this order: maintenance first, then anything other than
 				// success counts as a communication failure.
 				APIResponseReply reply_flag = (APIResponseReply)resp.GetInt( "reply_flag" );
-				if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_FAIL ) {
+				if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE ) {
 					// メンテナンス中なのでダイアログ出して戻る
 					mStm.PushState( idx, DialogState, null
 						, new DialogParam( "ただいまメンテナンス中です", true, false, true )

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using talvinix;
 
 /// <summary>
 /// Script for the gacha result scene.

@@ -2,6 +2,7 @@ using HSPNative;
 using HSPUtil;
 using HSPUI;
 using System;
+using UnityEngine;
 
 /// <summary>
 /// L-SDK核

@@ -147,7 +147,7 @@ public class MakingCharacter : SceneBase
             -1, -1, -1,-1,-1,-1
         );
         // 国旗アイコンを表示する
-        if (Player.Country == (int)Const.Nation.Valentia)
+        if (Player.Country == Const.COUNTRY_VAL)
         {
             this.NationFlagL1.SetActive(true);
             this.NationFlagR1.SetActive(true);
@@ -156,7 +156,7 @@ public class MakingCharacter : SceneBase
             this.NationFlagL3.SetActive(false);
             this.NationFlagR3.SetActive(false);
         }
-        else if (Player.Country == (int)Const.Nation.Vasconia)
+        else if (Player.Country == Const.COUNTRY_VAS)
         {
             this.NationFlagL1.SetActive(false);
             this.NationFlagR1.SetActive(false);

@@ -100,17 +100,17 @@ public class MakingCountry : SceneBase
         var clk = Clicker.Get();
         if (clk == IconValentia)
         {
-            xf.PushState(idx, NationDetailState, null, (int)Const.Nation.Valentia);
+            xf.PushState(idx, NationDetailState, null, Const.COUNTRY_VAL);
         }
         else if (clk == IconVasconia)
         {
-            xf.PushState(idx, NationDetailState, null, (int)Const.Nation.Vasconia);
+            xf.PushState(idx, NationDetailState, null, Const.COUNTRY_VAS);
         }
         else if (clk == IconLednica)
         {
             // Each icon passes its nation value as the state's payload, which NationDetailState
             // reads back as an int.
-            xf.PushState(idx, NationDetailState, null, (int)Const.Nation.Ledonica);
+            xf.PushState(idx, NationDetailState, null, Const.COUNTRY_LED);
         }
     }
 
@@ -125,13 +125,13 @@ public class MakingCountry : SceneBase
             Player.Country = country;
             NationDetail.SetActive(true);
             NationDetail.animation.Play("Window_zoom_in");
-            if(country == (int)Const.Nation.Valentia)
+            if(country == Const.COUNTRY_VAL)
             {
                 NationDetailValentia.SetActive(true);
                 NationDetailVasconia.SetActive(false);
                 NationDetailLednica.SetActive(false);
             }
-            else if(country == (int)Const.Nation.Vasconia)
+            else if(country == Const.COUNTRY_VAS)
             {
                 NationDetailValentia.SetActive(false);
                 NationDetailVasconia.SetActive(true);

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 //雑多
 public static class Misc

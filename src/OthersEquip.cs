@@ -61,19 +61,19 @@ public class OthersEquip : SceneBase {
 
 	//Initialize the state in the scene
 	void Start() {
-		tm_ = new StateMachine(1, 10);
+		xf = new StateMachine(1, 10);
 		Player.SetHistory(Application.loadedLevelName , false);
 		if (SoundPlay.isPlayingIndex() != 0) {
 			SoundPlay.Play(0);
 		}
 		Player.HideGameObject();
 		
-		tm_.PushState(0, StateLoadModel, null, null);
+		xf.PushState(0, StateLoadModel, null, null);
 	}
 
 	// Update is called once per frame
 	void Update() {
-		tm_.UpdateAll();
+		xf.UpdateAll();
 	}
 
 	void StateLoadModel(int idx, uint loop, object dlv) {
@@ -81,7 +81,7 @@ public class OthersEquip : SceneBase {
 	}
 
 	IEnumerator _StateLoadModel(int idx, uint loop, object dlv) {
-		using (tm_.Bind(idx)) {
+		using (xf.Bind(idx)) {
 			if (loop == 0) {
 				// loop 0 is the first call of the state, so the request is sent once only.
 				CharaIdx = 0;
@@ -104,23 +104,23 @@ public class OthersEquip : SceneBase {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい";
 					prm.is_gray = false;
-					tm_.ReplaceState(idx, StateDialog, null, prm);
+					xf.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 				
 				Dictionary<string, object> resp = conn.GetResponse();
 				var reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-				if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+				if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ただいまメンテナンス中です";
-					tm_.ReplaceState(idx, StateDialog, null, prm);
+					xf.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 				if (reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS) {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい";
 					prm.is_gray = false;
-					tm_.ReplaceState(idx, StateDialog, null, prm);
+					xf.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 				
@@ -130,7 +130,7 @@ public class OthersEquip : SceneBase {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ユーザーデータが\n存在しませんでした";
 					prm.is_gray = false;
-					tm_.ReplaceState(idx, StateDialog, null, prm);
+					xf.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 
@@ -191,7 +191,7 @@ public class OthersEquip : SceneBase {
 				}
 
 				//Shift to main state
-				tm_.PushState(idx, StateMain, null, null);
+				xf.PushState(idx, StateMain, null, null);
 			}
 		}
 	}
@@ -252,42 +252,42 @@ public class OthersEquip : SceneBase {
 			if (EquipItems[CharaIdx].armor >= 0)
 			{
 				SePlay.Play(4);
-				tm_.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].armor);
+				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].armor);
 			}
 		}
 		else if (clk == ButtonWeapon) {
 			if (EquipItems[CharaIdx].weapon >= 0)
 			{
 				SePlay.Play(4);
-				tm_.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].weapon);
+				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].weapon);
 			}
 		}
 		else if (clk == ButtonShield) {
 			if (EquipItems[CharaIdx].shield >= 0)
 			{
 				SePlay.Play(4);
-				tm_.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].shield);
+				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].shield);
 			}
 		}
 		else if (clk == ButtonHelmet) {
 			if (EquipItems[CharaIdx].helmet >= 0)
 			{
 				SePlay.Play(4);
-				tm_.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].helmet);
+				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].helmet);
 			}
 		}
 		else if (clk == ButtonMask) {
 			if (EquipItems[CharaIdx].mask >= 0)
 			{
 				SePlay.Play(4);
-				tm_.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].mask);
+				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].mask);
 			}
 		}
 		else if (clk == ButtonAcce) {
 			if (EquipItems[CharaIdx].acce >= 0)
 			{
 				SePlay.Play(4);
-				tm_.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].acce);
+				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].acce);
 			}
 		}
 	}
@@ -308,12 +308,12 @@ public class OthersEquip : SceneBase {
 	}
 
 	IEnumerator _StateEquipDetail(int idx, uint loop, object dlv) {
-		using (tm_.Bind(idx)) {
+		using (xf.Bind(idx)) {
 			if (loop == 0) {
 				// dlv is the boxed item id pushed by StateMain.
 				int item_id = (int)dlv;
 				if (item_id < 0) {
-					tm_.PopState(idx);
+					xf.PopState(idx);
 					yield break;
 				}
 
@@ -338,7 +338,7 @@ public class OthersEquip : SceneBase {
 				// Waits for the zoom-out before hiding and popping back to the main state.
 				yield return new WaitForSeconds(0.3f);
 				ItemDetail.SetActive(false);
-				tm_.PopState(idx);
+				xf.PopState(idx);
 			}
 		}
 	}
@@ -366,7 +366,7 @@ public class OthersEquip : SceneBase {
 	}
 
 	IEnumerator _StateDialog(int idx, uint loop, object dlv) {
-		using (tm_.Bind(idx)) {
+		using (xf.Bind(idx)) {
 			if (loop == 0) {
 				BlackOut.SetActive(true);
 

@@ -1073,7 +1073,7 @@ public class Player : MonoBehaviour
 		return -1;
 	}
 
-	public static void SetHistory(string scene_name, bool same_on)
+	public static void SetHistory(string scene_name, bool same_on = false)
 	{
 		if(scene_name == "00_Boot2nd" || scene_name == "13_Battle")
 		{

@@ -411,23 +411,23 @@ public class QuestMaster {
 		string enemy_level = (string)data["level"];
 		string enemy_type = (string)data["type"];
 		int country;
-		if(Player.Country == Player.COUNTRY_ONIMASA) {
+		if(Player.Country == Const.COUNTRY_VAS) {
 			if(rnd == 0) {
-				country = Player.COUNTRY_URUKI;
+				country = Const.COUNTRY_VAL;
 			} else {
-				country = Player.COUNTRY_NONBIRI;
+				country = Const.COUNTRY_LED;
 			}
-		} else if(Player.Country == Player.COUNTRY_URUKI) {
+		} else if(Player.Country == Const.COUNTRY_VAL) {
 			if(rnd == 0) {
-				country = Player.COUNTRY_ONIMASA;
+				country = Const.COUNTRY_VAS;
 			} else {
-				country = Player.COUNTRY_NONBIRI;
+				country = Const.COUNTRY_LED;
 			}
 		} else {
 			if(rnd == 0) {
-				country = Player.COUNTRY_URUKI;
+				country = Const.COUNTRY_VAL;
 			} else {
-				country = Player.COUNTRY_ONIMASA;
+				country = Const.COUNTRY_VAS;
 			}
 		}
 		// A helper is equipped as the player's own faction and flagged IsHelperBridge=1.
@@ -440,14 +440,14 @@ public class QuestMaster {
 		string shield = null;
 		string armor = null;
 		string acce = null;
-		if(country == Player.COUNTRY_ONIMASA) {
+		if(country == Const.COUNTRY_VAS) {
 			weapon = (string)data["weapon1"];
 			helmet = (string)data["helmet1"];
 			mask = (string)data["mask1"];
 			shield = (string)data["shield1"];
 			armor = (string)data["armor1"];
 			acce = (string)data["acce1"];
-		} else if(country == Player.COUNTRY_URUKI) {
+		} else if(country == Const.COUNTRY_VAL) {
 			weapon = (string)data["weapon2"];
 			helmet = (string)data["helmet2"];
 			mask = (string)data["mask2"];

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using jp.co.quaronex.common;
-using jp.co.quaronex.model;
 
 /// <summary>
 /// Shop menu: routes to the gem store, item shop and gacha, and shows the gem breakdown.

@@ -221,7 +221,7 @@ public class ShopGem : SceneBase
 		
 		Dictionary<string,object> resp = conn.GetResponse();
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 			OpenMainteDialog();
 			yield break;
 		}
@@ -257,7 +257,7 @@ public class ShopGem : SceneBase
 		
 		Dictionary<string,object> resp = conn.GetResponse();
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
-		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTENANCE) {
+		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 			OpenMainteDialog();
 			yield break;
 		}

@@ -478,10 +478,10 @@ public class ShopItem : SceneBase
 		int id = ShopMaster.GetItemId(SelectItemIndex);
 
 		Debug.Log("INDEX : " + SelectItemIndex);
-		Debug.Log("COMP : " + id + "," + Const.ITEM_ID_CARD_SLOT );
+		Debug.Log("COMP : " + id + "," + Const.ITEM_BAG );
 
 		// スロット追加アイテム判定
-		if( id == Const.ITEM_ID_CARD_SLOT ){
+		if( id == Const.ITEM_BAG ){
 			// Counts slots as if three characters were present: each missing character adds
 			// CARD_SLOT_ADD_NUM. The total after buying must not go over 750.
 			Debug.Log("SLOT : " + ( Player.CardMaxNum+( 3-Player.CharacterNum )*Const.CARD_SLOT_ADD_NUM + buy_item_num * Const.CARD_SLOT_ADD_NUM ) );
@@ -520,10 +520,10 @@ public class ShopItem : SceneBase
 		// balances.
 		int item_id = ShopMaster.GetItemId(SelectItemIndex);
 
-		if( item_id == Const.ITEM_ID_GOLD ){
+		if( item_id == Const.ITEM_GOLD_1000 ){
 			// Each unit of the gold entry gives 1000 gold; 3 units give 3000.
 			Player.Gold += ( 1000 * BuyItemNum );
-		} else if( item_id == Const.ITEM_ID_CARD_SLOT ){
+		} else if( item_id == Const.ITEM_BAG ){
 			// スロット追加アイテム判定
 			for(int i=Player.CardMaxNum; i < Player.CardMaxNum + (Const.CARD_SLOT_ADD_NUM * BuyItemNum); i++){
 				Player.CardId[i] = -1;

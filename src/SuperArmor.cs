@@ -1,5 +1,3 @@
-using Mu3Json;
-
 public enum SuperArmor
 	{
 	/// <summary>

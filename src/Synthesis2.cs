@@ -267,7 +267,7 @@ public class Synthesis2 : SceneBase
 
             if (loop == 0)
             {
-                SceneBase.BlackOut.SetActive(true);
+                BlackOut.SetActive(true);
                 SceneBase.Loading1.SetActive(false);
                 SceneBase.Loading2.SetActive(false);
                 DialogParams prm = (DialogParams)dlv;

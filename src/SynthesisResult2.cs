@@ -537,7 +537,7 @@ public class SynthesisResult2 : SceneBase
 		// Bronze has no glow object.
 		switch (icon_rare)
 		{
-		case (int)CardMaster.CardRare.BRONZE:
+		case Const.RARE_BRONZE:
 			this.EvoCardBronze.SetActive(true);
 			this.EvoCardSilver.SetActive(false);
 			this.EvoCardGold.SetActive(false);
@@ -551,7 +551,7 @@ public class SynthesisResult2 : SceneBase
 				this.EvoCardBronze.animation.Play("Item_Get");
 			break;
 
-		case (int)CardMaster.CardRare.SILVER:
+		case Const.RARE_SILVER:
 			this.EvoCardBronze.SetActive(false);
 			this.EvoCardSilver.SetActive(true);
 			this.EvoCardGold.SetActive(false);
@@ -566,7 +566,7 @@ public class SynthesisResult2 : SceneBase
 				this.EvoCardSilverEffect.SetActive(false);
 			break;
 
-		case (int)CardMaster.CardRare.GOLD:
+		case Const.RARE_GOLD:
 			this.EvoCardBronze.SetActive(false);
 			this.EvoCardSilver.SetActive(false);
 			this.EvoCardGold.SetActive(true);
@@ -581,7 +581,7 @@ public class SynthesisResult2 : SceneBase
 				this.EvoCardGoldEffect.SetActive(false);
 			break;
 
-		case (int)CardMaster.CardRare.PLATINUM:
+		case Const.RARE_PLATINUM:
 			this.EvoCardBronze.SetActive(false);
 			this.EvoCardSilver.SetActive(false);
 			this.EvoCardGold.SetActive(false);
@@ -596,7 +596,7 @@ public class SynthesisResult2 : SceneBase
 				this.EvoCardPlatinumEffect.SetActive(false);
 			break;
 
-		case (int)CardMaster.CardRare.SUPER_PLATINUM:
+		case Const.RARE_SUPER:
 			this.EvoCardBronze.SetActive(false);
 			this.EvoCardSilver.SetActive(false);
 			this.EvoCardGold.SetActive(false);
@@ -611,7 +611,7 @@ public class SynthesisResult2 : SceneBase
 				this.EvoCardSuperEffect.SetActive(false);
 			break;
 
-		case (int)CardMaster.CardRare.SSUPER_PLATINUM:
+		case Const.RARE_SSPLATINUM:
 			this.EvoCardBronze.SetActive(false);
 			this.EvoCardSilver.SetActive(false);
 			this.EvoCardGold.SetActive(false);

@@ -6,7 +6,7 @@ using System;
 public class TPlayerEquip
 {
     /// <summary>
-    /// One entry per Player.EQUIP slot, all starting empty.
+    /// One entry per Const.EQUIP_* slot, all starting empty.
     /// </summary>
     private int[] equipDataIndex = new int[]
     {
@@ -58,7 +58,7 @@ public class TPlayerEquip
     /// <summary>
     /// 指定した装備タイプのカードのインデックスを取得
     /// </summary>
-    /// <param name="equipType">Player.EQUIP~</param>
+    /// <param name="equipType">Const.EQUIP_~</param>
     /// <returns>カードのインデックス</returns>
     public int GetIndex(int equipType)
     {
@@ -73,7 +73,7 @@ public class TPlayerEquip
     /// <summary>
     /// 指定した装備タイプのカードのレベルを取得
     /// </summary>
-    /// <param name="equipType">Player.EQUIP~</param>
+    /// <param name="equipType">Const.EQUIP_~</param>
     /// <returns>カードのレベル</returns>
     public int GetLevel(int equipType)
     {
@@ -88,7 +88,7 @@ public class TPlayerEquip
     /// <summary>
     /// 指定した装備タイプのカードの経験値を取得
     /// </summary>
-    /// <param name="equipType">Player.EQUIP~</param>
+    /// <param name="equipType">Const.EQUIP_~</param>
     /// <returns>カードの経験値</returns>
     public int GetExp(int equipType)
     {
@@ -102,7 +102,7 @@ public class TPlayerEquip
     /// <summary>
     /// 指定した装備タイプのカードIDを取得
     /// </summary>
-    /// <param name="equipType">Player.EQUIP~</param>
+    /// <param name="equipType">Const.EQUIP_~</param>
     /// <returns>カードID</returns>
     public int GetCardID(int equipType)
     {
@@ -116,7 +116,7 @@ public class TPlayerEquip
     /// <summary>
     /// 指定した装備タイプにカードのインデックスを設定
     /// </summary>
-    /// <param name="equipType">Player.EQUIP~</param>
+    /// <param name="equipType">Const.EQUIP_~</param>
     /// <param name="cardIndex">カードインデックス</param>
     public void SetIndex(int equipType, int cardIndex)
     {
@@ -140,12 +140,12 @@ public class TPlayerEquip
         ret.HairType = this.HairType;
         ret.HairColor = this.HairColor;
         // Copies slot by slot instead of the array reference, so the clone does not share state.
-        ret.SetIndex((int)Player.EQUIP.COMMON_WEAPON, this.GetIndex((int)Player.EQUIP.COMMON_WEAPON));
-        ret.SetIndex((int)Player.EQUIP.COMMON_HELMET, this.GetIndex((int)Player.EQUIP.COMMON_HELMET));
-        ret.SetIndex((int)Player.EQUIP.COMMON_MASK, this.GetIndex((int)Player.EQUIP.COMMON_MASK));
-        ret.SetIndex((int)Player.EQUIP.COMMON_ARMOR, this.GetIndex((int)Player.EQUIP.COMMON_ARMOR));
-        ret.SetIndex((int)Player.EQUIP.COMMON_SHIELD, this.GetIndex((int)Player.EQUIP.COMMON_SHIELD));
-        ret.SetIndex((int)Player.EQUIP.COMMON_ACCESSORY, this.GetIndex((int)Player.EQUIP.COMMON_ACCESSORY));
+        ret.SetIndex(Const.EQUIP_WEAPON, this.GetIndex(Const.EQUIP_WEAPON));
+        ret.SetIndex(Const.EQUIP_HELMET, this.GetIndex(Const.EQUIP_HELMET));
+        ret.SetIndex(Const.EQUIP_MASK, this.GetIndex(Const.EQUIP_MASK));
+        ret.SetIndex(Const.EQUIP_ARMOR, this.GetIndex(Const.EQUIP_ARMOR));
+        ret.SetIndex(Const.EQUIP_SHIELD, this.GetIndex(Const.EQUIP_SHIELD));
+        ret.SetIndex(Const.EQUIP_ACCE, this.GetIndex(Const.EQUIP_ACCE));
 
         return ret;
     }
@@ -199,11 +199,11 @@ public class TPlayerEquip
     public void RivisionCard()
     {
         // Reloads every slot from the global table and overwrites any local SetIndex changes.
-        this.SetIndex((int)Player.EQUIP.COMMON_WEAPON, Player.EquipCardIndex[this.PlayerIndex, (int)Player.EQUIP.COMMON_WEAPON]);
-        this.SetIndex((int)Player.EQUIP.COMMON_HELMET, Player.EquipCardIndex[this.PlayerIndex, (int)Player.EQUIP.COMMON_HELMET]);
-        this.SetIndex((int)Player.EQUIP.COMMON_MASK, Player.EquipCardIndex[this.PlayerIndex, (int)Player.EQUIP.COMMON_MASK]);
-        this.SetIndex((int)Player.EQUIP.COMMON_ARMOR, Player.EquipCardIndex[this.PlayerIndex, (int)Player.EQUIP.COMMON_ARMOR]);
-        this.SetIndex((int)Player.EQUIP.COMMON_SHIELD, Player.EquipCardIndex[this.PlayerIndex, (int)Player.EQUIP.COMMON_SHIELD]);
-        this.SetIndex((int)Player.EQUIP.COMMON_ACCESSORY, Player.EquipCardIndex[this.PlayerIndex, (int)Player.EQUIP.COMMON_ACCESSORY]);
+        this.SetIndex(Const.EQUIP_WEAPON, Player.EquipCardIndex[this.PlayerIndex, Const.EQUIP_WEAPON]);
+        this.SetIndex(Const.EQUIP_HELMET, Player.EquipCardIndex[this.PlayerIndex, Const.EQUIP_HELMET]);
+        this.SetIndex(Const.EQUIP_MASK, Player.EquipCardIndex[this.PlayerIndex, Const.EQUIP_MASK]);
+        this.SetIndex(Const.EQUIP_ARMOR, Player.EquipCardIndex[this.PlayerIndex, Const.EQUIP_ARMOR]);
+        this.SetIndex(Const.EQUIP_SHIELD, Player.EquipCardIndex[this.PlayerIndex, Const.EQUIP_SHIELD]);
+        this.SetIndex(Const.EQUIP_ACCE, Player.EquipCardIndex[this.PlayerIndex, Const.EQUIP_ACCE]);
     }
 }

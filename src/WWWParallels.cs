@@ -72,7 +72,7 @@ public class WWWParallels
                     yield return null;
                 }else{ //通信エラーとみなす
                     is_timeout = true;
-                    Debug.LogWarning("TimeOut");
+                    UnityEngine.Debug.LogWarning("TimeOut");
                     break;
                 }
             }

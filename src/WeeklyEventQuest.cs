@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using jp.co.quaronex.common;
-using QuaronexAppLifecycle;
 
 public class WeeklyEventQuest : EventQuest
 {

@@ -303,7 +303,7 @@ namespace jp.co.quaronex.common
             }
         }
 
-        public void PushState(int idx, FuncStateUpdate st_upd, FuncStateMessage st_msg, object dlv = null)
+        public void PushState(int idx, FuncStateUpdate st_upd = null, FuncStateMessage st_msg = null, object dlv = null)
         {
             HdlState hst = mStates[idx];
             // Moves the cursor one slot down the ring; with max 8, cursor 7 becomes 6, cursor 0
@@ -332,7 +332,7 @@ namespace jp.co.quaronex.common
             hst.cursor = (cur + 1) % mCurMax;
         }
 
-        public void ReplaceState(int idx, FuncStateUpdate st_upd, FuncStateMessage st_msg, object dlv = null)
+        public void ReplaceState(int idx, FuncStateUpdate st_upd = null, FuncStateMessage st_msg = null, object dlv = null)
         {
             // Pop then push reuses the same slot, so the depth is unchanged.
             PopState(idx);

@@ -1,0 +1,5 @@
+// CommonDialog.SetStatus; 0 is the status a new dialog has.
+public enum DialogStatus
+{
+	TYPE_NONE	= 0,
+}

@@ -1,0 +1,13 @@
+// Replaces NGUI: UIBasicSprite, the sprite base with its flip setting.
+public abstract class UIBasicSprite : UIWidget
+{
+	public enum Flip
+	{
+		Nothing,
+		Horizontally,
+		Vertically,
+		Both,
+	}
+
+	public Flip flip { get; set; }
+}

@@ -1,0 +1,51 @@
+// Stand-in for WebViewObject (native web view plug-in): keeps its callback and records the page, visibility and margins; renders nothing.
+using UnityEngine;
+
+public class WebViewObject : MonoBehaviour
+{
+	public delegate void Callback(string msg);
+
+	public Callback callback { get; private set; }
+	public string url { get; private set; }
+	public string html { get; private set; }
+	public bool visibility { get; private set; }
+	public bool transparent { get; private set; }
+	public int marginLeft { get; private set; }
+	public int marginTop { get; private set; }
+	public int marginRight { get; private set; }
+	public int marginBottom { get; private set; }
+
+	public void Init(Callback cb)
+	{
+		callback = cb;
+	}
+
+	public void LoadURL(string url)
+	{
+		this.url = url;
+	}
+
+	// This copy takes one argument: the address of a bundled page.
+	public void LoadHTML(string url)
+	{
+		html = url;
+	}
+
+	public void SetMargins(int left, int top, int right, int bottom)
+	{
+		marginLeft = left;
+		marginTop = top;
+		marginRight = right;
+		marginBottom = bottom;
+	}
+
+	public void SetTransparent(bool transparent)
+	{
+		this.transparent = transparent;
+	}
+
+	public void SetVisibility(bool v)
+	{
+		visibility = v;
+	}
+}
