@@ -14,7 +14,7 @@ public partial class GameServer
 		// The player data of the last /boot/ and every /upload_data/, as sent.
 		public Dictionary<string, object> Data = new Dictionary<string, object>();
 		public HashSet<long> Follows = new HashSet<long>(), Buddies = new HashSet<long>();
-		public bool Located, ArenaEntry;
+		public bool Located, ArenaEntry, TokutenDone;
 		public int ArenaPoint, EventId = -1, OpenId = -1, EventPoint;
 		public string Word;
 	}
@@ -111,6 +111,8 @@ public partial class GameServer
 			{ "buy_item_log", BuyItem },
 			{ "shop_gem_list", q => Reply(1, "gem", Of(q).Gem1 + Of(q).Gem2, "item", new List<object> {
 				Obj("product_id", "gem_100", "gem", 100, "gem1", 100, "gem2", 0), Obj("product_id", "gem_550", "gem", 550, "gem1", 500, "gem2", 50) }) },
+			// the perk of the notice: granted once a player
+			{ "tokuten", Tokuten },
 			{ "shop_gem", q => { Account a = Of(q); return Reply(1, "gem", a.Gem1 + a.Gem2, "gem1", a.Gem1, "gem2", a.Gem2); } },
 		};
 	}
@@ -144,9 +146,18 @@ public partial class GameServer
 		r["synthesis"] = syn;
 		r["invite_lv"] = 15;
 		r["can_invite"] = 1;
-		foreach (string k in new[] { "information", "info2", "noah_incentive", "itembuf_list", "buddy_incentive", "friend_incentive", "ranking_bonus_list", "daily_bonus_list", "tomorrow_daily_bonus_list" })
+		r["information"] = new List<object> { Obj("is_read_flag", 0, "url", "/info/tokuten.png", "tokuten_flag", 1, "html_url", "", "end_date", Now() + 86400) };
+		foreach (string k in new[] { "info2", "noah_incentive", "itembuf_list", "buddy_incentive", "friend_incentive", "ranking_bonus_list", "daily_bonus_list", "tomorrow_daily_bonus_list" })
 			r[k] = new List<object>();
 		return r;
+	}
+
+	Dictionary<string, object> Tokuten(Dictionary<string, object> q)
+	{
+		Account a = Of(q);
+		if (a.TokutenDone || string.IsNullOrEmpty(S(q, "code"))) return Reply(a.TokutenDone ? 24 : 11);
+		a.TokutenDone = true;
+		return Reply(1, "item_list", new List<object> { Obj("item_id", 1, "item_num", 1) }, "alert", "");
 	}
 
 	static void Keep(Account a, Dictionary<string, object> q)
