@@ -15,7 +15,7 @@ public partial class GameServer
 		public Dictionary<string, object> Data = new Dictionary<string, object>();
 		public HashSet<long> Follows = new HashSet<long>(), Buddies = new HashSet<long>();
 		public bool Located, ArenaEntry, TokutenDone;
-		public int ArenaPoint, EventId = -1, OpenId = -1, EventPoint;
+		public int ArenaPoint, ArenaOpenId, EventId = -1, OpenId = -1, EventPoint;
 		public string Word;
 	}
 
@@ -77,7 +77,7 @@ public partial class GameServer
 			{ "quest_helper", q => Reply(1, "helper_chara_data", Helpers(Of(q))) },
 			// arena
 			{ "arena", Arena },
-			{ "arena_entry", q => { Of(q).ArenaEntry = true; return Reply(1, "room_id", 1); } },
+			{ "arena_entry", q => { Account a = Of(q); a.ArenaEntry = true; a.ArenaOpenId = (int)L(q, "open_id", 1); return Reply(1, "room_id", 1); } },
 			{ "arena_result", q => Reply(1, "member", ArenaMembers(Of(q))) },
 			{ "arena_battle", ArenaBattle },
 			{ "arena_battle_grandprix", q => Reply(1, "member_pid", 0, "com_id", 0, "win_point", 50, "lose_point", 10, "is_boss_flag", 0,
@@ -164,6 +164,13 @@ public partial class GameServer
 	{
 		foreach (KeyValuePair<string, object> kv in q)
 			if (kv.Key != "pid" && kv.Key != "login_id" && kv.Key != "app_ver") a.Data[kv.Key] = kv.Value;
+		// The save's event entry is the player's (leaving an event uploads -1).
+		Dictionary<string, object> ev = q.ContainsKey("event_quest") ? q["event_quest"] as Dictionary<string, object> : null;
+		if (ev != null)
+		{
+			a.EventId = (int)L(ev, "event_id", -1);
+			a.OpenId = (int)L(ev, "open_id", -1);
+		}
 	}
 
 	Dictionary<string, object> PlayerBlock(Account a)
@@ -195,7 +202,7 @@ public partial class GameServer
 	{
 		return Obj("grimoire_id", id, "name", name, "description", text, "color_type", 0, "book_vol", 1, "column_index", column, "column_side", side,
 			"upper_lv", 99, "lower_lv", 0, "quest_release", 0, "gacha_cnt", 1, "gacha_last_cnt", 0, "gacha_csv_path", csv, "gacha_last_csv_path", "",
-			"omake_csv_path", omake, "omake_csv_2_path", "", "omake_csv_3_path", "", "limit_count", 0, "gem_cost", gem, "orb_cost", orb, "is_overlap_flag", 0);
+			"omake_csv_path", omake, "omake_csv_2_path", "", "omake_csv_3_path", "", "limit_count", -1, "gem_cost", gem, "orb_cost", orb, "is_overlap_flag", 0);
 	}
 
 	// ---- players as others see them
@@ -279,7 +286,10 @@ public partial class GameServer
 	{
 		Account o = accounts.Values.FirstOrDefault(x => x.FriendCode == S(q, "friend_code") && x.Data.Count > 0);
 		if (o == null) return Reply(10);
-		Dictionary<string, object> r = Member(o, 0);
+		Account a = Of(q);
+		bool to = a.Follows.Contains(o.Pid), from = o.Follows.Contains(a.Pid);
+		// The member type tells the searcher's relation: buddy, friend (mutual), follower, following or none.
+		Dictionary<string, object> r = Member(o, a.Buddies.Contains(o.Pid) ? 1 : to && from ? 2 : from ? 3 : to ? 4 : 0);
 		r["reply_flag"] = 1;
 		return r;
 	}
@@ -327,19 +337,22 @@ public partial class GameServer
 		return DateTime.UtcNow.Date.AddDays(days).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 	}
 
-	static Dictionary<string, object> ArenaInfo()
+	// Arena 1 is a normal tournament, 2 a grand prix (rule 1), 3 last week's, closed.
+	static Dictionary<string, object> ArenaInfo(int id)
 	{
-		return Obj("open_id", 1, "status", 1, "is_close_flag", 0, "group", 1, "grade", 1, "rule", 0, "type", 0,
-			"start_date", Date(0), "end_date", Date(7), "name", "Weekly Arena", "item1", 100001, "item2", 100003, "item3", 100150, "item4", 100000,
+		return Obj("open_id", id, "status", id == 3 ? 9 : 1, "is_close_flag", id == 3 ? 1 : 0, "group", 1, "grade", 1, "rule", id == 2 ? 1 : 0, "type", 0,
+			"start_date", Date(id == 3 ? -7 : 0), "end_date", Date(id == 3 ? 0 : 7), "name", id == 1 ? "Weekly Arena" : id == 2 ? "Grand Prix" : "Last Week's Arena",
+			"item1", 100001, "item2", 100003, "item3", 100150, "item4", 100000,
 			"rank1", 1, "rank2", 3, "rank3", 10, "challenge", 0,
 			"prize", new List<object> { Obj("prize_type", 0, "prize_point", 1, "prize_item", 100001, "prize_num", 1) });
 	}
 
 	List<object> ArenaMembers(Account a)
 	{
-		List<Dictionary<string, object>> l = accounts.Values.Where(o => o.ArenaEntry).Select(o =>
+		List<Dictionary<string, object>> l = accounts.Values.Where(o => o.ArenaEntry && o.ArenaOpenId == a.ArenaOpenId).Select(o =>
 		{
 			Dictionary<string, object> m = Member(o, 0);
+			m["is_followed"] = o == a || a.Follows.Contains(o.Pid) ? 1 : 0;
 			m["com_id"] = -1;
 			m["point"] = o.ArenaPoint;
 			return m;
@@ -358,9 +371,11 @@ public partial class GameServer
 	Dictionary<string, object> Arena(Dictionary<string, object> q)
 	{
 		Account a = Of(q);
-		if (!a.ArenaEntry) return Reply(1, "is_entry_flag", 0, "arena", new List<object> { ArenaInfo() }, "my_rank", 0);
+		if (!a.ArenaEntry) return Reply(1, "is_entry_flag", 0, "arena", new List<object> { ArenaInfo(1), ArenaInfo(2), ArenaInfo(3) }, "my_rank", 0);
 		List<object> members = ArenaMembers(a);
-		Dictionary<string, object> r = ArenaInfo();
+		Dictionary<string, object> r = ArenaInfo(a.ArenaOpenId);
+		// A grand prix sends the player's own row apart.
+		if (L(r, "rule") == 1) r["my_data"] = members.Cast<Dictionary<string, object>>().First(m => L(m, "pid") == a.Pid);
 		r["reply_flag"] = 1;
 		r["is_entry_flag"] = 1;
 		r["room_id"] = 1;
@@ -423,6 +438,7 @@ public partial class GameServer
 		{
 			Dictionary<string, object> m = Member(o, 0);
 			m["is_leader"] = o == team[0] ? 1 : 0;
+			m["is_followed"] = o == a || a.Follows.Contains(o.Pid) ? 1 : 0;
 			m["room_id"] = 1;
 			m["member_point"] = o.EventPoint;
 			m["word"] = o.Word ?? "";

@@ -73,7 +73,7 @@ public class UtilTests : IDisposable
 	}
 
 	[Fact]
-	public void ApiRequestAndReplyBodiesAreZippedBothWays()
+	public async Task ApiRequestAndReplyBodiesAreZippedBothWays()
 	{
 		string received = null;
 		Task served;
@@ -87,7 +87,7 @@ public class UtilTests : IDisposable
 		conn.AddField("pid", "42");
 		bool success;
 		Dictionary<string, object> resp = Send(conn, out success);
-		served.Wait(5000);
+		await served;
 
 		var sent = MiniJSON.Json.Deserialize(received) as Dictionary<string, object>;
 		Assert.Equal("42", sent["pid"]);

@@ -336,9 +336,13 @@ namespace UnityEngine
 
 		static readonly HashSet<System.Type> filling = new HashSet<System.Type>();
 
+		// The array lengths used when a fill names none (the Player sets the scenes' table).
+		public static Func<FieldInfo, int> ArrayLength;
+
 		// Gives every null serialized GameObject or component field a placeholder child named after it.
 		public static void FillSerializedFields(Component c, Func<FieldInfo, int> arrayLength = null)
 		{
+			arrayLength = arrayLength ?? ArrayLength;
 			System.Type type = c.GetType();
 			// A type already being filled further up is left as it is, so that the filling ends.
 			if (!filling.Add(type)) return;
@@ -346,8 +350,16 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in InstanceFields(type))
 				{
-					if (!IsSerialized(f) || f.GetValue(c) != null) continue;
+					if (!IsSerialized(f)) continue;
 					System.Type ft = f.FieldType;
+					// An array made in code gets its null elements filled.
+					if (f.GetValue(c) is Array made && ft.IsArray && Fillable(ft.GetElementType()))
+					{
+						for (int i = 0; i < made.Length; i++)
+							if (made.GetValue(i) == null) made.SetValue(PlaceholderFor(c, f.Name + i, ft.GetElementType()), i);
+						continue;
+					}
+					if (f.GetValue(c) != null) continue;
 					if (ft.IsArray && ft.GetArrayRank() == 1 && Fillable(ft.GetElementType()))
 					{
 						int n = arrayLength == null ? 0 : arrayLength(f);
