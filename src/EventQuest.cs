@@ -731,8 +731,8 @@ public abstract class EventQuest : EventQuestBase {
 		// to that maximum.
 		QuestWindowName.transform.SetLocalPositionX(121f);
 
-		QuestWindowName.GetComponent<TextMesh>().text = EventQuestMaster.GetName(booth_no+1);
-		QuestWindowAp.GetComponent<TextMesh>().text = "" + EventQuestMaster.GetApResult(booth_no+1);
+		QuestWindowName.GetComponent<TextMesh>().text = EventQuestMaster.GetName(booth_no);
+		QuestWindowAp.GetComponent<TextMesh>().text = "" + EventQuestMaster.GetApResult(booth_no);
 		QuestWindowProgress.GetComponent<TextMesh>().text = "" + OutputProgress/10;
 		QuestWindowGauge.transform.SetLocalScaleX( OutputProgress/1000f );
 		

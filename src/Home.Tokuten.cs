@@ -77,6 +77,9 @@ public partial class Home
 					nums[i] = Player.AddEveryItem(ids[i], AddItems[i].GetInt("item_num"), false);
 					types[i] = BonusType.TokutenBonus;
 				}
+				// The dock lists the granted cards too.
+				this.cardList.SetCardData(Player.CardNowNum, Player.CardId, Player.CardIsNew, Player.CardLevel, null);
+				this.cardList.SetEquipNo(Player.EquipCardIndex);
 				var bonus = new BonusController();
 				if (AddItems.Count > 0 && bonus.SetBonusList(AddItems.Count, ids, nums, types)) {
 					var eff = new GameObject("BonusEffectController").AddComponent<BonusEffectController>();

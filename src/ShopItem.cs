@@ -211,6 +211,11 @@ public class ShopItem : SceneBase
 			CloseItemDetail();
 		}
 
+		if (o == ItemWindowButtonCancel){
+			SePlay.Play(SoundConst.SE_CANCEL);
+			CloseBuyItem();
+		}
+
 		// 購入
 		if (o == ItemPurchaseButtonDecide){
 			// Set before the request starts so that a second tap cannot log the same purchase

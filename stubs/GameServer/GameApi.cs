@@ -20,6 +20,8 @@ public partial class GameServer
 	}
 
 	readonly Dictionary<long, Account> accounts = new Dictionary<long, Account>();
+	// The daily login bonus every boot hands out: {item_id, item_num} entries; none unless a test adds some.
+	public readonly List<object> DailyBonus = new List<object>();
 	Dictionary<string, Func<Dictionary<string, object>, Dictionary<string, object>>> handlers;
 
 	// The account of a login (its member number), or null before its first /boot/.
@@ -72,7 +74,8 @@ public partial class GameServer
 			{ "upload_data", q => { Keep(Of(q), q); return Reply(1); } },
 			{ "grimoire_data", q => Reply(1, "gacha_master2", Grimoires()) },
 			{ "new_mark", q => Reply(1, "player", Obj("status", Status())) },
-			{ "tutorial_log", ok }, { "various_log", ok }, { "device_token_register", ok }, { "option_notice_flag", ok },
+			{ "tutorial_log", ok }, { "various_log", ok }, { "device_token_register", ok },
+			{ "option_notice_flag", q => { Keep(Of(q), q); return Reply(1); } },
 			{ "item_use_log", ok }, { "synthesis_log", ok },
 			{ "quest_helper", q => Reply(1, "helper_chara_data", Helpers(Of(q))) },
 			// arena
@@ -106,7 +109,8 @@ public partial class GameServer
 				accounts.Values.Where(o => o.Word != null).Select(o => (object)Obj("word", o.Word, "name", S(Chara(o), "name"))).ToList()) },
 			{ "weekly_event_quest/post_word", q => { Of(q).Word = S(q, "word"); return Reply(1); } },
 			{ "weekly_event_quest/ranking", WeeklyRanking },
-			{ "weekly_event_quest/battle", q => Reply(1, "is_need_sync", 0, "bonus_rate", 1.0, "helper_chara_data", new List<object>()) },
+			{ "weekly_event_quest/battle", q => { Account a = Of(q); return Reply(1, "is_need_sync", 0, "bonus_rate", 1.0, "helper_chara_data",
+				Others(a).Where(o => o.EventId == a.EventId).Take(2).Select(o => (object)Battler(o, 1)).ToList()); } },
 			// shop (the billing plug-in credits nothing, so balances change only by spending)
 			{ "buy_item_log", BuyItem },
 			{ "shop_gem_list", q => Reply(1, "gem", Of(q).Gem1 + Of(q).Gem2, "item", new List<object> {
@@ -149,6 +153,7 @@ public partial class GameServer
 		r["information"] = new List<object> { Obj("is_read_flag", 0, "url", "/info/tokuten.png", "tokuten_flag", 1, "html_url", "", "end_date", Now() + 86400) };
 		foreach (string k in new[] { "info2", "noah_incentive", "itembuf_list", "buddy_incentive", "friend_incentive", "ranking_bonus_list", "daily_bonus_list", "tomorrow_daily_bonus_list" })
 			r[k] = new List<object>();
+		r["daily_bonus_list"] = DailyBonus;
 		return r;
 	}
 
@@ -423,7 +428,7 @@ public partial class GameServer
 		Account a = Of(q);
 		a.EventPoint += (int)L(q, "damage_point");
 		return Reply(1, "combo_bonus_time", 0, "now_team_booth_no", L(q, "my_booth_no"), "bonus_rate", 1.0, "boss_hp", -1,
-			"can_get_clear_bonus", 0, "room_rank", 1, "member_point", a.EventPoint, "1st_msg", "");
+			"can_get_clear_bonus", 0, "room_rank", 1, "member_point", a.EventPoint, "1st_msg", L(q, "my_booth_no") < 0 ? "Welcome to the team!" : "");
 	}
 
 	Dictionary<string, object> WeeklyRanking(Dictionary<string, object> q)

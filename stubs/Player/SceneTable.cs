@@ -1,0 +1,188 @@
+// Stands in for Unity's player: the scene table, a builder per scene that makes the objects the scene's code uses.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace StandIn
+{
+	public static class SceneTable
+	{
+		// Roots found by name ("Name:Component"), besides "Script".
+		const string Top = "Topmenu:TopMenu";
+
+		// scene, driving class, more components on Script, more roots.
+		static readonly (string Scene, Type Script, Type[] More, string[] Roots)[] Scenes =
+		{
+			("00_Boot", typeof(Boot), null, new[] { "PlayerController:PlayerController", "TutorialObject:Tutorial" }),
+			("00_Boot2nd", typeof(Boot), null, null),
+			("00_ReplyFlagErrPage", typeof(ReplyFlagErrPage), null, null),
+			("15_Opening", typeof(Opening), null, null),
+			("01_11_MakingMovieCountry", typeof(MakingMovieCountry), null, null),
+			("01_21_MakingCountry", typeof(MakingCountry), null, null),
+			("01_31_MakingMovieCharacter", typeof(MakingMovieCharacter), null, null),
+			("01_12_MakingMovieCharacter2", typeof(MakingMovieCharacter2), null, null),
+			("01_41_MakingCharacter", typeof(MakingCharacter), null, null),
+			("01_51_MakingMovieFinish", typeof(MakingMovieFinish), null, null),
+			("01_61_Invite", typeof(Invite), null, null),
+			("16_Tutorial", typeof(Tutorial_16), null, new[] { Top }),
+			("16_TutorialAfterLoading", typeof(TutorialAfterLoading), null, null),
+			("03_Home", typeof(Home), null, new[] { Top }),
+			("03_Ranking", typeof(Ranking), null, new[] { Top }),
+			("03_ItemMenu", typeof(ItemMenu), null, null),
+			("04_Quest", typeof(Quest), null, new[] { Top }),
+			("05_Synthesis2", typeof(Synthesis2), null, new[] { Top }),
+			("05_SynthesisMovie", typeof(SynthesisMovie), null, null),
+			("05_SynthesisResult2", typeof(SynthesisResult2), null, null),
+			("06_Arena", typeof(Arena), null, new[] { Top }),
+			("06_InArena", typeof(InArena), null, new[] { Top }),
+			("06_InArenaGrandprix", typeof(InArena), null, new[] { Top }),
+			("07_Shop", typeof(Shop), null, null),
+			("07_ShopItem", typeof(ShopItem), null, null),
+			("07_ShopGem", typeof(ShopGem), new[] { typeof(KpController) }, new[] { "KPPlugin:KPPluginController" }),
+			("07_Gacha2", typeof(Gacha2), null, null),
+			("07_GachaResult", typeof(GachaResult), null, null),
+			("08_Friend", typeof(Friend), null, new[] { Top }),
+			("10_Option", typeof(Option), null, new[] { Top }),
+			("13_Battle", typeof(Battle), new[] { typeof(BattleLogic), typeof(BattleSkill), typeof(BattleMovie) }, null),
+			("20_EventQuestEntry", typeof(EventQuestEntry), null, new[] { Top }),
+			("20_DailyEventQuest", typeof(DailyEventQuest), null, new[] { Top }),
+			("20_WeeklyEventQuest", typeof(WeeklyEventQuest), null, new[] { Top }),
+			("20_EventQuestRanking", typeof(EventQuestRanking), null, new[] { Top }),
+		};
+
+		// Fields that name another object of the scene: field → object.
+		static readonly Dictionary<string, string> Links = new Dictionary<string, string>
+		{
+			{ "TopMenuObject", "Topmenu" }, { "TopMenuScript", "Topmenu" }, { "TopMenuCtl", "Topmenu" },
+			{ "MainMenu", "MainMenuObject" }, { "ScriptRoot", "Script" }, { "BlackOut", "BlackOut" },
+			{ "pc0N", "Player0" }, { "pc1N", "Player1" }, { "pc2N", "Player2" },
+			{ "pc0R", "Player0R" }, { "pc1R", "Player1R" }, { "pc2R", "Player2R" },
+		};
+
+		// Objects hidden until the code shows them: menus, windows, dialogs, the title.
+		static readonly HashSet<string> StartInactive = new HashSet<string> { "MainMenuObject", "WindowTop", "Dialog", "DialogTop", "NewPlayTop", "TitleLogo", "ButtonStart", "BlackOut", "BlackOut2", "QuestDialogTop", "QuestDialogBlackOut", "ItemPurchaseTop", "ItemWindowTop",
+			"NoticeWindow", "CodeWindow", "ItemDetail", "ItemDetailCtrl", "ItemDetailTop", "OptionSetting", "HelpTop", "BlackOut1" };
+
+		// Objects inside a window that the code opens and closes as a whole: child → window.
+		static readonly Dictionary<string, string> Parents = new Dictionary<string, string>
+		{
+			{ "NewUserButton", "NewPlayTop" }, { "ContinueUserButton", "NewPlayTop" },
+		};
+
+		// Array fields the code indexes by number: "Class.field" → elements.
+		static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
+		{
+			{ "Home.FlagContainers", 3 },			// by Player.Country (Const.COUNTRY_*)
+			{ "Home.EquipFrontCardObjects", 6 },	// EQUIP_TYPES
+			{ "Home.EquipFrontButtonObjects", 6 },
+			{ "Home.RankingFlags", 2 },				// rank title flags in Hound_Data_RankTitle.csv: 0, 1
+			{ "RankingCell.CellFlags", 2 },
+			{ "Ranking.TabsRank", 4 },				// TabsRank[0..3]
+			{ "Ranking.TabsRankOn", 4 },
+			{ "TutorialColliderController.Colliders", 6 },	// TutorialColliderEnum
+			{ "CardDetailController.spriteSkills", 3 },		// skill1..3
+			{ "CardDetailController.labelSkills", 3 },
+			{ "CardDetailController.labelSkillRanks", 3 },
+			{ "CardDetailTabbedDialogController.Tabs", 3 },	// selectedTabIndex 0..2
+			{ "CardDetailTabbedDialogController.containerTabs", 3 },
+			{ "CardDetailTabbedDialogController.rankupCostLabels", 3 },
+			{ "CardDetailTabbedDialogController.rankupButtons", 3 },
+			{ "CardDetailTabbedDialogController.rareButtons", 2 },	// RARE_GOLD - 1
+			{ "CardDockController.SideBtnCtls", 6 },		// SIDE_BUTTON_CARD_FILTER_PARTS_TBL
+			{ "CardDockSubController.CardIcons", 3 },		// CardIcons[0..2]
+		};
+
+		static int Count(FieldInfo f)
+		{
+			int n;
+			return Counts.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n) ? n : 0;
+		}
+
+		public static void Register()
+		{
+			EngineHost.ArrayLength = Count;
+			foreach (var s in Scenes)
+			{
+				var row = s;
+				EngineHost.RegisterScene(row.Scene, () => Build(row.Script, row.More, row.Roots));
+			}
+		}
+
+		// Makes the roots inactive, adds their components, links and fills the fields, then wakes them (Script first).
+		static void Build(Type script, Type[] more, string[] roots)
+		{
+			var made = new Dictionary<string, GameObject>();
+			var parts = new List<(GameObject Go, Type[] Types)>();
+			parts.Add((Root("Script", made), Join(script, more)));
+			foreach (string spec in roots ?? new string[0])
+			{
+				string[] p = spec.Split(':');
+				parts.Add((Root(p[0], made), new[] { ComponentType(p[1]) }));
+			}
+			var comps = new List<Component>();
+			foreach (var part in parts)
+				foreach (Type t in part.Types) comps.Add(part.Go.AddComponent(t));
+			foreach (Component c in comps)
+			{
+				Link(c, made);
+				EngineHost.FillSerializedFields(c, Count);
+				foreach (Transform child in c.transform)
+					if (!made.ContainsKey(child.name)) made[child.name] = child.gameObject;
+			}
+			foreach (var p in Parents)
+				if (made.ContainsKey(p.Key) && made.ContainsKey(p.Value)) made[p.Key].transform.parent = made[p.Value].transform;
+			foreach (string name in StartInactive)
+				if (made.TryGetValue(name, out GameObject go) && go.transform.parent != null) go.SetActive(false);
+			// A name that two roots both have (BlackOut2 of Script and of Topmenu) is hidden in each.
+			foreach (Component c in comps)
+				foreach (Transform child in c.transform)
+					if (StartInactive.Contains(child.name)) child.gameObject.SetActive(false);
+			foreach (var part in parts) part.Go.SetActive(true);
+		}
+
+		static GameObject Root(string name, Dictionary<string, GameObject> made)
+		{
+			GameObject go = EngineHost.NewPlaceholder(name);
+			go.SetActive(false);
+			return made[name] = go;
+		}
+
+		static Type[] Join(Type first, Type[] more)
+		{
+			var list = new List<Type> { first };
+			if (more != null) list.AddRange(more);
+			return list.ToArray();
+		}
+
+		static Type ComponentType(string name)
+		{
+			foreach (Type t in new[] { typeof(Boot), typeof(KPPluginController) })
+			{
+				Type found = t.Assembly.GetType(name);
+				if (found != null) return found;
+			}
+			throw new ArgumentException("no component type " + name);
+		}
+
+		// Points the linked fields at their objects, made as children of c's object when the scene has none yet.
+		static void Link(Component c, Dictionary<string, GameObject> made)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					string target;
+					if (!Links.TryGetValue(f.Name, out target) || f.GetValue(c) != null) continue;
+					GameObject go;
+					if (!made.TryGetValue(target, out go))
+					{
+						go = EngineHost.NewPlaceholder(target);
+						go.transform.parent = c.transform;
+						made[target] = go;
+					}
+					if (f.FieldType == typeof(GameObject)) f.SetValue(c, go);
+					else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, go.GetComponent(f.FieldType));
+				}
+		}
+	}
+}

@@ -1,0 +1,187 @@
+// Stands in for Unity's player: one run of the game (server, data folder, scene table, frames, touches), for the Program and the tests.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace StandIn
+{
+	public sealed class Session : IDisposable
+	{
+		// The server stand-in this session started, or the one it was given; null when GAME_SERVER named another.
+		public readonly GameServer Server;
+		// Every scene loaded, in order.
+		public readonly List<string> Loads = new List<string>();
+
+		readonly bool ownServer;
+		readonly Dictionary<WebViewObject, string> closed = new Dictionary<WebViewObject, string>();
+		// The settings and DataMgr as the session found them, given back on Dispose.
+		readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+		readonly string oldServer = Environment.GetEnvironmentVariable("GAME_SERVER");
+		readonly Dictionary<string, object> oldDataMgr = new Dictionary<string, object>();
+
+		// Starts the server stand-in unless one is given or GAME_SERVER is set; dataDir, if given, becomes GAME_DATA_DIR.
+		public Session(string dataDir = null, GameServer server = null)
+		{
+			foreach (string name in DataMgrState) oldDataMgr[name] = DataMgrField(name).GetValue(null);
+			if (dataDir != null) Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+			if (server == null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
+			{
+				server = new GameServer();
+				server.Start();
+				ownServer = true;
+				Console.WriteLine("== server " + server.Url);
+			}
+			Server = server;
+			if (server != null) Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+			EngineHost.Reset();
+			NewProcess();
+			SceneTable.Register();
+			EngineHost.SceneLoaded += OnLoaded;
+			EngineHost.LoadScene("00_Boot");
+			EngineHost.Step();
+		}
+
+		public string Scene { get { return Application.loadedLevelName; } }
+
+		public bool Quit { get { return EngineHost.QuitRequested; } }
+
+		public void Step() { EngineHost.Step(); }
+
+		public void Wait(int frames) { EngineHost.Run(frames); }
+
+		// Runs frames until the condition holds (true) or maxFrames passed or the game quit (false).
+		public bool RunUntil(Func<bool> condition, int maxFrames = 3000)
+		{
+			for (int i = 0; i < maxFrames && !Quit; i++)
+			{
+				if (condition()) return true;
+				EngineHost.Step();
+			}
+			return condition();
+		}
+
+		// The active object with that name, or at the end of that path (a/b/c); null if none.
+		public GameObject Find(string nameOrPath)
+		{
+			return EngineHost.Objects.FirstOrDefault(go => go.activeInHierarchy && (go.name == nameOrPath || Path(go).EndsWith("/" + nameOrPath)));
+		}
+
+		// Waits (at most maxFrames) for the object to be active, then touches it: the press frame and the release frame.
+		public bool Tap(string nameOrPath, int maxFrames = 3000)
+		{
+			GameObject go = null;
+			if (!RunUntil(() => (go = Find(nameOrPath)) != null, maxFrames)) return false;
+			EngineHost.Tap(go);
+			EngineHost.Run(2);
+			return true;
+		}
+
+		public void Type(string text) { EngineHost.Type(text); }
+
+		// The path and text of every active TextMesh and UILabel.
+		public List<string> Texts()
+		{
+			var list = new List<string>();
+			foreach (GameObject go in EngineHost.Objects)
+			{
+				if (!go.activeInHierarchy) continue;
+				foreach (Component c in go.GetComponents<Component>())
+				{
+					string text = (c as TextMesh)?.text ?? (c as UILabel)?.text;
+					if (text != null) list.Add(Path(go) + ": " + text.Replace("\n", "\\n"));
+				}
+			}
+			return list;
+		}
+
+		// Web views showing a page: loaded, and not closed by Back since.
+		public List<WebViewObject> Pages()
+		{
+			var list = new List<WebViewObject>();
+			foreach (GameObject go in EngineHost.Objects)
+				if (go.activeInHierarchy)
+					foreach (WebViewObject w in go.GetComponents<WebViewObject>())
+						if (w.callback != null && w.url + w.html != "" && (!closed.TryGetValue(w, out string page) || page != w.url + w.html)) list.Add(w);
+			return list;
+		}
+
+		// The Android back key on a page: the web view plug-in takes it and tells the page's callback "close".
+		public bool Back()
+		{
+			List<WebViewObject> pages = Pages();
+			if (pages.Count == 0) return false;
+			WebViewObject w = pages[pages.Count - 1];
+			closed[w] = w.url + w.html;
+			w.callback("close");
+			EngineHost.Run(2);
+			return true;
+		}
+
+		// The loaded scene, its pages, then its texts.
+		public string Look()
+		{
+			IEnumerable<string> lines = Pages().Select(w => "page " + (w.url ?? w.html)).Concat(Texts());
+			return "scene " + Scene + "\n" + string.Join("\n", lines.Select(t => "  " + t));
+		}
+
+		public static string Path(GameObject go)
+		{
+			string path = go.name;
+			for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			return path;
+		}
+
+		void OnLoaded(string scene)
+		{
+			Loads.Add(scene);
+			Console.WriteLine("== scene " + scene);
+		}
+
+		static readonly string[] DataMgrState = { "sDocumentPath", "sSaveFilePathCurrent", "sSaveFilePathOld", "sSaveCnt",
+			"sDataChangeCnt", "sIsLoadError", "sExceptionStr", "sDataMap", "sPoolDiff" };
+
+		static FieldInfo DataMgrField(string name)
+		{
+			return typeof(DataMgr).GetField(name, BindingFlags.Static | BindingFlags.NonPublic);
+		}
+
+		// What a new process starts with, for a session after another in the same process: the boot
+		// flags, and the save (its paths follow GAME_DATA_DIR).
+		static void NewProcess()
+		{
+			SceneBase.IsBooted = false;
+			SceneBase.IsForceBoot = true;
+			SceneBase.IsMaintenance = false;
+			// DataMgr takes its file paths once, when first used; the rest of it as it starts.
+			const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic;
+			Func<string, object> get = name => DataMgrField(name).GetValue(null);
+			Action<string, object> set = (name, value) => DataMgrField(name).SetValue(null, value);
+			Func<string, object> call = name => typeof(DataMgr).GetMethod(name, Static).Invoke(null, null);
+			set("sDocumentPath", Zenlavan.GetDocumentPath());
+			set("sSaveFilePathCurrent", call("GetCurrentSaveDirectoryPath") + "/" + get("SAVE_FILE"));
+			set("sSaveFilePathOld", call("GetOldSaveDirectoryPath") + "/" + get("SAVE_FILE_OLD"));
+			set("sSaveCnt", 0L);
+			set("sDataChangeCnt", 0L);
+			set("sIsLoadError", false);
+			set("sExceptionStr", string.Empty);
+			set("sDataMap", new Dictionary<string, string>());
+			set("sPoolDiff", new HashSet<string>());
+			// AssetBundleManager counts the loads in flight; their frames are gone.
+			AssetBundleManager.ClearWaiting();
+			((System.Collections.IDictionary)typeof(AssetBundleManager).GetField("loadingDictionary", Static).GetValue(null)).Clear();
+		}
+
+		public void Dispose()
+		{
+			EngineHost.SceneLoaded -= OnLoaded;
+			EngineHost.Reset();
+			EngineHost.ArrayLength = null;
+			foreach (var f in oldDataMgr) DataMgrField(f.Key).SetValue(null, f.Value);
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
+			Environment.SetEnvironmentVariable("GAME_SERVER", oldServer);
+			if (ownServer) Server.Dispose();
+		}
+	}
+}

@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// A player past the tutorial, started from the title as the Player runs it.
+static class HomeStart
+{
+	// A first launch: new player, guest sign-in, the title.
+	public static void ToTitle(Session s)
+	{
+		Assert.True(s.RunUntil(() => s.Find("NewPlayTop") != null, 600));
+		Assert.True(s.Tap("NewUserButton"));
+		Assert.True(s.RunUntil(() => s.Find("TitleLogo") != null, 3000));
+	}
+
+	// The save as MakingCharacter leaves the first hero, with the tutorial done; Start leads to 03_Home.
+	public static void ToHome(Session s, string name = "Aldo")
+	{
+		ToTitle(s);
+		Player.Name[0] = name;
+		Player.Gender[0] = (int)Const.Gender.Male;
+		Player.Level[0] = 1;
+		Player.HitPoint[0] = LevelMaster.GetHp(1);
+		Player.Wp[0] = LevelMaster.GetWp(1);
+		Player.CardMaxNum += 5;
+		Player.CardId[0] = (int)CardId.CARD_01;
+		Player.CardLevel[0] = 1;
+		Player.EquipCardIndex[0, 0] = 0;
+		Player.EquipData[0, 0] = (int)CardId.CARD_01;
+		Player.EquipLevel[0, 0] = 1;
+		for (int i = 1; i < 6; i++) Player.EquipData[0, i] = -1;
+		Player.CardNowNum = 1;
+		Player.CharacterNum = 1;
+		Player.Tutorial = 7;
+		Player.SaveAll();
+		Player.SetupGameObject(false);
+		Assert.True(s.Tap("ButtonStart"));
+		Assert.True(s.RunUntil(() => s.Scene == "03_Home", 600));
+	}
+
+	// On to the home screen with the notice closed.
+	public static Home ToIdle(Session s, string name = "Aldo")
+	{
+		ToHome(s, name);
+		Home home = GameObject.Find("Script").GetComponent<Home>();
+		Assert.True(s.RunUntil(() => s.Find("NoticeWindow") != null, 300));
+		s.Wait(15);
+		Assert.True(s.Tap("NoticeButtonCancel"));
+		Assert.True(s.RunUntil(() => !home.NoticeWindow.activeSelf && !home.BlackOut.activeSelf, 60));
+		return home;
+	}
+
+	public static string Text(Session s, string name)
+	{
+		GameObject go = s.Find(name);
+		return go == null ? null : go.GetComponent<TextMesh>().text;
+	}
+}
+
+// 03_Home: the notices with the perk, the party, the card dock, the way to the other scenes.
+public class HomeTests : IDisposable
+{
+	readonly string dir = Directory.CreateTempSubdirectory("home-").FullName;
+	readonly GameServer server = new GameServer();
+
+	public HomeTests()
+	{
+		server.Start();
+	}
+
+	public void Dispose()
+	{
+		server.Dispose();
+		Directory.Delete(dir, true);
+	}
+
+	// Opens the perk's code window from the notice, types a code and sends it.
+	static void SendCode(Session s, string code)
+	{
+		Assert.True(s.RunUntil(() => s.Find("NoticeWindow") != null, 300));
+		// A window takes taps once it has opened.
+		s.Wait(15);
+		Assert.True(s.Tap("NoticeInfoEventButton"));
+		Assert.True(s.RunUntil(() => s.Find("CodeWindow") != null, 60));
+		s.Wait(15);
+		s.Type(code);
+		Assert.True(s.Tap("CodeInputSpace"));
+		Assert.True(s.Tap("CodeWindowButtonOn", 30));
+	}
+
+	// Issue 8: the notice's perk grants its card once; a second code is refused.
+	[Fact]
+	public void ThePerkIsGrantedOnce()
+	{
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToHome(s);
+			// The unread perk notice opens by itself.
+			SendCode(s, "PERK-2024");
+			Assert.True(s.RunUntil(() => Player.CardNowNum == 2, 60));
+			Assert.Equal(1, Player.CardId[1]);
+			Assert.True(server.FindLogin(Player.HspMemberId.ToString()).TokutenDone);
+
+			// The card's window takes a tap once shown; then the home screen's perk button opens
+			// the notice again.
+			Assert.True(s.RunUntil(() => s.Find("11_01_01_window_msg") != null, 600));
+			s.Wait(45);
+			Assert.True(s.Tap("11_01_01_window_msg"));
+			Assert.True(s.Tap("NoticeInfoEventButton2", 300));
+			SendCode(s, "PERK-2024");
+			Assert.True(s.RunUntil(() => HomeStart.Text(s, "common/text") == "この特典は終了しました", 120));
+			Assert.Equal(2, Player.CardNowNum);
+
+			// The dock lists the granted card.
+			Assert.True(s.Tap("common/cancelButton", 60));
+			Home home = GameObject.Find("Script").GetComponent<Home>();
+			Assert.True(s.RunUntil(() => !home.BlackOut.activeSelf, 60));
+			Assert.True(s.Tap("ButtonEquip"));
+			s.Wait(10);
+			Assert.Equal("2/2", home.CardDockCtrl.UiLblCount.text);
+		}
+	}
+
+	// The main menu of the top bar leads to another scene; the top bar's back comes home again.
+	[Fact]
+	public void TheMainMenuLeadsToOptionAndBackComesHome()
+	{
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToIdle(s);
+			Assert.True(s.Tap("ButtonMainMenu"));
+			Assert.True(s.Tap("ButtonOption", 30));
+			Assert.True(s.RunUntil(() => s.Scene == "10_Option", 300));
+			// The scene's entry fade ends before the back button takes taps.
+			Assert.True(s.RunUntil(() => !GameObject.Find("Script").GetComponent<Option>().SceneChangeBg.activeSelf, 60));
+			Assert.True(s.Tap("ButtonBack"));
+			Assert.True(s.RunUntil(() => s.Scene == "03_Home", 300));
+		}
+	}
+
+	// The hero's status window opens from the hero and closes with its cancel button.
+	[Fact]
+	public void TheHeroShowsItsStatus()
+	{
+		using (var s = new Session(dir, server))
+		{
+			Home home = HomeStart.ToIdle(s);
+			Assert.True(s.Tap("HitArea"));
+			Assert.True(s.RunUntil(() => HomeStart.Text(s, "ButtonStatus/CharacterName") == "Aldo", 30));
+			Assert.Equal("" + LevelMaster.GetHp(1), HomeStart.Text(s, "ButtonStatus/CharacterHp"));
+			s.Wait(10);
+			Assert.True(s.Tap("StatusButtonCancel"));
+			Assert.True(s.RunUntil(() => !home.ButtonStatus.activeSelf, 30));
+		}
+	}
+
+	// The day's login bonus: its items are added at boot and listed on the home screen, before the notices.
+	[Fact]
+	public void TheLoginBonusIsListedThenTheNoticesFollow()
+	{
+		server.DailyBonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "item_id", 100001 }, { "item_num", 2 } });
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToHome(s);
+			Home home = GameObject.Find("Script").GetComponent<Home>();
+			Assert.True(s.RunUntil(() => s.Find("TxtTotalDesc")?.GetComponent<UILabel>().text == "以下のアイテム1種が届いています。", 300));
+			Assert.Equal(5, Player.ItemNum[1]);
+			Assert.Null(s.Find("NoticeWindow"));
+			// The window shows once the scene's entry has faded, and zooms in 2 s later.
+			Assert.True(s.RunUntil(() => !home.SceneChangeBg.activeSelf, 300));
+			s.Wait(90);
+			Assert.Null(s.Find("NoticeWindow"));
+			// Its button, as the window's button calls it.
+			home.HomeBonusCtrl.OnCloseButton();
+			Assert.True(s.RunUntil(() => s.Find("NoticeWindow") != null, 300));
+			Assert.False(home.HomeBonusCtrl.IsBonusAlive() && home.HomeBonusCtrl.gameObject.activeSelf);
+		}
+	}
+}
