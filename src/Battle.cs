@@ -905,7 +905,8 @@ public class Battle : SceneBase {
 					);
 
 				} else {
-					xf.PopState(idx);
+					// No points to count: leave for the arena on the next update.
+					battlePointCounter.Skip();
 				}
 			} else {
 				

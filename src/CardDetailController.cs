@@ -206,7 +206,7 @@ public class CardDetailController : MonoBehaviour
     /// Reads the rank from Player.CardLevel by card index, not from card.Rank, and always returns
     /// to the status view.
     /// </summary>
-    public void Open (bool activeExcute = false, bool useAnimation = false)
+    public void Open (bool activeExcute = true, bool useAnimation = false)
     {
         if (card != null) {
             cardRank = Player.CardLevel[this.card.Index];

@@ -1562,7 +1562,7 @@ public class InArena : SceneBase
 	{
 		Hashtable data = null;
 		
-		var com_idx = 0;
+		var com_idx = com_id;
 		if( is_boss_flag == 1 )
 		{
 			com_idx = BigArenaEnemyMaster.SelectEnemyIndex( com_id, boss_index );
@@ -1613,7 +1613,6 @@ public class InArena : SceneBase
 			CardMaster.BattleEquip( idx, 5, BattleData.EquipIdBridge[idx,5]);
 			
 			BattleData.CharaTypeBridge[ idx] = int.Parse("" + data["type"] );
-            // com_idx stays 0 for non-boss enemies.
             Battle.VsComId[ idx ] = com_idx;
 		}
         

@@ -2023,6 +2023,7 @@ public class Quest : SceneBase
 				QuestDialogText2.SetActive(false);
 
 				QuestDialogButtonCancel.SetActive(false);
+				QuestDialogButtonTop.SetActive(true);
 				QuestDialogButtonGet.SetActive(true);
 				QuestDialogButtonRecv.SetActive(false);
 				QuestDialogButtonItem.SetActive(false);
@@ -2805,6 +2806,7 @@ public class Quest : SceneBase
 				QuestDialogButton_TextInsert.SetActive(false);
 
 				QuestDialogButtonCancel.SetActive(true);
+				QuestDialogButtonTop.SetActive(true);
 				// Ids 100000 and 100001 are the items checked for AP recovery. If the player holds
 				// either, the dialog offers the item menu; otherwise it offers the shop.
 				if (ItemMaster.GetItemNum(100000) > 0 || ItemMaster.GetItemNum(100001) > 0)

@@ -55,7 +55,7 @@ namespace StandIn
 		static readonly Dictionary<string, string> Links = new Dictionary<string, string>
 		{
 			{ "TopMenuObject", "Topmenu" }, { "TopMenuScript", "Topmenu" }, { "TopMenuCtl", "Topmenu" },
-			{ "MainMenu", "MainMenuObject" }, { "ScriptRoot", "Script" }, { "BlackOut", "BlackOut" },
+			{ "MainMenu", "MainMenuObject" }, { "ScriptRoot", "Script" }, { "ScriptMain", "Script" }, { "BlackOut", "BlackOut" },
 			{ "pc0N", "Player0" }, { "pc1N", "Player1" }, { "pc2N", "Player2" },
 			{ "pc0R", "Player0R" }, { "pc1R", "Player1R" }, { "pc2R", "Player2R" },
 		};
@@ -91,7 +91,34 @@ namespace StandIn
 			{ "CardDetailTabbedDialogController.rareButtons", 2 },	// RARE_GOLD - 1
 			{ "CardDockController.SideBtnCtls", 6 },		// SIDE_BUTTON_CARD_FILTER_PARTS_TBL
 			{ "CardDockSubController.CardIcons", 3 },		// CardIcons[0..2]
+			{ "Home.UiCameras", 1 },						// the UI cameras BlockClicking turns off
 		};
+
+		// NGUI buttons as the scenes' data wires them: component → "button object (a path under it):handler".
+		// A handler that takes a GameObject is given the button.
+		static readonly Dictionary<Type, string[]> Buttons = new Dictionary<Type, string[]>
+		{
+			{ typeof(Home), new[] { "EquipArrowLeft:OnClickEquipArrowLeft", "EquipArrowRight:OnClickEquipArrowRight", "EquipPlayerClick:OnClickEquipCharacter" } },
+			{ typeof(Synthesis2), new[] { "BaseNoCardIcon:OnBaseClick", "BaseCardIcon:OnBaseClick", "MaterialNoCardIcon:OnMaterialClick",
+				"MaterialCardIcon:OnMaterialClick", "CenterButton:OnCenterButtonClick" } },
+			// the side buttons in SIDE_BUTTON_CARD_FILTER_PARTS_TBL order; two rows of three icons
+			{ typeof(CardDockController), new[] { "FilterTab:OnFilterTabClick", "UiLblCount:OnCountClick",
+				"SideBtnCtls0:OnClickFilterWeaponClick", "SideBtnCtls1:OnClickFilterHelmetClick", "SideBtnCtls2:OnClickFilterArmorClick",
+				"SideBtnCtls3:OnClickFilterShieldClick", "SideBtnCtls4:OnClickFilterMaskClick", "SideBtnCtls5:OnClickFilterAcceClick",
+				"WrapContent/Row0/CardIcons0:OnCardClick", "WrapContent/Row0/CardIcons1:OnCardClick", "WrapContent/Row0/CardIcons2:OnCardClick",
+				"WrapContent/Row1/CardIcons0:OnCardClick", "WrapContent/Row1/CardIcons1:OnCardClick", "WrapContent/Row1/CardIcons2:OnCardClick" } },
+			{ typeof(CardDetailController), new[] { "executeButtonCollider:OnClickExecute", "sellButtonCollider:OnClickSell", "labelName:OnClickName",
+				"ContainerSkillInfo:OnClickSkillInfo", "spriteSkills0:OnClickSkill1", "spriteSkills1:OnClickSkill2", "spriteSkills2:OnClickSkill3" } },
+			{ typeof(CardDetailTabbedDialogController), new[] { "Tabs0:OnClickTab1", "Tabs1:OnClickTab2", "Tabs2:OnClickTab3", "okButton:OnClickOK",
+				"Cancel:OnClickCancel", "rankupButtons0:OnClickUp1", "rankupButtons1:OnClickUp10", "rankupButtons2:OnClickUpMax",
+				"rareButtons0:OnClickAllSellSilver", "rareButtons1:OnClickAllSellGold",
+				"animationPopupObject/PopupDecide:OnPopupDecideClick", "animationPopupObject/PopupCancel:OnPopupCancelClick" } },
+		};
+
+		// Dialogs that take taps while the code turns its UI cameras off: their buttons are on a
+		// layer of their own, which a UI camera that the code never names sees.
+		static readonly Type[] Dialogs = { typeof(CardDetailTabbedDialogController) };
+		const int DialogLayer = 8;
 
 		static int Count(FieldInfo f)
 		{
@@ -139,6 +166,36 @@ namespace StandIn
 				foreach (Transform child in c.transform)
 					if (StartInactive.Contains(child.name)) child.gameObject.SetActive(false);
 			foreach (var part in parts) part.Go.SetActive(true);
+			bool dialog = false;
+			foreach (var part in parts) dialog |= WireTree(part.Go.transform);
+			if (dialog) EngineHost.NewPlaceholder("DialogCamera").AddComponent<UICamera>().eventReceiverMask = 1 << DialogLayer;
+		}
+
+		// Wires the buttons of every component in the tree; true when one is a dialog.
+		static bool WireTree(Transform t)
+		{
+			bool dialog = false;
+			foreach (MonoBehaviour mb in t.gameObject.GetComponents<MonoBehaviour>()) dialog |= Wire(mb);
+			foreach (Transform child in t) dialog |= WireTree(child);
+			return dialog;
+		}
+
+		// Gives c's buttons (placeholders under c's object) a UIButton whose onClick runs the handler; true when c is a dialog.
+		public static bool Wire(Component c)
+		{
+			string[] buttons;
+			if (!Buttons.TryGetValue(c.GetType(), out buttons)) return false;
+			bool dialog = Array.IndexOf(Dialogs, c.GetType()) >= 0;
+			foreach (string spec in buttons)
+			{
+				string[] p = spec.Split(':');
+				GameObject button = c.transform.Find(p[0]).gameObject;
+				var del = new EventDelegate((MonoBehaviour)c, p[1]);
+				if (del.parameters.Length == 1) del.parameters[0].obj = button;
+				button.GetComponent<UIButton>().onClick.Add(del);
+				if (dialog) button.layer = DialogLayer;
+			}
+			return dialog;
 		}
 
 		static GameObject Root(string name, Dictionary<string, GameObject> made)

@@ -168,6 +168,14 @@ namespace StandIn
 			set("sExceptionStr", string.Empty);
 			set("sDataMap", new Dictionary<string, string>());
 			set("sPoolDiff", new HashSet<string>());
+			// So does APIConnecter with its calls.
+			APIConnecter.DoingCnt = 0;
+			// The card dock's filter and sort start unset (0).
+			foreach (string name in new[] { "SortType", "FilterParts", "FilterElements" })
+			{
+				FieldInfo f = typeof(CardDockController).GetField(name, Static);
+				f.SetValue(null, Activator.CreateInstance(f.FieldType));
+			}
 			// AssetBundleManager counts the loads in flight; their frames are gone.
 			AssetBundleManager.ClearWaiting();
 			((System.Collections.IDictionary)typeof(AssetBundleManager).GetField("loadingDictionary", Static).GetValue(null)).Clear();

@@ -5,11 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using StandIn;
 using UnityEngine;
 using Xunit;
 
 // The battle: Quest fills BattleData's bridge and enters 13_Battle, BattleLogic fights it out on
-// BattleData's tables; and the bridge as Friend and Ranking fill it from chara_retrieve.
+// BattleData's tables; the bridge as Friend and Ranking fill it from chara_retrieve; and an arena
+// fight through the Player's scene table, back to 06_Arena with its result.
 public class BattleTests : IDisposable
 {
 	const int Water = 2, Fire = 1;
@@ -231,5 +233,107 @@ public class BattleTests : IDisposable
 		Assert.Equal(0, CardMaster.EquipWeaponType(2));
 		Assert.Equal(-1, BattleData.EquipIdBridge[3, 0]);
 		Assert.Equal(0, BattleData.IsHelperBridge[3]);
+	}
+
+	// ---- 13_Battle through the Player's scene table, against the server stand-in
+
+	// A new player booted to the title as a launch leaves it: tips, sound objects, masters. The
+	// save under test: one hero with the starting sword.
+	static Session Launch(string dir, GameServer server)
+	{
+		Player.Init(true);
+		Tutorial.isTouch = false;
+		var s = new Session(dir, server);
+		Assert.True(s.RunUntil(() => s.Find("NewPlayTop") != null, 600));
+		Assert.True(s.Tap("NewUserButton"));
+		Assert.True(s.RunUntil(() => s.Find("ButtonStart") != null, 3000));
+		Player.Tutorial = 7;
+		Player.CharacterNum = 1;
+		Player.Level[0] = 1;
+		Player.HitPoint[0] = LevelMaster.GetHp(1);
+		Player.CardId[0] = (int)CardId.CARD_01;
+		Player.CardLevel[0] = 1;
+		Player.CardNowNum = 1;
+		Player.EquipCardIndex[0, 0] = 0;
+		Player.SyncEquipCard();
+		return s;
+	}
+
+	// The arena room of the running tournament, entered earlier: a computer opponent's row
+	// starts the battle, skipped through until it leaves. The fighters as the battle had them.
+	static BattleHeader FightInArena(Session s, string opponent)
+	{
+		APIConnecter entry = APIConnecter.Create(Const.HOUND_API_ARENA_ENTRY);
+		entry.AddField("pid", "" + Player.Pid);
+		entry.AddField("open_id", 1);
+		entry.StartCoroutine(entry.connect());
+		s.Wait(2);
+		SceneBase.IsForceBoot = false;
+		EngineHost.LoadScene("06_Arena");
+		Assert.True(s.RunUntil(() => s.Scene == "06_InArena", 600));
+		GameObject row = null;
+		Assert.True(s.RunUntil(() => (row = EngineHost.Objects.FirstOrDefault(go => go.activeInHierarchy && go.name == "ArenaMemberOpenCell(Clone)"
+			&& go.transform.Cast<Transform>().Any(t => t.name == "ArenaMemberName" && t.GetComponent<TextMesh>().text == opponent))) != null, 120));
+		GameObject button = row.transform.Find("ArenaMemberButton").gameObject;
+		UnityEngine.Random.seed = 3;
+		Assert.True(s.RunUntil(() => { EngineHost.Tap(button); return s.Scene == "13_Battle"; }, 300));
+		// The skip button shows once the fight is on.
+		Assert.True(s.RunUntil(() => s.Find("BattleUiButtonSkip") == null, 300));
+		Assert.True(s.Tap("BattleUiButtonSkip", 600));
+		BattleHeader header = BattleHeader.GetInstance();
+		Assert.True(s.RunUntil(() => s.Scene != "13_Battle", 3000));
+		return header;
+	}
+
+	// An arena win: the opponent fights with its row of the arena enemy master, the win and its
+	// points go to arena_battle_result, and the battle returns to the arena.
+	[Fact]
+	public void ArenaWinPostsItsPointsAndReturnsToTheArena()
+	{
+		string dir = Directory.CreateTempSubdirectory("battle-").FullName;
+		using (var server = new GameServer())
+		{
+			server.Start();
+			using (var s = Launch(dir, server))
+			{
+				PlayerWears(Kit(90000, Water));
+				int bp = Player.NowBp;
+
+				BattleHeader battle = FightInArena(s, "Gladiator 2");
+
+				Assert.Equal(400f, battle.Chara[1].MaxHp);
+				Assert.True(Battle.BattleResultWin);
+				Assert.Equal("06_Arena", s.Scene);
+				Assert.Equal(new[] { 1, 0 }, new[] { Player.Win, Player.Lose });
+				Assert.Equal(bp - 1, Player.NowBp);
+				Assert.Equal(50, server.FindLogin(Player.HspMemberId.ToString()).ArenaPoint);
+				Assert.True(s.RunUntil(() => s.Scene == "06_InArena", 600));
+			}
+		}
+		Directory.Delete(dir, true);
+	}
+
+	// A loss under the normal rule earns no points: nothing is counted and the battle still
+	// returns to the arena, with the loss posted.
+	[Fact]
+	public void ArenaLossWithoutPointsReturnsToTheArena()
+	{
+		string dir = Directory.CreateTempSubdirectory("battle-").FullName;
+		using (var server = new GameServer())
+		{
+			server.Start();
+			using (var s = Launch(dir, server))
+			{
+				FightInArena(s, "Gladiator 5");
+
+				Assert.False(Battle.BattleResultWin);
+				Assert.Equal("06_Arena", s.Scene);
+				Assert.Equal(new[] { 0, 1 }, new[] { Player.Win, Player.Lose });
+				GameServer.Account me = server.FindLogin(Player.HspMemberId.ToString());
+				Assert.Equal(0, me.ArenaPoint);
+				Assert.Equal(1L, Convert.ToInt64(me.Data["lose"]));
+			}
+		}
+		Directory.Delete(dir, true);
 	}
 }

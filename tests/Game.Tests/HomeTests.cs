@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -15,8 +17,9 @@ static class HomeStart
 		Assert.True(s.RunUntil(() => s.Find("TitleLogo") != null, 3000));
 	}
 
-	// The save as MakingCharacter leaves the first hero, with the tutorial done; Start leads to 03_Home.
-	public static void ToHome(Session s, string name = "Aldo")
+	// The save as MakingCharacter leaves the first hero (plus a spare card), with the tutorial done;
+	// Start leads to 03_Home.
+	public static void ToHome(Session s, string name = "Aldo", int spareCard = -1)
 	{
 		ToTitle(s);
 		Player.Name[0] = name;
@@ -32,6 +35,7 @@ static class HomeStart
 		Player.EquipLevel[0, 0] = 1;
 		for (int i = 1; i < 6; i++) Player.EquipData[0, i] = -1;
 		Player.CardNowNum = 1;
+		if (spareCard >= 0) Player.AddCard(spareCard);
 		Player.CharacterNum = 1;
 		Player.Tutorial = 7;
 		Player.SaveAll();
@@ -41,9 +45,9 @@ static class HomeStart
 	}
 
 	// On to the home screen with the notice closed.
-	public static Home ToIdle(Session s, string name = "Aldo")
+	public static Home ToIdle(Session s, string name = "Aldo", int spareCard = -1)
 	{
-		ToHome(s, name);
+		ToHome(s, name, spareCard);
 		Home home = GameObject.Find("Script").GetComponent<Home>();
 		Assert.True(s.RunUntil(() => s.Find("NoticeWindow") != null, 300));
 		s.Wait(15);
@@ -160,13 +164,14 @@ public class HomeTests : IDisposable
 	[Fact]
 	public void TheLoginBonusIsListedThenTheNoticesFollow()
 	{
-		server.DailyBonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "item_id", 100001 }, { "item_num", 2 } });
+		server.DailyBonus.Add(new Dictionary<string, object> { { "item_id", 100001 }, { "item_num", 2 } });
 		using (var s = new Session(dir, server))
 		{
 			HomeStart.ToHome(s);
 			Home home = GameObject.Find("Script").GetComponent<Home>();
 			Assert.True(s.RunUntil(() => s.Find("TxtTotalDesc")?.GetComponent<UILabel>().text == "以下のアイテム1種が届いています。", 300));
-			Assert.Equal(5, Player.ItemNum[1]);
+			// A new player starts with 3 of each item.
+			Assert.Equal(3 + 2, Player.ItemNum[1]);
 			Assert.Null(s.Find("NoticeWindow"));
 			// The window shows once the scene's entry has faded, and zooms in 2 s later.
 			Assert.True(s.RunUntil(() => !home.SceneChangeBg.activeSelf, 300));
@@ -175,7 +180,32 @@ public class HomeTests : IDisposable
 			// Its button, as the window's button calls it.
 			home.HomeBonusCtrl.OnCloseButton();
 			Assert.True(s.RunUntil(() => s.Find("NoticeWindow") != null, 300));
-			Assert.False(home.HomeBonusCtrl.IsBonusAlive() && home.HomeBonusCtrl.gameObject.activeSelf);
+			Assert.False(home.HomeBonusCtrl.gameObject.activeSelf);
+		}
+	}
+
+	// The dock lists the hero's cards; a spare helmet picked there and decided is equipped and saved.
+	[Fact]
+	public void AHelmetPickedInTheDockIsEquipped()
+	{
+		const int helmet = 6000;
+		using (var s = new Session(dir, server))
+		{
+			Home home = HomeStart.ToIdle(s, spareCard: helmet);
+			Assert.True(s.Tap("ButtonEquip"));
+			s.Wait(5);
+			// The spare card comes second in the dock, after the hero's sword.
+			var icon = home.CardDockCtrl.WrapContent.transform.Find("Row0/CardIcons1").GetComponent<CardIconController>();
+			Assert.Equal(helmet, icon.GetCard().Id);
+			Assert.True(s.Tap("Row0/CardIcons1"));
+			Assert.Equal(helmet, home.CardDetailCtrl.card.Id);
+			Assert.True(s.Tap("CardDetailCtrl/executeButtonCollider"));
+
+			int part = CardMaster.GetEquipType(helmet);
+			Assert.Equal(1, Player.EquipCardIndex[0, part]);
+			Assert.Equal(helmet, Player.EquipData[0, part]);
+			Assert.Equal((int)CardId.CARD_01, Player.EquipData[0, 0]);
+			Assert.Equal(1, DataMgr.GetInt("EquipCardIndex0" + part));
 		}
 	}
 }

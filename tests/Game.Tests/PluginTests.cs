@@ -24,6 +24,8 @@ public class PluginTests : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Reset();
+		// The billing answer is a static that a shop scene would consume; a new process has none.
+		KpHandlerImpl.isProductPurchase = 0;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
 		Environment.SetEnvironmentVariable("GAME_SERVER", oldServer);
 		try { Directory.Delete(dataDir, true); } catch { }

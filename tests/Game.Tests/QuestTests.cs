@@ -46,6 +46,7 @@ public class QuestTests : IDisposable
 		Player.Tutorial = 7;
 		Player.CharacterNum = 1;
 		Player.Level[0] = 1;
+		Player.Exp[0] = 0;
 		Player.HitPoint[0] = LevelMaster.GetHp(1);
 		Player.Wp[0] = LevelMaster.GetWp(1);
 		Player.CardId[0] = (int)CardId.CARD_01;
@@ -149,6 +150,7 @@ public class QuestTests : IDisposable
 			Assert.Equal("" + QuestMaster.GetAchieveResult(1) / 10, Text(s, "QuestWindowProgress"));
 		}
 	}
+
 	// Out of AP, the run button opens the AP dialog; holding AP items it leads to the item menu.
 	[Fact]
 	public void WithoutApTheRunButtonLeadsToTheItemMenu()
@@ -196,6 +198,7 @@ public class QuestTests : IDisposable
 			Assert.NotNull(Booth(73));
 		}
 	}
+
 	// A boss fight: the party and the server's helper go into BattleData's bridge, the boss after
 	// them, without paying AP; the battle won, Quest marks the boss beaten and releases the next quest.
 	[Fact]
@@ -266,6 +269,44 @@ public class QuestTests : IDisposable
 			Assert.Equal(new[] { "01_12_MakingMovieCharacter2", "01_41_MakingCharacter" }, s.Loads.Skip(s.Loads.Count - 2));
 		}
 	}
+
+	// Clearing the last quest of a map announces the next map; the reward dialog of the next quest
+	// run still has its button.
+	[Fact]
+	public void AfterTheNewMapNoticeTheNextRewardCanStillBeTaken()
+	{
+		using (var s = Launch())
+		{
+			OneHero();
+			Player.QuestRelease[72] = 1;
+			Player.QuestProgressNum[72] = QuestMaster.GetClearMax(72) - 1;
+			Player.QuestProgress[72] = 1000 - QuestMaster.GetAchieveResult(72);
+			OpenQuestMap(s);
+
+			Tap(s, Booth(72));
+			Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
+			UnityEngine.Random.seed = 1;	// a quest event without a battle
+			Assert.True(s.Tap("QuestWindowButtonDecide"));
+			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			Assert.True(s.Tap("QuestDialogButtonTop"));
+			Assert.True(s.RunUntil(() => State(0) == "ParameterDetailDialogState", 600));
+			s.Wait(10);
+			Assert.True(s.Tap("ItemDetailButtonCancel"));
+			Assert.True(s.RunUntil(() => Text(s, "QuestDialogText2") == "新マップが追加されました", 600));
+			Assert.Equal(1, Player.QuestReleaseMap);
+			Assert.True(s.Tap("QuestDialogButtonCancel"));
+			Assert.True(s.RunUntil(() => State(0) == "MapState", 300));
+
+			Tap(s, Booth(72));
+			Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
+			UnityEngine.Random.seed = 1;
+			Assert.True(s.Tap("QuestWindowButtonDecide"));
+			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			Assert.True(s.Tap("QuestDialogButtonTop", 60));
+			Assert.True(s.RunUntil(() => State(0) == "QuestWindowState", 600));
+		}
+	}
+
 	// A new hero starts the tutorial in 16_Tutorial: its messages lead to the main menu and the
 	// quest map, where the first quest is scripted: a fixed card and a third of the gauge.
 	[Fact]
@@ -320,10 +361,7 @@ public class QuestTests : IDisposable
 			Assert.Equal(Player.CharacterNum + 3, Battle.TeamNum1);
 			Assert.Equal(new[] { -1, 440, 399, 441, QuestMaster.GetBossId(0) }, Battle.VsComId.Take(5));
 
-			int fr = 0;
-			bool back = s.RunUntil(() => { fr++; return s.Scene == "04_Quest" || fr > 12000; }, 40000);
-			File.AppendAllText("/tmp/quest-frames.txt", "frames " + fr + " " + back + " hp " + string.Join(",", Enumerable.Range(0, 6).Select(i => BattleHeader.GetInstance().Chara[i].Hp + "/" + BattleHeader.GetInstance().Chara[i].Team + "/" + BattleHeader.GetInstance().Chara[i].MeganteStep + "/" + BattleHeader.GetInstance().Chara[i].IsSummon)) + (GameObject.Find("Script")?.GetComponent<BattleLogic>() is BattleLogic bl ? " n " + bl.CharaNum + " " + bl.Team1Num + " " + bl.Team2Num : "") + "\n");
-			Assert.True(back);
+			Assert.True(s.RunUntil(() => s.Scene == "04_Quest", 10000));
 			Assert.True(s.RunUntil(() => Tutorial.Status == TutorialStatus.NO_06_10, 600));
 			Assert.Equal(1, Player.QuestBoss[0]);
 			Touch(s, TutorialStatus.NO_06_17);

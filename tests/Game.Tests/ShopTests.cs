@@ -284,20 +284,20 @@ public class ShopTests : IDisposable
 
 	// ---- 05_Synthesis2 / 05_SynthesisMovie / 05_SynthesisResult2
 
-	// The dock's card of that id, as the dock hands it to Synthesis2.OnCardClick.
-	static TCard DockCard(int card_id)
+	// Taps the dock's icon that shows the card of that id.
+	static void TapDockCard(int card_id)
 	{
-		return new CardList().SetCardData(Player.CardNowNum, Player.CardId, Player.CardIsNew, Player.CardLevel, Player.CardExp)
-			.SetEquipNo(Player.EquipCardIndex).ToList().First(c => c.Id == card_id);
+		EngineHost.Tap(EngineHost.Objects.First(go => go.activeInHierarchy && go.name.StartsWith("CardIcons")
+			&& go.GetComponent<CardIconController>().GetCard()?.Id == card_id));
+		EngineHost.Run(2);
 	}
 
-	// The inspector-wired NGUI clicks of a slot, the dock and the card detail's decide button.
-	static void Pick(Synthesis2 syn, bool is_base, int card_id)
+	// The NGUI buttons of a slot, the dock's card and the card detail's decide button.
+	static void Pick(Session s, bool is_base, int card_id)
 	{
-		if (is_base) syn.OnBaseClick(null);
-		else syn.OnMaterialClick(null);
-		syn.OnCardClick(DockCard(card_id));
-		syn.CardDetail.GetComponent<CardDetailController>().OnClickExecute();
+		Assert.True(s.Tap(is_base ? "BaseNoCardIcon" : "MaterialNoCardIcon"));
+		TapDockCard(card_id);
+		Assert.True(s.Tap("CardDetail/executeButtonCollider"));
 	}
 
 	// Bronze Sword with the charm of its element (100%): the sword becomes a Silver Sword, the charm
@@ -307,10 +307,9 @@ public class ShopTests : IDisposable
 	{
 		using (var s = Open("05_Synthesis2", () => { Player.AddCard(0); Player.AddCard(10225); Player.AddCard(5000); }))
 		{
-			var syn = GameObject.Find("Script").GetComponent<Synthesis2>();
-			Pick(syn, true, 0);
-			Pick(syn, false, 10225);
-			syn.OnCenterButtonClick();
+			Pick(s, true, 0);
+			Pick(s, false, 10225);
+			Assert.True(s.Tap("CenterButton"));
 			Assert.Equal("Silver Sword", Text(s, "EvolutionCardDetail/ItemDetailName"));
 			Assert.True(s.Tap("EvolutionCardDetailButtonDecide"));
 			Assert.True(s.RunUntil(() => s.Scene == "05_SynthesisMovie", 300));
@@ -325,22 +324,20 @@ public class ShopTests : IDisposable
 		}
 	}
 
-	// A Bronze Sword sold from its detail's sell tab (the NGUI clicks of the dialog's buttons): gold by the boot's synthesis prices
+	// A Bronze Sword sold from its detail's sell tab (the NGUI buttons of the dialog): gold by the boot's synthesis prices
 	// (1 * 50 + rank 1 * 5), the card removed, and the sale shown.
 	[Fact]
 	public void SynthesisSellsACardFromTheDock()
 	{
 		using (var s = Open("05_Synthesis2", () => { Player.AddCard(0); Player.AddCard(5000); }))
 		{
-			var syn = GameObject.Find("Script").GetComponent<Synthesis2>();
-			var tabbed = syn.CardDetailTabbed.GetComponent<CardDetailTabbedDialogController>();
 			int gold = Player.Gold;
-			syn.OnBaseClick(null);
-			syn.OnCardClick(DockCard(0));
-			syn.CardDetail.GetComponent<CardDetailController>().OnClickSell();
-			tabbed.OnClickTab2();
-			tabbed.OnClickOK();
-			tabbed.OnPopupDecideClick();
+			Assert.True(s.Tap("BaseNoCardIcon"));
+			TapDockCard(0);
+			Assert.True(s.Tap("CardDetail/sellButtonCollider"));
+			Assert.True(s.Tap("CardDetailTabbed/Tabs1"));
+			Assert.True(s.Tap("CardDetailTabbed/okButton"));
+			Assert.True(s.Tap("animationPopupObject/PopupDecide"));
 			Assert.True(s.RunUntil(() => Text(s, "common/text") == "「Bronze Sword」を\n\n55 Goldで、\n売却しました。", 300));
 			Assert.Equal(gold + 55, Player.Gold);
 			Assert.Equal(new List<int> { 5000 }, Cards());

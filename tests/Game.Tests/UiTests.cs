@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using StandIn;
 using UnityEngine;
 using Xunit;
 
@@ -24,7 +25,8 @@ public class UiTests
 		CardMaster.SynthesisDataFile = File.ReadAllText(DataPath("Hound_Data2_Synthesis.csv"));
 	}
 
-	// As the Player builds a scene object: fields filled before Awake.
+	// As the Player builds a scene object: fields filled before Awake, then its NGUI buttons wired;
+	// the scene's UI camera sends them the clicks.
 	static CardDockController NewDock(CardList cards)
 	{
 		var go = EngineHost.NewPlaceholder("CardDock");
@@ -32,6 +34,11 @@ public class UiTests
 		var dock = go.AddComponent<CardDockController>();
 		EngineHost.FillSerializedFields(dock, f => f.Name == "SideBtnCtls" ? 6 : 0);
 		go.SetActive(true);
+		SceneTable.Wire(dock);
+		// Its rows of three icons.
+		foreach (Transform row in dock.WrapContent.transform)
+			EngineHost.FillSerializedFields(row.gameObject.AddComponent<CardDockSubController>(), f => 3);
+		EngineHost.NewPlaceholder("UICamera").AddComponent<UICamera>();
 		dock.SetCardList(cards);
 		return dock;
 	}
@@ -69,9 +76,7 @@ public class UiTests
 		dock.SetFilterCallback(c => changes.Add(c));
 		EngineHost.Step();
 		Display(dock);
-		// The dock's filter tab, as its button calls it.
-		dock.OnFilterTabClick();
-		EngineHost.Step();
+		TapAndStep(dock, "FilterTab");
 		return dock;
 	}
 

@@ -46,12 +46,12 @@ namespace UnityEngine
 
 	public sealed class Physics
 	{
-		// Hits the object that the host's touch names, if it is active and its collider enabled.
+		// Hits the object that the host's touch names, if it is active, on a layer of the mask and its collider enabled.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = -1)
 		{
 			hitInfo = default(RaycastHit);
 			GameObject go = Input.touched;
-			if (go == null || !go.activeInHierarchy) return false;
+			if (go == null || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) return false;
 			Collider c = (Collider)go.Existing(typeof(Collider)) ?? go.AddComponent<BoxCollider>();
 			if (!c.enabled) return false;
 			hitInfo.collider = c;
