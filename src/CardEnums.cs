@@ -21,12 +21,12 @@ public static class SpecialCardID
 // Equipment slot: the second index of Player.EquipData (as CardMaster.BattleEquip numbers them).
 public enum EQUIP_INDEX
 {
-	WEAPON	= 0,	// 武器
-	TORSO	= 1,	// 胴装備
-	GREAVES	= 2,	// 腰装備
-	BODY	= 3,	// 移動方法
-	FOOT	= 4,	// 足装備
-	HEAD	= 5,	// 頭装備
+	WEAPON	= 0,	// weapon
+	TORSO	= 1,	// torso
+	GREAVES	= 2,	// waist
+	BODY	= 3,	// means of moving
+	FOOT	= 4,	// feet
+	HEAD	= 5,	// head
 	MAX		= 6,
 }
 

@@ -557,7 +557,7 @@ public class EventQuestEntry : EventQuestBase
 					rankId [i] = items [i].GetInt ("id");
 					rankNum [i] = items [i].GetInt ("num");
 					rankType [i] = (BonusType)items [i].GetInt ("type");
-					// Card rewards carry their value under "rank"; other types carry it under
+					// Rank rewards carry their value under "rank"; other types carry it under
 					// "point".
 					if (rankType [i] == BonusType.ArenaRankBonus) {
 						rankPoint [i] = items [i].GetInt ("rank");

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Animationの拡張メソッド
+// Extension methods of Animation
 public static class ExtensionAnimation
 {
 	// Plays the clip from its start, even when it is already playing.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// GameObjectの拡張メソッド
+// Extension methods of GameObject
 public static class ExtensionGameObject
 {
 	// The component of type T, added when the object has none.

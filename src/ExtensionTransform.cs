@@ -1,9 +1,9 @@
 using UnityEngine;
 
-// Transformの拡張メソッド
+// Extension methods of Transform
 public static class ExtensionTransform
 {
-	// ワールド座標: SetPositionX/Y/Z return the value they replace.
+	// World position: SetPositionX/Y/Z return the value they replace.
 	public static float SetPositionX(this Transform t, float x)
 	{
 		Vector3 v = t.position;
@@ -55,7 +55,7 @@ public static class ExtensionTransform
 		t.position = v;
 	}
 
-	// ローカル座標
+	// Local position
 	public static void SetLocalPosition(this Transform t, Vector3 v)
 	{
 		t.localPosition = v;
@@ -101,7 +101,7 @@ public static class ExtensionTransform
 		t.localPosition = v;
 	}
 
-	// ローカルスケール
+	// Local scale
 	public static void SetLocalScale(this Transform t, float x, float y, float z)
 	{
 		t.localScale = new Vector3(x, y, z);

@@ -1,5 +1,4 @@
 using HSPNative;
-using HSPUtil;
 using HSPUI;
 using System;
 using UnityEngine;

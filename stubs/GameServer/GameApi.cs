@@ -17,11 +17,21 @@ public partial class GameServer
 		public bool Located, ArenaEntry, TokutenDone;
 		public int ArenaPoint, ArenaOpenId, EventId = -1, OpenId = -1, EventPoint;
 		public string Word;
+		// Someone followed the player since the client last cleared its friend badge.
+		public bool NewFollower;
 	}
 
 	readonly Dictionary<long, Account> accounts = new Dictionary<long, Account>();
 	// The daily login bonus every boot hands out: {item_id, item_num} entries; none unless a test adds some.
 	public readonly List<object> DailyBonus = new List<object>();
+	// When set, the player status asks the clients to reboot and sync again (a test sets it).
+	public volatile bool Reboot;
+	// The WP cap of the running tournament (-1: none; a test sets one).
+	public int ArenaWpLimit = -1;
+	// The prize of a finished tournament, {id, num, type, rank|point} entries: the next arena list hands it out once.
+	public readonly List<object> ArenaReward = new List<object>();
+	// The notices every boot sends, in the order of their slots: the perk's image notice unless a test adds some.
+	public readonly List<object> Notices = new List<object> { Obj("is_read_flag", 0, "url", "/info/tokuten.png", "tokuten_flag", 1, "html_url", "", "end_date", Now() + 86400) };
 	Dictionary<string, Func<Dictionary<string, object>, Dictionary<string, object>>> handlers;
 
 	// The account of a login (its member number), or null before its first /boot/.
@@ -73,7 +83,7 @@ public partial class GameServer
 			{ "boot", Boot },
 			{ "upload_data", q => { Keep(Of(q), q); return Reply(1); } },
 			{ "grimoire_data", q => Reply(1, "gacha_master2", Grimoires()) },
-			{ "new_mark", q => Reply(1, "player", Obj("status", Status())) },
+			{ "new_mark", q => { Account a = Of(q); if (q.ContainsKey("is_new_friend_flag")) a.NewFollower = L(q, "is_new_friend_flag") != 0; return Reply(1, "player", Obj("status", Status(a))); } },
 			{ "tutorial_log", ok }, { "various_log", ok }, { "device_token_register", ok },
 			{ "option_notice_flag", q => { Keep(Of(q), q); return Reply(1); } },
 			{ "item_use_log", ok }, { "synthesis_log", ok },
@@ -93,7 +103,7 @@ public partial class GameServer
 			{ "player/friend", q => Reply(1, "members", Friends(Of(q))) },
 			{ "player/friend_request", q => Reply(1, "members", Followers(Of(q))) },
 			{ "player/search", Search },
-			{ "player/friend_request/create", q => { Of(q).Follows.Add(L(q, "follow_id")); return Reply(1); } },
+			{ "player/friend_request/create", q => { Account f; Of(q).Follows.Add(L(q, "follow_id")); if (accounts.TryGetValue(L(q, "follow_id"), out f)) f.NewFollower = true; return Reply(1); } },
 			{ "player/relationship/remove", q => { Of(q).Follows.Remove(L(q, "follow_id")); return Reply(1); } },
 			{ "player/location/update", q => { Of(q).Located = true; return Reply(1); } },
 			{ "player/location/search", q => Reply(1, "members", Others(Of(q)).Where(o => o.Located).Select(o => Member(o, 5)).ToList()) },
@@ -150,8 +160,8 @@ public partial class GameServer
 		r["synthesis"] = syn;
 		r["invite_lv"] = 15;
 		r["can_invite"] = 1;
-		r["information"] = new List<object> { Obj("is_read_flag", 0, "url", "/info/tokuten.png", "tokuten_flag", 1, "html_url", "", "end_date", Now() + 86400) };
-		foreach (string k in new[] { "info2", "noah_incentive", "itembuf_list", "buddy_incentive", "friend_incentive", "ranking_bonus_list", "daily_bonus_list", "tomorrow_daily_bonus_list" })
+		r["information"] = Notices;
+		foreach (string k in new[] { "info2", "noah_incentive", "itembuf_list", "buddy_incentive", "friend_incentive", "ranking_bonus_list", "tomorrow_daily_bonus_list" })
 			r[k] = new List<object>();
 		r["daily_bonus_list"] = DailyBonus;
 		return r;
@@ -181,15 +191,15 @@ public partial class GameServer
 	Dictionary<string, object> PlayerBlock(Account a)
 	{
 		Dictionary<string, object> p = Obj("save_cnt", L(a.Data, "save_cnt"), "pid", a.Pid, "gem", a.Gem1 + a.Gem2, "gem1", a.Gem1, "gem2", a.Gem2,
-			"friend_code", a.FriendCode, "status", Status(), "play_1st_app_version", 2.9);
+			"friend_code", a.FriendCode, "status", Status(a), "play_1st_app_version", 2.9);
 		foreach (string k in new[] { "country", "gold", "quest_id", "win", "lose", "stone", "ap_max", "ap_now", "bp_max", "bp_now", "card_max", "card_now", "release_map", "tutorial" })
 			if (a.Data.ContainsKey(k)) p[k] = a.Data[k];
 		return p;
 	}
 
-	static Dictionary<string, object> Status()
+	Dictionary<string, object> Status(Account a)
 	{
-		return Obj("is_new_friend_flag", 0, "is_new_arena_flag", 0, "is_new_event_quest_flag", 0, "is_new_shop_flag", 0, "is_new_quest_flag", 0, "is_reboot_flag", 0);
+		return Obj("is_new_friend_flag", a.NewFollower ? 1 : 0, "is_new_arena_flag", 0, "is_new_event_quest_flag", 0, "is_new_shop_flag", 0, "is_new_quest_flag", 0, "is_reboot_flag", Reboot ? 1 : 0);
 	}
 
 	static List<object> Grimoires()
@@ -376,7 +386,13 @@ public partial class GameServer
 	Dictionary<string, object> Arena(Dictionary<string, object> q)
 	{
 		Account a = Of(q);
-		if (!a.ArenaEntry) return Reply(1, "is_entry_flag", 0, "arena", new List<object> { ArenaInfo(1), ArenaInfo(2), ArenaInfo(3) }, "my_rank", 0);
+		if (!a.ArenaEntry)
+		{
+			Dictionary<string, object> list = Reply(1, "is_entry_flag", 0, "arena", new List<object> { ArenaInfo(1), ArenaInfo(2), ArenaInfo(3) }, "my_rank", 0);
+			if (ArenaReward.Count > 0) list["reward"] = Obj("name", "Last Week's Arena", "alert", "", "items", new List<object>(ArenaReward));
+			ArenaReward.Clear();
+			return list;
+		}
 		List<object> members = ArenaMembers(a);
 		Dictionary<string, object> r = ArenaInfo(a.ArenaOpenId);
 		// A grand prix sends the player's own row apart.
@@ -388,6 +404,12 @@ public partial class GameServer
 		r["my_point"] = a.ArenaPoint;
 		r["entry_room_max"] = 17;
 		r["elm_type"] = -1;
+		if (ArenaWpLimit >= 0)
+		{
+			r["is_wp_limit"] = 1;
+			r["wp_limit"] = ArenaWpLimit;
+			r["wp_penalty_atk"] = r["wp_penalty_dfn"] = r["wp_penalty_skl"] = 1;
+		}
 		r["start_time"] = Date(0);
 		r["end_time"] = Date(7);
 		r["last_hour"] = 24 * 7 - DateTime.UtcNow.Hour - 1;

@@ -9,7 +9,7 @@ using System.Threading;
 
 public partial class GameServer : IDisposable
 {
-	// The folder served as the static host (the project's static/ unless given).
+	// The folder served as the static host: the project's static/.
 	public readonly string StaticDir;
 	// Base address, e.g. http://127.0.0.1:5080; set by Start.
 	public string Url { get; private set; }
@@ -19,9 +19,9 @@ public partial class GameServer : IDisposable
 
 	HttpListener listener;
 
-	public GameServer(string staticDir = null)
+	public GameServer()
 	{
-		StaticDir = staticDir ?? FindStaticDir();
+		StaticDir = FindStaticDir();
 		MapApi();
 	}
 

@@ -8,13 +8,13 @@ namespace StandIn
 {
 	public static class SceneTable
 	{
-		// Roots found by name ("Name:Component"), besides "Script".
-		const string Top = "Topmenu:TopMenu";
+		// Roots found by name, with their component, besides "Script".
+		static readonly (string, Type) Top = ("Topmenu", typeof(TopMenu));
 
 		// scene, driving class, more components on Script, more roots.
-		static readonly (string Scene, Type Script, Type[] More, string[] Roots)[] Scenes =
+		static readonly (string Scene, Type Script, Type[] More, (string Name, Type Component)[] Roots)[] Scenes =
 		{
-			("00_Boot", typeof(Boot), null, new[] { "PlayerController:PlayerController", "TutorialObject:Tutorial" }),
+			("00_Boot", typeof(Boot), null, new[] { ("PlayerController", typeof(PlayerController)), ("TutorialObject", typeof(Tutorial)) }),
 			("00_Boot2nd", typeof(Boot), null, null),
 			("00_ReplyFlagErrPage", typeof(ReplyFlagErrPage), null, null),
 			("15_Opening", typeof(Opening), null, null),
@@ -39,7 +39,7 @@ namespace StandIn
 			("06_InArenaGrandprix", typeof(InArena), null, new[] { Top }),
 			("07_Shop", typeof(Shop), null, null),
 			("07_ShopItem", typeof(ShopItem), null, null),
-			("07_ShopGem", typeof(ShopGem), new[] { typeof(KpController) }, new[] { "KPPlugin:KPPluginController" }),
+			("07_ShopGem", typeof(ShopGem), new[] { typeof(KpController) }, new[] { ("KPPlugin", typeof(KPPluginController)) }),
 			("07_Gacha2", typeof(Gacha2), null, null),
 			("07_GachaResult", typeof(GachaResult), null, null),
 			("08_Friend", typeof(Friend), null, new[] { Top }),
@@ -99,6 +99,7 @@ namespace StandIn
 		static readonly Dictionary<Type, string[]> Buttons = new Dictionary<Type, string[]>
 		{
 			{ typeof(Home), new[] { "EquipArrowLeft:OnClickEquipArrowLeft", "EquipArrowRight:OnClickEquipArrowRight", "EquipPlayerClick:OnClickEquipCharacter" } },
+			{ typeof(HomeBonusController), new[] { "ButtonClose:OnCloseButton" } },
 			{ typeof(Synthesis2), new[] { "BaseNoCardIcon:OnBaseClick", "BaseCardIcon:OnBaseClick", "MaterialNoCardIcon:OnMaterialClick",
 				"MaterialCardIcon:OnMaterialClick", "CenterButton:OnCenterButtonClick" } },
 			// the side buttons in SIDE_BUTTON_CARD_FILTER_PARTS_TBL order; two rows of three icons
@@ -137,16 +138,13 @@ namespace StandIn
 		}
 
 		// Makes the roots inactive, adds their components, links and fills the fields, then wakes them (Script first).
-		static void Build(Type script, Type[] more, string[] roots)
+		static void Build(Type script, Type[] more, (string Name, Type Component)[] roots)
 		{
 			var made = new Dictionary<string, GameObject>();
 			var parts = new List<(GameObject Go, Type[] Types)>();
 			parts.Add((Root("Script", made), Join(script, more)));
-			foreach (string spec in roots ?? new string[0])
-			{
-				string[] p = spec.Split(':');
-				parts.Add((Root(p[0], made), new[] { ComponentType(p[1]) }));
-			}
+			foreach (var root in roots ?? new (string, Type)[0])
+				parts.Add((Root(root.Name, made), new[] { root.Component }));
 			var comps = new List<Component>();
 			foreach (var part in parts)
 				foreach (Type t in part.Types) comps.Add(part.Go.AddComponent(t));
@@ -210,16 +208,6 @@ namespace StandIn
 			var list = new List<Type> { first };
 			if (more != null) list.AddRange(more);
 			return list.ToArray();
-		}
-
-		static Type ComponentType(string name)
-		{
-			foreach (Type t in new[] { typeof(Boot), typeof(KPPluginController) })
-			{
-				Type found = t.Assembly.GetType(name);
-				if (found != null) return found;
-			}
-			throw new ArgumentException("no component type " + name);
 		}
 
 		// Points the linked fields at their objects, made as children of c's object when the scene has none yet.

@@ -148,7 +148,8 @@ namespace StandIn
 		}
 
 		// What a new process starts with, for a session after another in the same process: the boot
-		// flags, and the save (its paths follow GAME_DATA_DIR).
+		// flags, the save (its paths follow GAME_DATA_DIR), the player, and the statics that carry
+		// over from one scene to the next.
 		static void NewProcess()
 		{
 			SceneBase.IsBooted = false;
@@ -170,6 +171,19 @@ namespace StandIn
 			set("sPoolDiff", new HashSet<string>());
 			// So does APIConnecter with its calls.
 			APIConnecter.DoingCnt = 0;
+			// The player: its tables empty, the rest as the game's own reset sets it.
+			foreach (FieldInfo f in typeof(Player).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				var table = f.FieldType.IsArray ? (Array)f.GetValue(null) : null;
+				if (table != null) f.SetValue(null, Array.CreateInstance(f.FieldType.GetElementType(), Enumerable.Range(0, table.Rank).Select(table.GetLength).ToArray()));
+			}
+			Player.Init(true);
+			// No tutorial touch is waiting.
+			Tutorial.isTouch = false;
+			// No billing answer is waiting.
+			KpHandlerImpl.isProductPurchase = 0;
+			// The main menu asks the server for its marks at most every 10 s of game time, which starts at 0 again.
+			typeof(MainMenuController).GetField("NewMarkConnectLastTime", Static).SetValue(null, -(float)typeof(MainMenuController).GetField("NEW_MARK_INTERVAL", Static).GetValue(null));
 			// The card dock's filter and sort start unset (0).
 			foreach (string name in new[] { "SortType", "FilterParts", "FilterElements" })
 			{

@@ -3,30 +3,22 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-// The battle: Quest fills BattleData's bridge and enters 13_Battle, BattleLogic fights it out on
-// BattleData's tables; the bridge as Friend and Ranking fill it from chara_retrieve; and an arena
-// fight through the Player's scene table, back to 06_Arena with its result.
+// The battle through the Player's scene table: a quest boss from its booth, fought out by
+// BattleLogic on BattleData's tables; an arena fight, back to 06_Arena with its result; and the
+// bridge as Friend and Ranking fill it from chara_retrieve.
 public class BattleTests : IDisposable
 {
 	const int Water = 2, Fire = 1;
 
-	// DataMgr fixes its save path on first use (the scene change saves), so the data folder lives
-	// as long as the run.
-	static readonly string DataDir = Path.Combine(Path.GetTempPath(), "battle-tests-" + Environment.ProcessId);
 	readonly string mastersDir = Path.Combine(Path.GetTempPath(), "battle-masters-" + Guid.NewGuid().ToString("N")) + "/";
-	readonly string oldServer = Environment.GetEnvironmentVariable("GAME_SERVER");
 
 	public BattleTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-		// No server: Quest's helper request fails and the boss is fought alone.
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
 		EngineHost.Reset();
 		LoadMasters();
 	}
@@ -34,7 +26,6 @@ public class BattleTests : IDisposable
 	public void Dispose()
 	{
 		NewBattle();
-		Environment.SetEnvironmentVariable("GAME_SERVER", oldServer);
 		try { Directory.Delete(mastersDir, true); } catch { }
 	}
 
@@ -84,16 +75,18 @@ public class BattleTests : IDisposable
 		return Enumerable.Range(id, 6).ToArray();
 	}
 
-	// Quest 0's boss (enemy 2) becomes a fighter as strong as the player, in the given kit.
+	// Quest 4's boss becomes a fighter as strong as the player, in the given kit.
 	static void BossWears(int[] kit)
 	{
+		int boss = QuestMaster.GetBossId(4);
 		string equip = string.Join(",", kit[0], kit[1], kit[2], kit[3], kit[4], kit[5]);
-		string row = "2,Test Boss,1,1.0,100000,1,10," + equip + "," + equip + "," + equip + ",1.0,0.0,0.5,0.5,0,0,0,0,0,1.0,0";
+		string row = boss + ",Test Boss,1,1.0,100000,1,10," + equip + "," + equip + "," + equip + ",1.0,0.0,0.5,0.5,0,0,0,0,0,1.0,0";
 		List<string> lines = EnemyMaster.EnemyDataFile.Split('\n').ToList();
-		lines[2] = row;
+		lines[lines.FindIndex(l => l.StartsWith(boss + ","))] = row;
 		EnemyMaster.EnemyDataFile = string.Join("\n", lines);
 	}
 
+	// The hero holds the kit's cards and wears them, as the dock equips them.
 	static void PlayerWears(int[] kit)
 	{
 		Player.CharacterNum = 1;
@@ -101,79 +94,28 @@ public class BattleTests : IDisposable
 		Player.HitPoint[0] = 1000;
 		for (int p = 0; p < 6; p++)
 		{
-			Player.EquipData[0, p] = kit[p];
-			Player.EquipLevel[0, p] = 1;
+			Player.CardId[p] = kit[p];
+			Player.CardLevel[p] = 1;
+			Player.EquipCardIndex[0, p] = p;
 		}
+		Player.CardNowNum = 6;
+		Player.SyncEquipCard();
 	}
 
-	// 13_Battle as the scene holds it: Battle on Script; BattleLogic, BattleSkill and BattleMovie
-	// on one ScriptRoot that they name each other by.
-	static void BuildBattleScene()
+	// Quest 4's boss fight from its booth on the quest map, until the map is back: true when won.
+	static bool FightQuestBoss(Session s)
 	{
-		GameObject root = EngineHost.NewPlaceholder("ScriptRoot");
-		root.SetActive(false);
-		var logic = root.AddComponent<BattleLogic>();
-		var skill = root.AddComponent<BattleSkill>();
-		var movie = root.AddComponent<BattleMovie>();
-		logic.ScriptRoot = root;
-		skill.ScriptMain = root;
-		EngineHost.FillSerializedFields(logic);
-		EngineHost.FillSerializedFields(skill);
-		EngineHost.FillSerializedFields(movie);
-		root.SetActive(true);
-
-		GameObject script = EngineHost.NewPlaceholder("Script");
-		script.SetActive(false);
-		var battle = script.AddComponent<Battle>();
-		battle.ScriptRoot = root;
-		EngineHost.FillSerializedFields(battle);
-		battle.BattleUiResultWin.SetActive(false);
-		battle.BattleUiResultLose.SetActive(false);
-		script.SetActive(true);
-	}
-
-	// The player's models live across scenes, as Home leaves them.
-	static void PlayerModels()
-	{
-		foreach (string name in new[] { "Player0", "Player0R", "Player1", "Player1R", "Player2", "Player2R" })
-		{
-			GameObject go = EngineHost.NewPlaceholder(name);
-			go.GetComponent<PartsController>();
-			GameObject.DontDestroyOnLoad(go);
-		}
-		Player.SetupGameObject();
-	}
-
-	// Quest's own battle start for the boss of quest 0, then frames until the result shows.
-	static bool FightQuestBoss()
-	{
-		EngineHost.RegisterScene("13_Battle", BuildBattleScene);
-		PlayerModels();
-		// Boot's preload of the effect prefabs.
-		for (int i = 0; i < Effect.EffectNum; i++) Effect.EffectLoadAt(i);
-		Battle.SetTipsData("tip");
-		SceneBase.IsForceBoot = false;	// booted
+		Player.QuestRelease[4] = 1;
+		Player.QuestProgressNum[4] = QuestMaster.GetClearMax(4);
+		Player.QuestBoss[4] = 0;
+		QuestTests.OpenQuestMap(s);
+		EngineHost.Tap(QuestTests.Booth(4));
+		Assert.True(s.RunUntil(() => QuestTests.State(0) == "QuestBossWindowState", 300));
 		UnityEngine.Random.seed = 7;
-		Player.Menu = Player.MENU_QUEST;
-		Quest.SelectQuestId = 0;
-		Quest.ResultBoss = 1;
-		Battle.TeamNum1 = Player.CharacterNum;	// as the quest screen sets it on start
-
-		GameObject go = EngineHost.NewPlaceholder("QuestScript");
-		go.SetActive(false);
-		var quest = go.AddComponent<Quest>();
-		EngineHost.FillSerializedFields(quest);
-		quest.enabled = false;	// its map screen stays off; only the battle start runs
-		go.SetActive(true);
-		var start = (IEnumerator)typeof(Quest).GetMethod("_BattleStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(quest, null);
-		quest.StartCoroutine(start);
-
-		for (int i = 0; i < 300 && Application.loadedLevelName != "13_Battle"; i++) EngineHost.Step();
-		Assert.Equal("13_Battle", Application.loadedLevelName);
-		Battle battle = GameObject.Find("Script").GetComponent<Battle>();
-		for (int i = 0; i < 20000 && !battle.BattleUiResultWin.activeSelf && !battle.BattleUiResultLose.activeSelf; i++) EngineHost.Step();
-		Assert.True(battle.BattleUiResultWin.activeSelf || battle.BattleUiResultLose.activeSelf);
-		return battle.BattleUiResultWin.activeSelf;
+		Assert.True(s.Tap("QuestBossButtonDecide", 300));
+		Assert.True(s.RunUntil(() => s.Scene == "13_Battle", 600));
+		Assert.True(s.RunUntil(() => s.Scene == "04_Quest", 20000));
+		return Battle.BattleResultWin;
 	}
 
 	// Same fighters, same stats, same dice: only the elements differ, and the element table
@@ -181,16 +123,22 @@ public class BattleTests : IDisposable
 	[Fact]
 	public void QuestBattleIsDecidedByTheElementTable()
 	{
-		PlayerWears(Kit(90000, Water));
-		BossWears(Kit(90010, Fire));
-		Assert.True(FightQuestBoss());
-		Assert.True(BattleHeader.GetInstance().Chara[1].Hp <= 0f);
+		string dir = Directory.CreateTempSubdirectory("battle-").FullName;
+		using (var server = new GameServer())
+		{
+			server.Start();
+			using (var s = Launch(dir, server))
+			{
+				PlayerWears(Kit(90000, Water));
+				BossWears(Kit(90010, Fire));
+				Assert.True(FightQuestBoss(s));
 
-		NewBattle();
-		PlayerWears(Kit(90020, Fire));
-		BossWears(Kit(90030, Water));
-		Assert.False(FightQuestBoss());
-		Assert.True(BattleHeader.GetInstance().Chara[0].Hp <= 0f);
+				PlayerWears(Kit(90020, Fire));
+				BossWears(Kit(90030, Water));
+				Assert.False(FightQuestBoss(s));
+			}
+		}
+		Directory.Delete(dir, true);
 	}
 
 	// Friend's and Ranking's test battle: the own party first, then chara_retrieve's list as
@@ -241,8 +189,6 @@ public class BattleTests : IDisposable
 	// save under test: one hero with the starting sword.
 	static Session Launch(string dir, GameServer server)
 	{
-		Player.Init(true);
-		Tutorial.isTouch = false;
 		var s = new Session(dir, server);
 		Assert.True(s.RunUntil(() => s.Find("NewPlayTop") != null, 600));
 		Assert.True(s.Tap("NewUserButton"));
@@ -283,6 +229,99 @@ public class BattleTests : IDisposable
 		BattleHeader header = BattleHeader.GetInstance();
 		Assert.True(s.RunUntil(() => s.Scene != "13_Battle", 3000));
 		return header;
+	}
+
+	// Taps the named object until the scene answers: its states read taps only once they are ready.
+	static void TapUntil(Session s, string name, Func<bool> done, int tries = 60)
+	{
+		for (int i = 0; i < tries && !done(); i++)
+		{
+			if (s.Find(name) != null) EngineHost.Tap(s.Find(name));
+			s.RunUntil(done, 10);
+		}
+		Assert.True(done());
+	}
+
+	// The weekly tower's boss from booth 1 of the map, fought until the hero falls (the boss
+	// outlasts one battle): the damage done becomes event points, posted by the sync that
+	// brings the map back, and the boss keeps the HP it was left with.
+	[Fact]
+	public void WeeklyEventBattleReturnsToTheMapWithItsEventPoints()
+	{
+		string dir = Directory.CreateTempSubdirectory("battle-").FullName;
+		using (var server = new GameServer())
+		{
+			server.Start();
+			using (var s = Launch(dir, server))
+			{
+				Player.EntryEventQuest(2, 2);
+				Player.EventBoothNo = 0;
+				Player.NowAp = Player.MaxAp = 99;	// the booth costs more than a new hero's AP
+				EventQuest.UiStatus = QuestUiStatus.MAP;
+				SceneBase.IsForceBoot = false;
+				EngineHost.LoadScene("20_WeeklyEventQuest");
+				TapUntil(s, "PrefabBoothL(Clone)", () => s.Find("QuestWindowQuestId2") != null && s.Find("QuestWindowQuestId2").GetComponent<TextMesh>().text == "1");
+				UnityEngine.Random.seed = 3;
+				TapUntil(s, "QuestWindowButtonDecide", () => s.Scene == "13_Battle");
+				BattleHeader header = BattleHeader.GetInstance();
+				int bossHp = int.Parse(EventQuestEnemyMaster.GetEnemyData(Battle.VsComId[1])["hp"]);
+				// Watched without skipping, it is over in 200 s of game time (6000 frames); the
+				// results (and a level-up window) close with a touch.
+				TapUntil(s, "WindowFrame", () => s.Scene != "13_Battle", 600);
+
+				Assert.Equal("20_WeeklyEventQuest", s.Scene);
+				Assert.False(Battle.BattleResultWin);
+				int damage = bossHp - (int)header.Chara[1].Hp;
+				Assert.True(damage > 0);
+				int points = (int)EventQuestMaster.CalcEventPoint(damage);
+				GameServer.Account me = server.FindLogin(Player.HspMemberId.ToString());
+				Assert.True(s.RunUntil(() => me.EventPoint == points && Player.EventPoint == points, 300));
+				Assert.Equal(bossHp - damage, WeeklyEventQuest.BossHp);
+			}
+		}
+		Directory.Delete(dir, true);
+	}
+
+	// Ranking's test battle with another player's hero: won, it earns nothing (no experience, no
+	// win counted) and returns to the ranking list.
+	[Fact]
+	public void RankingTestBattleReturnsToTheRanking()
+	{
+		string dir = Directory.CreateTempSubdirectory("battle-").FullName;
+		string rivalDir = Directory.CreateTempSubdirectory("battle-rival-").FullName;
+		using (var server = new GameServer())
+		{
+			server.Start();
+			using (var rival = new Session(rivalDir, server))
+				HomeStart.ToHome(rival, "Bruno");
+			using (var s = new Session(dir, server))
+			{
+				HomeStart.ToIdle(s);
+				Assert.True(s.Tap("ButtonRanking"));
+				Func<GameObject> row = () => EngineHost.Objects.FirstOrDefault(go => go.activeInHierarchy && go.name == "PrefabListCell(Clone)"
+					&& go.GetComponent<RankingCell>().CellName.GetComponent<TextMesh>().text == "Bruno" && go.transform.localPosition.y < 0);
+				Assert.True(s.RunUntil(() => s.Scene == "03_Ranking" && row() != null, 300));
+				s.Wait(15);
+				PlayerWears(Kit(90000, Water));
+				int exp = Player.Exp[0];
+				EngineHost.Tap(row());
+				Ranking ranking = GameObject.Find("Script").GetComponent<Ranking>();
+				Assert.True(s.RunUntil(() => ranking.EquipWeapon.GetComponent<TextMesh>().text == CardMaster.GetName((int)CardId.CARD_01), 120));
+				Assert.True(s.RunUntil(() => ranking.EquipUiTop.activeSelf, 60));
+				UnityEngine.Random.seed = 3;
+				Assert.True(s.Tap("BattleButton"));
+				Assert.True(s.RunUntil(() => s.Scene == "13_Battle", 300));
+				Assert.True(s.RunUntil(() => s.Scene != "13_Battle", 3000));
+
+				Assert.Equal("03_Ranking", s.Scene);
+				Assert.True(Battle.BattleResultWin);
+				Assert.Equal(exp, Player.Exp[0]);
+				Assert.Equal(new[] { 0, 0 }, new[] { Player.Win, Player.Lose });
+				Assert.True(s.RunUntil(() => row() != null, 300));
+			}
+		}
+		Directory.Delete(dir, true);
+		Directory.Delete(rivalDir, true);
 	}
 
 	// An arena win: the opponent fights with its row of the arena enemy master, the win and its

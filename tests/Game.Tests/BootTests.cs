@@ -109,8 +109,6 @@ public class BootTests : IDisposable
 
 		// The next launch is a new process: nothing of the player is left in memory.
 		long pid = Player.Pid;
-		Player.Init(true);
-		Player.Name[0] = null;
 		var log = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(log);
@@ -130,5 +128,25 @@ public class BootTests : IDisposable
 			Console.SetOut(console);
 		}
 		Assert.Matches("/jp/api/boot/\n -> send[^\n]*\n -> resp\\[[^\n]*\"reply_flag\":1[,}]", log.ToString());
+	}
+
+	// AP comes back while the game is away: the next launch adds a point for each 180 s since the
+	// time the save holds.
+	[Fact]
+	public void TheNextLaunchRestoresApForTheTimeAway()
+	{
+		using (var s = new Session(dir, server))
+		{
+			BootAsNewPlayer(s);
+			Player.NowAp = 0;
+			Player.SaveStatus();
+			Player.SaveApBpTime(LocalTime.time - 3 * ApBpTimer.HEAL_TIME - 10, LocalTime.time);
+			Assert.True(DataMgr.SaveImmediate(1));
+		}
+		using (var s = new Session(dir, server))
+		{
+			Assert.True(s.RunUntil(() => s.Find("TitleLogo") != null, 3000));
+			Assert.Equal(3, Player.NowAp);
+		}
 	}
 }

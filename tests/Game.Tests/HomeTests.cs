@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -18,10 +19,11 @@ static class HomeStart
 	}
 
 	// The save as MakingCharacter leaves the first hero (plus a spare card), with the tutorial done;
-	// Start leads to 03_Home.
-	public static void ToHome(Session s, string name = "Aldo", int spareCard = -1)
+	// Start leads to 03_Home (atTitle runs on the title, before Start).
+	public static void ToHome(Session s, string name = "Aldo", int spareCard = -1, Action atTitle = null)
 	{
 		ToTitle(s);
+		if (atTitle != null) atTitle();
 		Player.Name[0] = name;
 		Player.Gender[0] = (int)Const.Gender.Male;
 		Player.Level[0] = 1;
@@ -45,9 +47,9 @@ static class HomeStart
 	}
 
 	// On to the home screen with the notice closed.
-	public static Home ToIdle(Session s, string name = "Aldo", int spareCard = -1)
+	public static Home ToIdle(Session s, string name = "Aldo", int spareCard = -1, Action atTitle = null)
 	{
-		ToHome(s, name, spareCard);
+		ToHome(s, name, spareCard, atTitle);
 		Home home = GameObject.Find("Script").GetComponent<Home>();
 		Assert.True(s.RunUntil(() => s.Find("NoticeWindow") != null, 300));
 		s.Wait(15);
@@ -144,6 +146,49 @@ public class HomeTests : IDisposable
 		}
 	}
 
+	// The server asks for a reboot: the title's way home learns it (new_mark), so the next scene
+	// change stops at the popup, whose button goes back to the title, which syncs again.
+	[Fact]
+	public void AServerRebootFlagLeadsBackToTheTitle()
+	{
+		server.Reboot = true;
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToIdle(s);
+			Assert.True(s.Tap("ButtonMainMenu"));
+			Assert.True(s.Tap("ButtonOption", 30));
+			Assert.True(s.RunUntil(() => HomeStart.Text(s, "common/text") == "サーバからの情報が\n更新されています。\n\nタイトル画面に戻り、\n情報を更新してください。", 300));
+			Assert.Equal("03_Home", s.Scene);
+			Assert.True(s.Tap("Decide_Button_ON"));
+			Assert.True(s.RunUntil(() => s.Scene == "00_Boot2nd", 300));
+			// The synced title opens with the info page.
+			Assert.True(s.RunUntil(() => s.Pages().Count > 0, 3000));
+			Assert.True(s.Back());
+			Assert.True(s.RunUntil(() => s.Find("TitleLogo") != null, 300));
+		}
+	}
+
+	// Another player follows this one: the way home learns it (new_mark), so the main menu shows the
+	// friend badge; the friend button takes it off on the server too.
+	[Fact]
+	public void AFollowerShowsTheFriendBadgeInTheMainMenu()
+	{
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToIdle(s, atTitle: () =>
+			{
+				string body = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "pid", 4242 }, { "follow_id", Player.Pid } });
+				Assert.Null(new WWW(Const.HOUND_API_RELATIONSHIP_FOLLOW, Dynolib.ZipEncodeStr(body, "cheese_cake"), new Hashtable { { "Content-Type", "application/zip" } }).error);
+			});
+			Assert.True(s.Tap("ButtonMainMenu"));
+			Assert.True(s.RunUntil(() => s.Find("NewFriend") != null, 30));
+			Assert.Null(s.Find("NewArena"));
+			Assert.True(s.Tap("ButtonFriend", 30));
+			GameServer.Account me = server.FindLogin(Player.HspMemberId.ToString());
+			Assert.True(s.RunUntil(() => !me.NewFollower, 300));
+		}
+	}
+
 	// The hero's status window opens from the hero and closes with its cancel button.
 	[Fact]
 	public void TheHeroShowsItsStatus()
@@ -157,6 +202,26 @@ public class HomeTests : IDisposable
 			s.Wait(10);
 			Assert.True(s.Tap("StatusButtonCancel"));
 			Assert.True(s.RunUntil(() => !home.ButtonStatus.activeSelf, 30));
+		}
+	}
+
+	// An HTML notice opens its page in the notice window; the page's jump link leads to the scene it names.
+	[Fact]
+	public void AnHtmlNoticeJumpsToTheSceneItsPageNames()
+	{
+		server.Notices[0] = new Dictionary<string, object> { { "is_read_flag", 0 }, { "url", "" }, { "tokuten_flag", 0 },
+			{ "html_url", "/info/info.html" }, { "end_date", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400 } };
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToHome(s);
+			WebViewObject page = null;
+			Assert.True(s.RunUntil(() => (page = s.Pages().FirstOrDefault(w => (w.url ?? "").Contains("/info/info.html?r="))) != null, 300));
+			// The page tells the view it has loaded; then its link asks for the ranking.
+			page.callback("on_loaded");
+			s.Wait(2);
+			Assert.True(Player.InformationIsRead[0]);
+			page.callback("on_jump,03_Ranking");
+			Assert.True(s.RunUntil(() => s.Scene == "03_Ranking", 300));
 		}
 	}
 
@@ -177,8 +242,7 @@ public class HomeTests : IDisposable
 			Assert.True(s.RunUntil(() => !home.SceneChangeBg.activeSelf, 300));
 			s.Wait(90);
 			Assert.Null(s.Find("NoticeWindow"));
-			// Its button, as the window's button calls it.
-			home.HomeBonusCtrl.OnCloseButton();
+			Assert.True(s.Tap("HomeBonusCtrl/ButtonClose"));
 			Assert.True(s.RunUntil(() => s.Find("NoticeWindow") != null, 300));
 			Assert.False(home.HomeBonusCtrl.gameObject.activeSelf);
 		}
@@ -206,6 +270,52 @@ public class HomeTests : IDisposable
 			Assert.Equal(helmet, Player.EquipData[0, part]);
 			Assert.Equal((int)CardId.CARD_01, Player.EquipData[0, 0]);
 			Assert.Equal(1, DataMgr.GetInt("EquipCardIndex0" + part));
+		}
+	}
+
+	// Opens the spare card's tabbed dialog from its detail in the dock.
+	static Home OpenSpareCardDialog(Session s, int card)
+	{
+		Home home = HomeStart.ToIdle(s, spareCard: card);
+		Assert.True(s.Tap("ButtonEquip"));
+		s.Wait(5);
+		Assert.True(s.Tap("Row0/CardIcons1"));
+		Assert.True(s.Tap("CardDetailCtrl/sellButtonCollider"));
+		return home;
+	}
+
+	// Rank +1 on the spare helmet costs the rank table's 100 gold and says so.
+	[Fact]
+	public void ACardRanksUpForGold()
+	{
+		using (var s = new Session(dir, server))
+		{
+			OpenSpareCardDialog(s, 6000);
+			int gold = Player.Gold;
+			Assert.True(s.Tap("CardDetailTabbedCtrl/rankupButtons0"));
+			Assert.True(s.RunUntil(() => HomeStart.Text(s, "common/text") == "ランクアップ！\n「" + CardMaster.GetName(6000) + "」\nがランク 2 に、なりました。", 300));
+			Assert.Equal(2, Player.CardLevel[1]);
+			Assert.Equal(gold - 100, Player.Gold);
+			Assert.Equal("2", DataMgr.GetString("CardlevelData").Split(',')[1]);
+		}
+	}
+
+	// Selling all: the unequipped rank-1 helmet goes for the boot's bronze price (50 + 5), the
+	// equipped sword stays.
+	[Fact]
+	public void AllUnequippedCardsAreSoldForGold()
+	{
+		using (var s = new Session(dir, server))
+		{
+			OpenSpareCardDialog(s, 6000);
+			int gold = Player.Gold;
+			Assert.True(s.Tap("CardDetailTabbedCtrl/Tabs2"));
+			Assert.True(s.Tap("CardDetailTabbedCtrl/okButton"));
+			Assert.True(s.Tap("animationPopupObject/PopupDecide"));
+			Assert.True(s.RunUntil(() => HomeStart.Text(s, "common/text") == "55 Goldで、\n一括売却しました。", 300));
+			Assert.Equal(gold + 55, Player.Gold);
+			Assert.Equal(1, Player.CardNowNum);
+			Assert.Equal((int)CardId.CARD_01, Player.CardId[0]);
 		}
 	}
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 // The plug-in replacements and stand-ins, through the game's callers: APIConnecter's JSON, the
-// HSP sign-in behind HspController, the billing behind KpController.
+// HSP sign-in behind HspController. The billing is tested through 07_ShopGem (ShopTests).
 public class PluginTests : IDisposable
 {
 	readonly string dataDir = Path.Combine(Path.GetTempPath(), "plugin-tests-" + Guid.NewGuid().ToString("N"));
@@ -24,8 +24,6 @@ public class PluginTests : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Reset();
-		// The billing answer is a static that a shop scene would consume; a new process has none.
-		KpHandlerImpl.isProductPurchase = 0;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDataDir);
 		Environment.SetEnvironmentVariable("GAME_SERVER", oldServer);
 		try { Directory.Delete(dataDir, true); } catch { }
@@ -119,36 +117,5 @@ public class PluginTests : IDisposable
 
 		Assert.Equal(1, logins);
 		Assert.Equal(1, fails);
-	}
-
-	static KpController NewShopBilling()
-	{
-		new GameObject("KPPlugin").AddComponent<KPPluginController>();
-		var kp = new GameObject("ShopGem").AddComponent<KpController>();
-		kp.Init();
-		KpHandlerImpl.isProductPurchase = 0;
-		return kp;
-	}
-
-	[Fact]
-	public void KpPurchaseEndsUnpaidInTheFailurePath()
-	{
-		KpController kp = NewShopBilling();
-
-		kp.ProductPurchase("gem_a", "1234");
-
-		Assert.Equal(-1f, KpHandlerImpl.isProductPurchase);
-		Assert.NotEqual(KPPlugin.KPError.kKPErrorDevicePolicy, KpHandlerImpl.ErrorCode);
-	}
-
-	[Fact]
-	public void KpPurchaseSetPaidByTheTestReachesTheSuccessPath()
-	{
-		KpController kp = NewShopBilling();
-
-		KPPluginController.TestOnlyPayNextPurchase();
-		kp.ProductPurchase("gem_a", "1234");
-
-		Assert.Equal(1f, KpHandlerImpl.isProductPurchase);
 	}
 }

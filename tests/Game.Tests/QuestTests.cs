@@ -28,11 +28,9 @@ public class QuestTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	// A launch as a new process has it; a new player boots to the title.
+	// A new player boots to the title.
 	Session Launch()
 	{
-		Player.Init(true);
-		Tutorial.isTouch = false;
 		var s = new Session(dir, server);
 		Assert.True(s.RunUntil(() => s.Find("NewPlayTop") != null, 600));
 		Assert.True(s.Tap("NewUserButton"));
@@ -71,7 +69,7 @@ public class QuestTests : IDisposable
 	}
 
 	// The quest map as the main menu opens it.
-	static void OpenQuestMap(Session s)
+	internal static void OpenQuestMap(Session s)
 	{
 		Quest.UiStatus = QuestUiStatus.MAP;
 		Quest.SelectQuestId = -1;
@@ -81,7 +79,7 @@ public class QuestTests : IDisposable
 		Assert.True(s.RunUntil(() => s.Scene == "04_Quest" && State(0) == "MapState", 600));
 	}
 
-	static GameObject Booth(int quest_id)
+	internal static GameObject Booth(int quest_id)
 	{
 		var booths = (GameObject[])typeof(Quest).GetField("QuestBooth", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		return booths[quest_id];
@@ -94,7 +92,7 @@ public class QuestTests : IDisposable
 	}
 
 	// The name of the state on top of a slot of the scene's machine.
-	static string State(int slot)
+	internal static string State(int slot)
 	{
 		GameObject script = GameObject.Find("Script");
 		SceneBase scene = script == null ? null : script.GetComponent<SceneBase>();
@@ -148,6 +146,31 @@ public class QuestTests : IDisposable
 			Assert.True(s.Tap("QuestDialogButtonTop"));
 			Assert.True(s.RunUntil(() => State(0) == "QuestWindowState", 600));
 			Assert.Equal("" + QuestMaster.GetAchieveResult(1) / 10, Text(s, "QuestWindowProgress"));
+		}
+	}
+
+	// A ring whose quest skill raises gold (skill 141) multiplies a quest step's gold by its value.
+	[Fact]
+	public void AnEquippedGoldSkillRaisesTheQuestGold()
+	{
+		using (var s = Launch())
+		{
+			OneHero();
+			Player.EquipData[0, Const.EQUIP_ACCE] = 10001;
+			Player.EquipLevel[0, Const.EQUIP_ACCE] = 1;
+			Player.QuestRelease[1] = 1;
+			int gold = Player.Gold;
+			OpenQuestMap(s);
+
+			Tap(s, Booth(1));
+			Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
+			UnityEngine.Random.seed = 1;	// a gold event
+			Assert.True(s.Tap("QuestWindowButtonDecide"));
+			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			float rate = SkillMaster.GetValue(CardMaster.GetSkillId(10001, 0));
+			int g = QuestMaster.GetGoldResult(1);
+			Assert.True(rate > 1.1f / 0.9f);
+			Assert.InRange(Player.Gold - gold, (int)(g * 0.9f * rate), (int)(g * 1.1f * rate));
 		}
 	}
 
@@ -229,9 +252,39 @@ public class QuestTests : IDisposable
 
 			Assert.True(s.RunUntil(() => s.Scene == "04_Quest", 10000));
 			Assert.True(Battle.BattleResultWin);
+			Assert.True(Quest.ResultExp > 0);
+			Assert.Equal(Quest.ResultExp, Player.Exp[0]);
 			Assert.True(s.RunUntil(() => State(0) == "QuestBossKillState", 300));
 			Assert.Equal(1, Player.QuestBoss[4]);
 			Assert.Equal(1, Player.QuestRelease[QuestMaster.GetNextId1(4)]);
+		}
+	}
+
+	// In the boss fight the potion button, once the hero is hurt, spends one potion (item 100004)
+	// and heals the hero.
+	[Fact]
+	public void ThePotionButtonHealsTheHurtHeroForOnePotion()
+	{
+		using (var s = Launch())
+		{
+			OneHero();
+			Player.QuestRelease[4] = 1;
+			Player.QuestProgressNum[4] = QuestMaster.GetClearMax(4);
+			Player.ItemNum[4] = 2;
+			OpenQuestMap(s);
+
+			Tap(s, Booth(4));
+			Assert.True(s.RunUntil(() => State(0) == "QuestBossWindowState", 300));
+			UnityEngine.Random.seed = 1;
+			Assert.True(s.Tap("QuestBossButtonDecide", 300));
+			Assert.True(s.RunUntil(() => s.Scene == "13_Battle", 600));
+			BattleHeader header = BattleHeader.GetInstance();
+			Assert.True(s.RunUntil(() => State(0) == "BattleMainState" && header.Chara[0].Hp < header.Chara[0].MaxHp, 3000));
+			Assert.True(header.Chara[0].Hp > 0);
+
+			Assert.True(s.Tap("BattleUiButtonItem", 1));
+			Assert.Equal(1, Player.ItemNum[4]);
+			Assert.Equal(header.Chara[0].MaxHp, header.Chara[0].Hp);
 		}
 	}
 

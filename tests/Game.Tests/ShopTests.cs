@@ -32,10 +32,6 @@ public class ShopTests : IDisposable
 	// the save past the tutorial as the title's start does, lets save() add to it, then loads scene.
 	Session Open(string scene, Action save = null)
 	{
-		Player.Init(true);
-		// The statics these scenes carry from one scene to the next, as a new process has them.
-		foreach (Type t in new[] { typeof(Gacha2), typeof(GachaResult), typeof(Synthesis2) })
-			t.TypeInitializer.Invoke(null, null);
 		var s = new Session(dir, server);
 		Assert.True(s.RunUntil(() => s.Find("NewPlayTop") != null, 600));
 		Assert.True(s.Tap("NewUserButton"));
@@ -170,7 +166,40 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// A purchase the test sets paid: the balance is then the server's, which the platform credited.
+	[Fact]
+	public void ShopGemPaidPurchaseTakesTheServersBalance()
+	{
+		using (var s = Open("07_ShopGem"))
+		{
+			Account().Gem1 = 100;
+			KPPluginController.TestOnlyPayNextPurchase();
+			Assert.True(s.Tap("GemWindow(Clone)/Gem_window", 300));
+			Assert.True(s.RunUntil(() => Text(s, "DialogText") == "100 GEM\nを買いました", 60));
+			Assert.True(s.RunUntil(() => Text(s, "PlayerGem") == "200", 60));
+			Assert.Equal(new[] { 200, 100, 100 }, new[] { Player.Gem, Player.Gem1Info, Player.Gem2Info });
+		}
+	}
+
 	// ---- 07_Gacha2 / 07_GachaResult
+
+	// The sample view shows the pool's cards in the order of its file, wraps round, and goes back
+	// to the pool's detail.
+	[Fact]
+	public void GachaSampleShowsThePoolsCards()
+	{
+		using (var s = Open("07_Gacha2"))
+		{
+			OpenPool(s, "Grimoire of Magic/Grimoire_window2(Clone)");
+			Assert.True(s.Tap("GrimoireDetailButtonSumple"));
+			Assert.True(s.RunUntil(() => Text(s, "ItemDetail/ItemDetailName") == CardMaster.GetName(4002), 60));
+			Assert.True(s.Tap("ItemSampleArrowLeft", 60));
+			Assert.True(s.RunUntil(() => Text(s, "ItemDetail/ItemDetailName") == CardMaster.GetName(5004), 60));
+			Assert.True(s.Tap("ItemDetailButtonCancel"));
+			Assert.True(s.RunUntil(() => s.Find("ItemSample") == null && s.Find("GrimoireDetailButtonDecide") != null, 60));
+			Assert.Empty(Cards());
+		}
+	}
 
 	// The gem pool (50 gems, one card of grimoire_2.csv): the cost is taken, the card added and
 	// queued for the result scene, which reveals it and returns to the pool.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
+using System.Reflection;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -27,31 +27,13 @@ public class SocialTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	static string StaticDir([CallerFilePath] string source = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "../../static"));
-	}
-
-	// The game as the boot leaves it: masters loaded, the saved player booted on the server.
+	// The game as the boot leaves it, then the saved player booted on the server.
 	// setup changes the save before it is loaded.
 	void Boot(Action setup = null)
 	{
 		s = new Session(dir, server);
-		// Only what the boot leaves behind stays: the player models that survive scene loads.
-		EngineHost.Reset();
-		foreach (string name in new[] { "Player0", "Player1", "Player2", "Player0R", "Player1R", "Player2R" })
-			UnityEngine.Object.DontDestroyOnLoad(EngineHost.NewPlaceholder(name));
-
-		string masters = Path.Combine(dir, "masters") + "/";
-		foreach (string name in File.ReadAllLines(Path.Combine(StaticDir(), "list/list_0001.csv")))
-		{
-			if (name.Trim().Length == 0) continue;
-			Directory.CreateDirectory(Path.GetDirectoryName(masters + name));
-			File.WriteAllBytes(masters + name, Dynolib.ZipEncodeStr(File.ReadAllText(Path.Combine(StaticDir(), name)), "cheese_cake"));
-		}
-		System.Collections.IEnumerator load = MasterDataManager.LoadCSV(masters);
-		while (load.MoveNext()) { }
-		Assert.False(MasterDataManager.IsError);
+		// A new player boots to the title: masters, effects and tips loaded, the player models kept.
+		HomeStart.ToTitle(s);
 
 		// A hero past the tutorial with a sword (card 0) equipped.
 		Player.Init(true);
@@ -155,6 +137,15 @@ public class SocialTests : IDisposable
 		TapUntil(() => s.Find(name), done, tries);
 	}
 
+	// The name of the state on top of slot 0 of the scene's machine.
+	static string State()
+	{
+		GameObject script = GameObject.Find("Script");
+		SceneBase scene = script == null ? null : script.GetComponent<SceneBase>();
+		var xf = scene == null ? null : (jp.co.quaronex.common.StateMachine)typeof(SceneBase).GetField("xf", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+		return xf == null || xf.CurState(0) == null ? null : xf.CurState(0).Method.Name;
+	}
+
 	bool Loaded(string scene, int frames = 600)
 	{
 		return s.RunUntil(() => s.Scene == scene, frames);
@@ -188,6 +179,19 @@ public class SocialTests : IDisposable
 		Assert.True(Arena.IsEntry);
 		Assert.Equal(Player.Pid, Arena.MemberMe.Id);
 		Assert.True(s.RunUntil(() => Row("Aldo") != null, 120));
+	}
+
+	// A finished tournament's prize comes with the list, once: its items are added and uploaded.
+	[Fact]
+	public void ArenaPrizeOfAFinishedTournamentIsGranted()
+	{
+		server.ArenaReward.Add(new Dictionary<string, object> { { "id", 100001 }, { "num", 2 }, { "type", (int)BonusType.ArenaRankBonus }, { "rank", 1 } });
+		Boot();
+		int items = Player.ItemNum[1];
+		Load("06_Arena");
+		Assert.True(s.RunUntil(() => GameObject.Find("bonus_eff") != null, 300));
+		Assert.Equal(items + 2, Player.ItemNum[1]);
+		Assert.True(s.RunUntil(() => Me.Data.ContainsKey("item") && Convert.ToInt32(((List<object>)Me.Data["item"])[1]) == items + 2, 60));
 	}
 
 	[Fact]
@@ -288,6 +292,18 @@ public class SocialTests : IDisposable
 		Assert.NotNull(s.Find("QuestDialogButtonItem"));
 		TapUntil("QuestDialogButtonFrame", () => s.Scene == "03_ItemMenu");
 		Assert.DoesNotContain("13_Battle", s.Loads);
+	}
+
+	// A tournament with a WP cap warns on entering the room when the hero's gear is over it.
+	[Fact]
+	public void InArenaWarnsOfAHeroOverTheWpCap()
+	{
+		server.ArenaWpLimit = 0;
+		Boot();
+		EnterRoom();
+		int wp = CardMaster.GetCardWp(0);
+		Assert.True(s.RunUntil(() => Text("ArenaDialogText1") == "WPのオーバーしている\nキャラクターがいます。\n\nキャラ1: " + wp + " / 0", 120));
+		Assert.True(wp > 0);
 	}
 
 	[Fact]
@@ -401,10 +417,10 @@ public class SocialTests : IDisposable
 		Assert.Equal(EventQuestMaster.GetName(0), Text("QuestWindowName"));
 		int ap = int.Parse(Text("QuestWindowAp"));
 
-		// The booth's roll decides between a quest without battle and a battle.
+		UnityEngine.Random.seed = 1;	// a quest event without a battle
 		TapUntil("QuestWindowButtonDecide", () => Player.NowAp < Player.MaxAp);
 		Assert.Equal(Player.MaxAp - ap, Player.NowAp);
-		Assert.True(s.RunUntil(() => s.Scene == "13_Battle" || Player.EventBoothProgress[0] == EventQuestMaster.GetAchieveResult(0), 300));
+		Assert.True(s.RunUntil(() => Player.EventBoothProgress[0] == EventQuestMaster.GetAchieveResult(0), 300));
 	}
 
 	// Giving up wipes the run; the server learns it from the upload, so the list shows again.
@@ -469,6 +485,9 @@ public class SocialTests : IDisposable
 		Call(Const.HOUND_API_EVENT_QUEST_ENTRY, "pid", rival, "event_id", 2, "open_id", 2);
 		EventQuest.UiStatus = QuestUiStatus.MAP;
 		Load("20_WeeklyEventQuest");
+		// The map takes taps once its overlay has cleared, two frames after its state starts.
+		Assert.True(s.RunUntil(() => State() == "MapState", 300));
+		s.Wait(3);
 		TapUntil("EventOptionalButton", () => s.Scene == "20_EventQuestRanking", 60);
 		TapUntil("ArenaTabButtonOff3", () => Member("Rival") != null, 60);
 		return rival;

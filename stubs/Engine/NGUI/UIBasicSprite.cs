@@ -5,8 +5,6 @@ public abstract class UIBasicSprite : UIWidget
 	{
 		Nothing,
 		Horizontally,
-		Vertically,
-		Both,
 	}
 
 	public Flip flip { get; set; }

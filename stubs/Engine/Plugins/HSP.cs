@@ -103,7 +103,6 @@ namespace HSPNative
 		HSPState mState = HSPState.HSP_STATE_INIT;
 		long mMemberNo;
 		List<HSPAfterLogoutListener> mLogoutListeners = new List<HSPAfterLogoutListener>();
-		List<HSPBeforeResetAccountListener> mResetListeners = new List<HSPBeforeResetAccountListener>();
 
 		// Null until CreateInstance.
 		public static HSPCore GetInstance()
@@ -132,9 +131,9 @@ namespace HSPNative
 			mLogoutListeners.Add(l);
 		}
 
+		// No account is ever reset here, so the listener is never called.
 		public void AddBeforeResetAccountListener(HSPBeforeResetAccountListener l)
 		{
-			mResetListeners.Add(l);
 		}
 
 		public void Login(bool manualLogin, HSPLoginCB cb, object userData)
@@ -169,14 +168,6 @@ namespace HSPNative
 			mState = HSPState.HSP_STATE_ONLINE;
 			if (cb != null) cb.OnLogin(new HSPResult(0), true);
 		}
-	}
-}
-
-namespace HSPUtil
-{
-	// HspController imports this namespace; nothing of it is used.
-	static class HSPUtilNamespace
-	{
 	}
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for WebViewObject (native web view plug-in): keeps its callback and records the page, visibility and margins; renders nothing.
+// Stand-in for WebViewObject (native web view plug-in): keeps its callback and records the page; renders nothing.
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
@@ -8,12 +8,6 @@ public class WebViewObject : MonoBehaviour
 	public Callback callback { get; private set; }
 	public string url { get; private set; }
 	public string html { get; private set; }
-	public bool visibility { get; private set; }
-	public bool transparent { get; private set; }
-	public int marginLeft { get; private set; }
-	public int marginTop { get; private set; }
-	public int marginRight { get; private set; }
-	public int marginBottom { get; private set; }
 
 	public void Init(Callback cb)
 	{
@@ -33,19 +27,13 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		marginLeft = left;
-		marginTop = top;
-		marginRight = right;
-		marginBottom = bottom;
 	}
 
 	public void SetTransparent(bool transparent)
 	{
-		this.transparent = transparent;
 	}
 
 	public void SetVisibility(bool v)
 	{
-		visibility = v;
 	}
 }

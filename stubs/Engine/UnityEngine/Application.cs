@@ -15,8 +15,7 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool isEditor { get { return false; } }
 
-		// Reachable via the local area network.
-		public static NetworkReachability internetReachability { get { return (NetworkReachability)2; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
 

@@ -29,11 +29,6 @@ namespace UnityEngine
 		{
 			return !(lhs == rhs);
 		}
-
-		public static implicit operator Color(Color32 c)
-		{
-			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		}
 	}
 
 	public struct Color32

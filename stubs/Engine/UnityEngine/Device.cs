@@ -25,17 +25,13 @@ namespace UnityEngine
 	}
 
 	// No Java runtime: the calls do nothing.
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args)
 		{
 		}
 
 		public void CallStatic(string methodName, params object[] args)
-		{
-		}
-
-		public void Dispose()
 		{
 		}
 	}

@@ -330,8 +330,6 @@ namespace UnityEngine
 
 		// ---- placeholders ----
 
-		public static bool IsPlaceholder(GameObject go) { return go != null && go.placeholder; }
-
 		public static GameObject NewPlaceholder(string name) { return new GameObject(name) { placeholder = true }; }
 
 		static readonly HashSet<System.Type> filling = new HashSet<System.Type>();

@@ -55,8 +55,6 @@ namespace UnityEngine
 			Collider c = (Collider)go.Existing(typeof(Collider)) ?? go.AddComponent<BoxCollider>();
 			if (!c.enabled) return false;
 			hitInfo.collider = c;
-			hitInfo.transform = go.transform;
-			hitInfo.point = go.transform.position;
 			return true;
 		}
 	}
