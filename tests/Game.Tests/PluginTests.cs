@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -29,39 +27,16 @@ public class PluginTests : IDisposable
 		try { Directory.Delete(dataDir, true); } catch { }
 	}
 
-	// A one-request server on loopback that answers the zipped reply and keeps the request text.
-	static string Serve(string reply, Action<string> received, out Task served)
-	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		string url = "http://127.0.0.1:" + port + "/";
-		var listener = new HttpListener();
-		listener.Prefixes.Add(url);
-		listener.Start();
-		served = Task.Run(() =>
-		{
-			HttpListenerContext ctx = listener.GetContext();
-			var body = new MemoryStream();
-			ctx.Request.InputStream.CopyTo(body);
-			received(Dynolib.ZipDecodeBytes(body.ToArray()));
-			byte[] bytes = Dynolib.ZipEncodeStr(reply, "cheese_cake");
-			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			ctx.Response.Close();
-			listener.Stop();
-		});
-		return url;
-	}
-
 	[Fact]
 	public void ApiListsAndNumbersTravelAsJsonBothWays()
 	{
 		string request = null;
 		Task served;
-		Environment.SetEnvironmentVariable("GAME_SERVER", Serve(
-			"{\"reply_flag\":1,\"item\":[{\"product_id\":\"gem_a\",\"gem\":120},{\"product_id\":\"gem_b\",\"gem\":600}],\"rate\":1.5,\"open\":true,\"note\":null}",
-			json => request = json, out served));
+		Environment.SetEnvironmentVariable("GAME_SERVER", UtilTests.Serve(json =>
+		{
+			request = json;
+			return Dynolib.ZipEncodeStr("{\"reply_flag\":1,\"item\":[{\"product_id\":\"gem_a\",\"gem\":120},{\"product_id\":\"gem_b\",\"gem\":600}],\"rate\":1.5,\"open\":true,\"note\":null}", "cheese_cake");
+		}, out served));
 
 		APIConnecter conn = APIConnecter.Create(Const.HOUND_API_SHOP_GEM_LIST);
 		conn.AddField("invent_item_num_list", new List<int> { 3, 0, 7 });

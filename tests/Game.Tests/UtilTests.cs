@@ -38,7 +38,7 @@ public class UtilTests : IDisposable
 	}
 
 	// A one-request server on loopback: the answer gets the decoded request body.
-	static string Serve(Func<string, byte[]> answer, out Task served)
+	internal static string Serve(Func<string, byte[]> answer, out Task served)
 	{
 		var probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
