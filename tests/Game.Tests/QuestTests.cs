@@ -64,7 +64,7 @@ public class QuestTests : IDisposable
 		var hero = new Dictionary<string, object> { { "name", "Ally" }, { "hp", hp }, { "gender", 1 }, { "hair_type", 2 }, { "hair_color", 3 },
 			{ "weapon_id", 0 }, { "weapon_level", 1 } };
 		string body = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "login_id", login }, { "chara_num", 1 }, { "chara", new List<object> { hero } } });
-		var www = new WWW(Const.HOUND_API_BOOT, Dynolib.ZipEncodeStr(body, "cheese_cake"), new Hashtable { { "Content-Type", "application/zip" } });
+		var www = new WWW(Const.HOUND_API_BOOT, Dynolib.ZipEncodeStr(body, Dynolib.ZIP_KEY), new Hashtable { { "Content-Type", "application/zip" } });
 		Assert.Null(www.error);
 	}
 
@@ -92,6 +92,16 @@ public class QuestTests : IDisposable
 	}
 
 	// The name of the state on top of a slot of the scene's machine.
+	// Runs one step of a quest whose roll (seed 1) is a gold event, up to its reward dialog.
+	static void RunGoldStep(Session s, int quest_id)
+	{
+		Tap(s, Booth(quest_id));
+		Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
+		UnityEngine.Random.seed = 1;
+		Assert.True(s.Tap("QuestWindowButtonDecide"));
+		Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+	}
+
 	internal static string State(int slot)
 	{
 		GameObject script = GameObject.Find("Script");
@@ -162,11 +172,7 @@ public class QuestTests : IDisposable
 			int gold = Player.Gold;
 			OpenQuestMap(s);
 
-			Tap(s, Booth(1));
-			Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
-			UnityEngine.Random.seed = 1;	// a gold event
-			Assert.True(s.Tap("QuestWindowButtonDecide"));
-			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			RunGoldStep(s, 1);
 			float rate = SkillMaster.GetValue(CardMaster.GetSkillId(10001, 0));
 			int g = QuestMaster.GetGoldResult(1);
 			Assert.True(rate > 1.1f / 0.9f);
@@ -301,11 +307,7 @@ public class QuestTests : IDisposable
 			int cards = Player.CardNowNum;
 			OpenQuestMap(s);
 
-			Tap(s, Booth(1));
-			Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
-			UnityEngine.Random.seed = 1;	// a quest event without a battle
-			Assert.True(s.Tap("QuestWindowButtonDecide"));
-			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			RunGoldStep(s, 1);
 			Assert.True(s.Tap("QuestDialogButtonTop"));
 			Assert.True(s.RunUntil(() => State(0) == "ParameterDetailDialogState", 600));
 			Assert.Equal(1, Player.QuestProgressNum[1]);
@@ -336,11 +338,7 @@ public class QuestTests : IDisposable
 			Player.QuestProgress[72] = 1000 - QuestMaster.GetAchieveResult(72);
 			OpenQuestMap(s);
 
-			Tap(s, Booth(72));
-			Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
-			UnityEngine.Random.seed = 1;	// a quest event without a battle
-			Assert.True(s.Tap("QuestWindowButtonDecide"));
-			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			RunGoldStep(s, 72);
 			Assert.True(s.Tap("QuestDialogButtonTop"));
 			Assert.True(s.RunUntil(() => State(0) == "ParameterDetailDialogState", 600));
 			s.Wait(10);
@@ -350,11 +348,7 @@ public class QuestTests : IDisposable
 			Assert.True(s.Tap("QuestDialogButtonCancel"));
 			Assert.True(s.RunUntil(() => State(0) == "MapState", 300));
 
-			Tap(s, Booth(72));
-			Assert.True(s.RunUntil(() => s.Find("QuestWindowButtonAction") != null, 300));
-			UnityEngine.Random.seed = 1;
-			Assert.True(s.Tap("QuestWindowButtonDecide"));
-			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			RunGoldStep(s, 72);
 			Assert.True(s.Tap("QuestDialogButtonTop", 60));
 			Assert.True(s.RunUntil(() => State(0) == "QuestWindowState", 600));
 		}
