@@ -19,7 +19,7 @@ using ICSharpCode.SharpZipLib.Zip;
 public static class Dynolib
 {
 	// The password of API requests and replies and of the master files (APIConnecter passes it).
-	private const string ZIP_KEY = "cheese_cake";
+	public const string ZIP_KEY = "cheese_cake";
 	private const string ZIP_ENTRY = "data";
 
 	// A device with less memory than this cannot run the game.

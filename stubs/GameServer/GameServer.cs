@@ -125,6 +125,6 @@ public partial class GameServer : IDisposable
 
 	static byte[] Zip(string text)
 	{
-		return Dynolib.ZipEncodeStr(text, "cheese_cake");
+		return Dynolib.ZipEncodeStr(text, Dynolib.ZIP_KEY);
 	}
 }

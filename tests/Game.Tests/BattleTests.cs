@@ -49,7 +49,7 @@ public class BattleTests : IDisposable
 		{
 			if (name.Trim().Length == 0) continue;
 			Directory.CreateDirectory(Path.GetDirectoryName(mastersDir + name));
-			File.WriteAllBytes(mastersDir + name, Dynolib.ZipEncodeStr(File.ReadAllText(Path.Combine(StaticDir(), name)), "cheese_cake"));
+			File.WriteAllBytes(mastersDir + name, Dynolib.ZipEncodeStr(File.ReadAllText(Path.Combine(StaticDir(), name)), Dynolib.ZIP_KEY));
 		}
 		IEnumerator load = MasterDataManager.LoadCSV(mastersDir);
 		while (load.MoveNext()) { }

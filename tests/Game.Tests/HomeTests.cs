@@ -178,7 +178,7 @@ public class HomeTests : IDisposable
 			HomeStart.ToIdle(s, atTitle: () =>
 			{
 				string body = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "pid", 4242 }, { "follow_id", Player.Pid } });
-				Assert.Null(new WWW(Const.HOUND_API_RELATIONSHIP_FOLLOW, Dynolib.ZipEncodeStr(body, "cheese_cake"), new Hashtable { { "Content-Type", "application/zip" } }).error);
+				Assert.Null(new WWW(Const.HOUND_API_RELATIONSHIP_FOLLOW, Dynolib.ZipEncodeStr(body, Dynolib.ZIP_KEY), new Hashtable { { "Content-Type", "application/zip" } }).error);
 			});
 			Assert.True(s.Tap("ButtonMainMenu"));
 			Assert.True(s.RunUntil(() => s.Find("NewFriend") != null, 30));

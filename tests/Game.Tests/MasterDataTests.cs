@@ -23,7 +23,7 @@ public class MasterDataTests
 			{
 				if (name.Trim().Length == 0) continue;
 				Directory.CreateDirectory(Path.GetDirectoryName(doc + name));
-				File.WriteAllBytes(doc + name, Dynolib.ZipEncodeStr(File.ReadAllText(Path.Combine(StaticDir(), name)), "cheese_cake"));
+				File.WriteAllBytes(doc + name, Dynolib.ZipEncodeStr(File.ReadAllText(Path.Combine(StaticDir(), name)), Dynolib.ZIP_KEY));
 			}
 			IEnumerator load = MasterDataManager.LoadCSV(doc);
 			while (load.MoveNext()) { }

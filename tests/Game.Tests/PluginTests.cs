@@ -35,7 +35,7 @@ public class PluginTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_SERVER", UtilTests.Serve(json =>
 		{
 			request = json;
-			return Dynolib.ZipEncodeStr("{\"reply_flag\":1,\"item\":[{\"product_id\":\"gem_a\",\"gem\":120},{\"product_id\":\"gem_b\",\"gem\":600}],\"rate\":1.5,\"open\":true,\"note\":null}", "cheese_cake");
+			return Dynolib.ZipEncodeStr("{\"reply_flag\":1,\"item\":[{\"product_id\":\"gem_a\",\"gem\":120},{\"product_id\":\"gem_b\",\"gem\":600}],\"rate\":1.5,\"open\":true,\"note\":null}", Dynolib.ZIP_KEY);
 		}, out served));
 
 		APIConnecter conn = APIConnecter.Create(Const.HOUND_API_SHOP_GEM_LIST);

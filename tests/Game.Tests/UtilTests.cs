@@ -80,7 +80,7 @@ public class UtilTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_SERVER", Serve(json =>
 		{
 			received = json;
-			return Dynolib.ZipEncodeStr("{\"reply_flag\":1,\"name\":\"勇者\"}", "cheese_cake");
+			return Dynolib.ZipEncodeStr("{\"reply_flag\":1,\"name\":\"勇者\"}", Dynolib.ZIP_KEY);
 		}, out served));
 
 		APIConnecter conn = APIConnecter.Create(Const.HOUND_API_MAINTENANCE);
@@ -179,7 +179,7 @@ public class UtilTests : IDisposable
 		Directory.CreateDirectory(path + "data");
 		foreach (string csv in Directory.GetFiles(StaticData(), "*.csv"))
 		{
-			File.WriteAllBytes(path + "data/" + Path.GetFileName(csv), Dynolib.ZipEncodeStr(File.ReadAllText(csv), "cheese_cake"));
+			File.WriteAllBytes(path + "data/" + Path.GetFileName(csv), Dynolib.ZipEncodeStr(File.ReadAllText(csv), Dynolib.ZIP_KEY));
 		}
 		return path;
 	}
