@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text.Json;
 using System.Threading;
 
 public partial class GameServer : IDisposable
@@ -18,11 +19,25 @@ public partial class GameServer : IDisposable
 	public string MaintenanceMessage = "Under maintenance";
 
 	HttpListener listener;
+	// The accounts file in the folder the starter named (null: the accounts live in memory only), and its text as last written.
+	readonly string accountsFile;
+	string savedAccounts;
+	static readonly JsonSerializerOptions AccountFields = new JsonSerializerOptions { IncludeFields = true };
 
-	public GameServer()
+	// dataDir, if given, keeps the accounts in its server-accounts.json from one run to the next.
+	public GameServer(string dataDir = null)
 	{
 		StaticDir = FindStaticDir();
 		MapApi();
+		if (dataDir == null) return;
+		accountsFile = Path.Combine(dataDir, "server-accounts.json");
+		if (!File.Exists(accountsFile)) return;
+		foreach (Account a in JsonSerializer.Deserialize<List<Account>>(savedAccounts = File.ReadAllText(accountsFile), AccountFields))
+		{
+			// The player data back in the shapes MiniJSON gives the handlers.
+			a.Data = (Dictionary<string, object>)MiniJSON.Json.Deserialize(JsonSerializer.Serialize(a.Data));
+			accounts[a.Pid] = a;
+		}
 	}
 
 	// static/ beside the build output, the working folder or this source file, whichever is found first.
@@ -119,6 +134,8 @@ public partial class GameServer : IDisposable
 		lock (accounts)
 		{
 			r = Maintenance ? Reply(0, "mainte_msg", MaintenanceMessage) : handler(q ?? new Dictionary<string, object>());
+			string text = accountsFile == null ? null : JsonSerializer.Serialize(accounts.Values, AccountFields);
+			if (text != savedAccounts) File.WriteAllText(accountsFile, savedAccounts = text);
 		}
 		return Zip(MiniJSON.Json.Serialize(r));
 	}

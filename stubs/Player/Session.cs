@@ -21,14 +21,15 @@ namespace StandIn
 		readonly string oldServer = Environment.GetEnvironmentVariable("GAME_SERVER");
 		readonly Dictionary<string, object> oldDataMgr = new Dictionary<string, object>();
 
-		// Starts the server stand-in unless one is given or GAME_SERVER is set; dataDir, if given, becomes GAME_DATA_DIR.
+		// Starts the server stand-in on the data folder unless one is given or GAME_SERVER is set; dataDir, if given, becomes GAME_DATA_DIR.
 		public Session(string dataDir = null, GameServer server = null)
 		{
 			foreach (string name in DataMgrState) oldDataMgr[name] = DataMgrField(name).GetValue(null);
 			if (dataDir != null) Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 			if (server == null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
 			{
-				server = new GameServer();
+				// It keeps its accounts in the data folder, so a relaunch meets the same server.
+				server = new GameServer(Application.persistentDataPath);
 				server.Start();
 				ownServer = true;
 				Console.WriteLine("== server " + server.Url);

@@ -129,6 +129,29 @@ public class HomeTests : IDisposable
 		}
 	}
 
+	// Issue 15: the server the Player starts keeps its accounts in the data folder, so after a
+	// relaunch the perk is still taken.
+	[Fact]
+	public void ThePerkStaysTakenAfterARelaunch()
+	{
+		using (var s = new Session(dir))
+		{
+			HomeStart.ToHome(s);
+			SendCode(s, "PERK-2024");
+			Assert.True(s.RunUntil(() => Player.CardNowNum == 2, 60));
+		}
+		using (var s = new Session(dir))
+		{
+			// Past the tutorial, the boot opens the info page first.
+			Assert.True(s.RunUntil(() => s.Pages().Count > 0, 600));
+			Assert.True(s.Back());
+			Assert.True(s.Tap("ButtonStart"));
+			Assert.True(s.RunUntil(() => s.Scene == "03_Home", 600));
+			SendCode(s, "PERK-2024");
+			Assert.True(s.RunUntil(() => HomeStart.Text(s, "common/text") == "この特典は終了しました", 120));
+		}
+	}
+
 	// The main menu of the top bar leads to another scene; the top bar's back comes home again.
 	[Fact]
 	public void TheMainMenuLeadsToOptionAndBackComesHome()
