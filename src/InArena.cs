@@ -1842,6 +1842,7 @@ public class InArena : SceneBase
         Battle.ArenaMemberId = ArenaMemberId;
         
         ArenaMemberComId = ExtensionDictionary.GetInt<string, object>(resp, "com_id");
+        Battle.ArenaMemberComId = ArenaMemberComId;
         
         Battle.AllArenaWinPoint = ExtensionDictionary.GetInt<string, object>(resp, "win_point");
         Battle.AllArenaLosePoint = ExtensionDictionary.GetInt<string, object>(resp, "lose_point");

@@ -28,6 +28,9 @@ public partial class GameServer
 	public volatile bool Reboot;
 	// The WP cap of the running tournament (-1: none; a test sets one).
 	public int ArenaWpLimit = -1;
+	// The computer opponent the Grand Prix picks (a test sets another), and the one the last arena result named.
+	public int GrandPrixComId;
+	public long LastEnemyComId = -1;
 	// The prize of a finished tournament, {id, num, type, rank|point} entries: the next arena list hands it out once.
 	public readonly List<object> ArenaReward = new List<object>();
 	// The notices every boot sends, in the order of their slots: the perk's image notice unless a test adds some.
@@ -93,10 +96,10 @@ public partial class GameServer
 			{ "arena_entry", q => { Account a = Of(q); a.ArenaEntry = true; a.ArenaOpenId = (int)L(q, "open_id", 1); return Reply(1, "room_id", 1); } },
 			{ "arena_result", q => Reply(1, "member", ArenaMembers(Of(q))) },
 			{ "arena_battle", ArenaBattle },
-			{ "arena_battle_grandprix", q => Reply(1, "member_pid", 0, "com_id", 0, "win_point", 50, "lose_point", 10, "is_boss_flag", 0,
+			{ "arena_battle_grandprix", q => Reply(1, "member_pid", 0, "com_id", GrandPrixComId, "win_point", 50, "lose_point", 10, "is_boss_flag", 0,
 				"battle_cnt_boss", 0, "streak_num", 0, "buddy_helper_cnt", 0, "friend_helper_cnt", 0, "char_cnt", 1,
 				"helper_chara_data", new List<object>(), "vs_chara_data", new List<object>()) },
-			{ "arena_battle_result", q => { Of(q).ArenaPoint += (int)L(q, "point"); return Reply(1, "surprise_bonus_id", -1, "surprise_bonus_num", -1); } },
+			{ "arena_battle_result", q => { Of(q).ArenaPoint += (int)L(q, "point"); LastEnemyComId = L(q, "enemy_com_id"); return Reply(1, "surprise_bonus_id", -1, "surprise_bonus_num", -1); } },
 			// social
 			{ "player/relationship/status", q => Reply(1, "buddy_num", Of(q).Buddies.Count, "friend_num", Of(q).Follows.Count, "guide_text_1", "") },
 			{ "player/buddy", q => Reply(1, "members", Buddies(Of(q))) },

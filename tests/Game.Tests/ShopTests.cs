@@ -201,8 +201,9 @@ public class ShopTests : IDisposable
 		}
 	}
 
-	// The gem pool (50 gems, one card of grimoire_2.csv): the cost is taken, the card added and
-	// queued for the result scene, which reveals it and returns to the pool.
+	// The gem pool (50 gems, one card of grimoire_2.csv): the server takes the cost through
+	// /buy_item_log/, the card is added and queued for the result scene, which reveals it and
+	// returns to the pool.
 	[Fact]
 	public void DrawTakesItsCostAndAddsTheDrawnCards()
 	{
@@ -211,7 +212,9 @@ public class ShopTests : IDisposable
 			OpenPool(s, "Grimoire of Magic/Grimoire_window2(Clone)");
 			Assert.Equal("Grimoire of Magic", Text(s, "GrimoireDetail/Title"));
 			Assert.True(s.Tap("GrimoireDetailButtonDecide"));
+			Assert.True(s.RunUntil(() => Cards().Count > 0, 60));
 			Assert.Equal(50, Player.Gem);
+			Assert.Equal(50, Account().Gem1 + Account().Gem2);
 			Assert.Equal(5, Player.Orb[0]);
 			List<int> drawn = Cards();
 			Assert.Single(drawn);
@@ -248,6 +251,25 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// The server refuses a spend beyond its balance: the error dialog, and nothing is drawn.
+	[Fact]
+	public void DrawGrantsNothingWhenTheServerRefuses()
+	{
+		using (var s = Open("07_Gacha2"))
+		{
+			GachaResult.SetItemIds(null);
+			Account().Gem2 = 10;
+			OpenPool(s, "Grimoire of Magic/Grimoire_window2(Clone)");
+			Assert.True(s.Tap("GrimoireDetailButtonDecide"));
+			Assert.True(s.RunUntil(() => (Text(s, "common/text") ?? "").StartsWith("通信に失敗しました"), 60));
+			s.Wait(60);
+			Assert.Equal("07_Gacha2", s.Scene);
+			Assert.Equal(10, Account().Gem2);
+			Assert.Empty(Cards());
+			Assert.Null(ResultQueue());
+		}
+	}
+
 	// The orb pool (5 orbs of color 0) is paid in orbs; its bonus (an AP potion, omake_1.csv) is
 	// granted at once and shown when the scene reopens on the pool after the result.
 	[Fact]
@@ -281,8 +303,8 @@ public class ShopTests : IDisposable
 		{
 			OpenPool(s, "Grimoire of Magic/Grimoire_window2(Clone)");
 			Assert.True(s.Tap("GrimoireDetailButtonDecide"));
+			Assert.True(s.RunUntil(() => Cards().Count == 13, 60));
 			List<int> cards = Cards();
-			Assert.Equal(13, cards.Count);
 			Assert.Contains(cards[12], new[] { 10002, 10003, 10004 });
 			Assert.Equal(new List<int> { cards[12] }, ResultQueue());
 		}

@@ -306,9 +306,11 @@ public class SocialTests : IDisposable
 		Assert.True(wp > 0);
 	}
 
+	// The opponent the server picks is fought and named in the result.
 	[Fact]
 	public void GrandPrixEntryFightsTheOpponentTheServerPicks()
 	{
+		server.GrandPrixComId = 1;
 		Boot();
 		Load("06_Arena");
 		Join("Grand Prix", () => Me.ArenaEntry);
@@ -318,12 +320,13 @@ public class SocialTests : IDisposable
 
 		TapUntil("AllArenaBattleButton", () => s.Scene == "13_Battle");
 		Assert.Equal(8, Battle.BgType);
-		// One hero against com 0 of the arena enemy master (Gladiator 1: hp 150, helmet 6000).
+		// One hero against com 1 of the arena enemy master (Gladiator 2: hp 400, helmet 6000).
 		Assert.Equal(1, Battle.TeamNum1);
 		Assert.Equal(1, Battle.TeamNum2);
-		Assert.Equal(150, BattleData.MaxHpBridge[1]);
+		Assert.Equal(400, BattleData.MaxHpBridge[1]);
 		Assert.Equal(6000, BattleData.EquipIdBridge[1, 1]);
 		Assert.Equal(-1, BattleData.EquipIdBridge[0, 1]);
+		TapUntil("BattleUiButtonSkip", () => server.LastEnemyComId == 1, 300);
 	}
 
 	// ---- 08_Friend
