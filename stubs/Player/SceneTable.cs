@@ -29,7 +29,7 @@ namespace StandIn
 			("16_TutorialAfterLoading", typeof(TutorialAfterLoading), null, null),
 			("03_Home", typeof(Home), null, new[] { Top }),
 			("03_Ranking", typeof(Ranking), null, new[] { Top }),
-			("03_ItemMenu", typeof(ItemMenu), null, null),
+			("03_ItemMenu", typeof(ItemMenu), null, new[] { Top }),
 			("04_Quest", typeof(Quest), null, new[] { Top }),
 			("05_Synthesis2", typeof(Synthesis2), null, new[] { Top }),
 			("05_SynthesisMovie", typeof(SynthesisMovie), null, null),
@@ -37,10 +37,10 @@ namespace StandIn
 			("06_Arena", typeof(Arena), null, new[] { Top }),
 			("06_InArena", typeof(InArena), null, new[] { Top }),
 			("06_InArenaGrandprix", typeof(InArena), null, new[] { Top }),
-			("07_Shop", typeof(Shop), null, null),
-			("07_ShopItem", typeof(ShopItem), null, null),
-			("07_ShopGem", typeof(ShopGem), new[] { typeof(KpController) }, new[] { ("KPPlugin", typeof(KPPluginController)) }),
-			("07_Gacha2", typeof(Gacha2), null, null),
+			("07_Shop", typeof(Shop), null, new[] { Top }),
+			("07_ShopItem", typeof(ShopItem), null, new[] { Top }),
+			("07_ShopGem", typeof(ShopGem), new[] { typeof(KpController) }, new[] { ("KPPlugin", typeof(KPPluginController)), Top }),
+			("07_Gacha2", typeof(Gacha2), null, new[] { Top }),
 			("07_GachaResult", typeof(GachaResult), null, null),
 			("08_Friend", typeof(Friend), null, new[] { Top }),
 			("10_Option", typeof(Option), null, new[] { Top }),
@@ -51,18 +51,30 @@ namespace StandIn
 			("20_EventQuestRanking", typeof(EventQuestRanking), null, new[] { Top }),
 		};
 
-		// Fields that name another object of the scene: field → object.
+		// Fields that name another object of the scene: field → object (or object/child).
 		static readonly Dictionary<string, string> Links = new Dictionary<string, string>
 		{
 			{ "TopMenuObject", "Topmenu" }, { "TopMenuScript", "Topmenu" }, { "TopMenuCtl", "Topmenu" },
 			{ "MainMenu", "MainMenuObject" }, { "ScriptRoot", "Script" }, { "ScriptMain", "Script" }, { "BlackOut", "BlackOut" },
 			{ "pc0N", "Player0" }, { "pc1N", "Player1" }, { "pc2N", "Player2" },
 			{ "pc0R", "Player0R" }, { "pc1R", "Player1R" }, { "pc2R", "Player2R" },
+			// the tutorials' handles on the top menu's and the main menu's buttons; the menu's event button holds the old equip button's place
+			{ "TopMenuButtonMenu", "Topmenu/ButtonMainMenu" }, { "TopMenuButtonMenuOff", "Topmenu/ButtonMainMenuOff" }, { "TopMenuButtonBack", "Topmenu/ButtonBack" },
+			{ "MainMenuButtonCancel", "MainMenuObject/ButtonCancel" }, { "MainMenuButtonHome", "MainMenuObject/ButtonHome" },
+			{ "MainMenuButtonSynthesis", "MainMenuObject/ButtonSynthesis" }, { "MainMenuButtonShop", "MainMenuObject/ButtonShop" },
+			{ "MainMenuButtonArena", "MainMenuObject/ButtonArena" }, { "MainMenuButtonFriend", "MainMenuObject/ButtonFriend" },
+			{ "MainMenuButtonEquip", "MainMenuObject/ButtonEvent" }, { "MainMenuButtonOption", "MainMenuObject/ButtonOption" },
+			{ "MainMenuButtonHomeOff", "MainMenuObject/ButtonHomeOff" }, { "MainMenuButtonSynthesisOff", "MainMenuObject/ButtonSynthesisOff" },
+			{ "MainMenuButtonShopOff", "MainMenuObject/ButtonShopOff" }, { "MainMenuButtonArenaOff", "MainMenuObject/ButtonArenaOff" },
+			{ "MainMenuButtonFriendOff", "MainMenuObject/ButtonFriendOff" }, { "MainMenuButtonEquipOff", "MainMenuObject/ButtonEventOff" },
+			{ "MainMenuButtonOptionOff", "MainMenuObject/ButtonOptionOff" },
+			// Ranking's buttons are the ones its UI animation moves
+			{ "BtnYellow", "RakingUiCtrl/BtnYellow" }, { "BtnInfo", "RakingUiCtrl/BtnInfo" },
 		};
 
 		// Objects hidden until the code shows them: menus, windows, dialogs, the title.
 		static readonly HashSet<string> StartInactive = new HashSet<string> { "MainMenuObject", "WindowTop", "Dialog", "DialogTop", "NewPlayTop", "TitleLogo", "ButtonStart", "BlackOut", "BlackOut2", "QuestDialogTop", "QuestDialogBlackOut", "ItemPurchaseTop", "ItemWindowTop",
-			"NoticeWindow", "CodeWindow", "ItemDetail", "ItemDetailCtrl", "ItemDetailTop", "OptionSetting", "HelpTop", "BlackOut1" };
+			"NoticeWindow", "CodeWindow", "ItemDetail", "ItemDetailCtrl", "ItemDetailTop", "OptionSetting", "HelpTop", "BlackOut1", "ArenaTabButtonOn2" };
 
 		// Objects inside a window that the code opens and closes as a whole: child → window.
 		static readonly Dictionary<string, string> Parents = new Dictionary<string, string>
@@ -115,6 +127,9 @@ namespace StandIn
 				"rareButtons0:OnClickAllSellSilver", "rareButtons1:OnClickAllSellGold",
 				"animationPopupObject/PopupDecide:OnPopupDecideClick", "animationPopupObject/PopupCancel:OnPopupCancelClick" } },
 		};
+
+		// Toggles that take taps while they show "off" (IsAlwaysCollider): "Class.button".
+		static readonly HashSet<string> AlwaysCollider = new HashSet<string> { "CardDetailTabbedDialogController.rareButtons0", "CardDetailTabbedDialogController.rareButtons1" };
 
 		// Dialogs that take taps while the code turns its UI cameras off: their buttons are on a
 		// layer of their own, which a UI camera that the code never names sees.
@@ -192,6 +207,7 @@ namespace StandIn
 				if (del.parameters.Length == 1) del.parameters[0].obj = button;
 				button.GetComponent<UIButton>().onClick.Add(del);
 				if (dialog) button.layer = DialogLayer;
+				if (AlwaysCollider.Contains(c.GetType().Name + "." + p[0])) button.GetComponent<ButtonTriggerController>().IsAlwaysCollider = true;
 			}
 			return dialog;
 		}
@@ -218,13 +234,16 @@ namespace StandIn
 				{
 					string target;
 					if (!Links.TryGetValue(f.Name, out target) || f.GetValue(c) != null) continue;
+					string[] path = target.Split('/');
 					GameObject go;
-					if (!made.TryGetValue(target, out go))
+					if (!made.TryGetValue(path[0], out go))
 					{
-						go = EngineHost.NewPlaceholder(target);
+						go = EngineHost.NewPlaceholder(path[0]);
 						go.transform.parent = c.transform;
-						made[target] = go;
+						made[path[0]] = go;
 					}
+					// "object/child": the child that the object's own component takes for its field of that name.
+					if (path.Length > 1) go = go.transform.Find(path[1]).gameObject;
 					if (f.FieldType == typeof(GameObject)) f.SetValue(c, go);
 					else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, go.GetComponent(f.FieldType));
 				}
