@@ -341,4 +341,21 @@ public class HomeTests : IDisposable
 			Assert.Equal((int)CardId.CARD_01, Player.CardId[0]);
 		}
 	}
+
+	// "Up to gold", chosen after the tab showed "silver", sells the gold helmet too.
+	[Fact]
+	public void SellingAllUpToGoldSellsTheGoldCards()
+	{
+		using (var s = new Session(dir, server))
+		{
+			OpenSpareCardDialog(s, 6002);
+			int gold = Player.Gold + CardMaster.CalcSellCardPrice(1);
+			Assert.True(s.Tap("CardDetailTabbedCtrl/Tabs2"));
+			Assert.True(s.Tap("CardDetailTabbedCtrl/rareButtons1"));
+			Assert.True(s.Tap("CardDetailTabbedCtrl/okButton"));
+			Assert.True(s.Tap("animationPopupObject/PopupDecide", 30));
+			Assert.True(s.RunUntil(() => Player.CardNowNum == 1, 300));
+			Assert.Equal(gold, Player.Gold);
+		}
+	}
 }

@@ -32,6 +32,18 @@ public class ItemMenuTests : IDisposable
 		return menu;
 	}
 
+	// The top bar's back button leads to the scene before.
+	[Fact]
+	public void BackLeadsToTheSceneBefore()
+	{
+		using (var s = new Session(dir, server))
+		{
+			ToItemMenu(s);
+			Assert.True(s.Tap("ButtonBack"));
+			Assert.True(s.RunUntil(() => s.Scene == "03_Home", 300));
+		}
+	}
+
 	// The first item (AP +30 %) is used: AP goes up by 30 % of the maximum and one item is spent.
 	[Fact]
 	public void AnApItemRestoresThirtyPercent()

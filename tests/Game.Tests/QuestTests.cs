@@ -368,6 +368,7 @@ public class QuestTests : IDisposable
 			Touch(s, TutorialStatus.NO_01_05);
 			Assert.True(s.Tap("ButtonMainMenu", 60));
 			Assert.Equal(TutorialStatus.NO_01_06, Tutorial.Status);
+			Assert.Null(s.Find("ButtonShop"));
 			Assert.True(s.Tap("ButtonQuest", 60));
 			Assert.True(s.RunUntil(() => s.Scene == "04_Quest" && Tutorial.Status == TutorialStatus.NO_02_01, 600));
 			int ap = Player.NowAp;

@@ -51,6 +51,23 @@ public class RankingTests : IDisposable
 		}
 	}
 
+	// The yellow button opens the gacha on the yellow pools only.
+	[Fact]
+	public void TheYellowButtonOpensTheYellowGacha()
+	{
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToIdle(s);
+			Assert.True(s.Tap("ButtonRanking"));
+			Assert.True(s.RunUntil(() => s.Scene == "03_Ranking" && RowOf(s, "Aldo") != null, 300));
+			// The buttons slide in after the rows.
+			s.Wait(60);
+			Assert.True(s.Tap("BtnYellow"));
+			Assert.True(s.RunUntil(() => s.Scene == "07_Gacha2", 300));
+			Assert.True(Gacha2.sIsYellowOnly);
+		}
+	}
+
 	// The list row (a cell root under the list) that shows that name.
 	static GameObject RowOf(Session s, string name)
 	{

@@ -91,6 +91,25 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// The top bar of the shop's scenes: back leads to the shop again, the main menu leads home.
+	[Fact]
+	public void ShopScenesLeadBackToTheShopAndHomeByTheMenu()
+	{
+		using (var s = Open("07_Shop"))
+		{
+			Assert.True(s.Tap("ChargeGemButton"));
+			// Back takes taps once the gem list is open.
+			Assert.True(s.RunUntil(() => s.Scene == "07_ShopGem" && s.Find("GemWindow(Clone)") != null, 300));
+			Assert.True(s.Tap("ButtonBack"));
+			Assert.True(s.RunUntil(() => s.Scene == "07_Shop", 300));
+			Assert.True(s.Tap("ShopWeaponItem", 300));
+			Assert.True(s.RunUntil(() => s.Scene == "07_Gacha2", 300));
+			Assert.True(s.Tap("ButtonMainMenu"));
+			Assert.True(s.Tap("ButtonHome", 30));
+			Assert.True(s.RunUntil(() => s.Scene == "03_Home", 300));
+		}
+	}
+
 	// ---- 07_ShopItem
 
 	// Two AP potions for 100 gems: three would cost more than the 100 held, so decide turns off;

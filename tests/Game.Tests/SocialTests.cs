@@ -206,6 +206,9 @@ public class SocialTests : IDisposable
 		Assert.True(s.RunUntil(() => Cell("ArenaMemberCloseCell(Clone)", "ArenaMemberName", "Gladiator 5") != null, 120));
 		Assert.NotNull(s.Find("ArenaTabCloseText"));
 		Assert.Null(s.Find("ArenaTabOpenText"));
+		// The rules tab shows the final rank.
+		TapUntil("ArenaTabButtonOff2", () => s.Find("ArenaTabButtonOn2") != null);
+		Assert.Equal("" + Arena.SelectInfo.MyRank, Text("ArenaDetailResultRank"));
 	}
 
 	// ---- 06_InArena / 06_InArenaGrandprix
