@@ -88,7 +88,7 @@ public class CardMaster {
 
 	public static int GetCardDataRankCost(int fromRank, int toRank) {
 		if (fromRank < 0 || fromRank >= _CardDataRank.Count) return -1;
-		if (toRank < 0 || toRank >= _CardDataRank.Count) return -1;
+		if (toRank < 0 || toRank > _CardDataRank.Count) return -1;
 
 		// Sums the per-rank costs in [fromRank-1, toRank-1); e.g. from 2 to 4 adds entries 1 and
 		// 2. The range starts at fromRank-1, so fromRank 0 passes the bounds check but makes

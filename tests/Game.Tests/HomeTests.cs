@@ -323,6 +323,33 @@ public class HomeTests : IDisposable
 		}
 	}
 
+	// Past rank 5 by the rank table: +10 takes the helmet from 1 to 11, then Max to its max rank
+	// 30, each for the cost the dialog shows.
+	[Fact]
+	public void ACardRanksUpPastRank5ByTenAndToMax()
+	{
+		using (var s = new Session(dir, server))
+		{
+			OpenSpareCardDialog(s, 6000);
+			Player.Gold = 900000;
+			Assert.True(s.Tap("CardDetailTabbedCtrl/Tabs0"));
+			foreach (var (button, cost, rank) in new[] { (1, 38500, 11), (2, 817000, 30) })
+			{
+				if (rank == 30)
+				{
+					Assert.True(s.Tap("common/cancelButton", 30));
+					s.Wait(30);
+					Assert.True(s.Tap("CardDetailCtrl/sellButtonCollider"));
+				}
+				int gold = Player.Gold;
+				Assert.True(s.RunUntil(() => s.Find("CardDetailTabbedCtrl/rankupCostLabels" + button)?.GetComponent<UILabel>().text == cost.ToString(), 60));
+				Assert.True(s.Tap("CardDetailTabbedCtrl/rankupButtons" + button));
+				Assert.True(s.RunUntil(() => HomeStart.Text(s, "common/text") == "ランクアップ！\n「" + CardMaster.GetName(6000) + "」\nがランク " + rank + " に、なりました。", 300));
+				Assert.Equal(gold - cost, Player.Gold);
+			}
+		}
+	}
+
 	// Selling all: the unequipped rank-1 helmet goes for the boot's bronze price (50 + 5), the
 	// equipped sword stays.
 	[Fact]

@@ -389,6 +389,34 @@ public class QuestTests : IDisposable
 		}
 	}
 
+	// The tutorial's third quest fills quest 0 and gives the orb its messages speak of; the orb
+	// window's button leads on to the boss in the same run.
+	[Fact]
+	public void TheTutorialsThirdQuestGivesTheOrbAndLeadsToTheBoss()
+	{
+		using (var s = Launch())
+		{
+			OneHero();
+			Player.Tutorial = 0;
+			Player.QuestProgress[0] = 668;
+			int orbs = Player.Orb[0];
+			Tutorial.Status = TutorialStatus.NO_05_11;
+			Quest.UiStatus = QuestUiStatus.QUEST;
+			Quest.SelectQuestId = 0;
+			SceneBase.IsForceBoot = false;
+			EngineHost.LoadScene("04_Quest");
+			Assert.True(s.RunUntil(() => Tutorial.Status == TutorialStatus.NO_06_01, 600));
+			Assert.True(s.Tap("QuestWindowButtonDecide"));
+			Assert.True(s.RunUntil(() => State(0) == "ResultGoldOrStoneDialogState", 600));
+			Assert.True(s.Tap("QuestDialogButtonTop"));
+			Assert.True(s.RunUntil(() => GameObject.Find("get_window_orb_useitem(Clone)") != null, 600));
+			Assert.Equal(orbs + 1, Player.Orb[0]);
+			s.Wait(10);
+			Tap(s, GameObject.Find("get_window_orb_useitem(Clone)").GetComponent<GetWindowItemAndOrb>().GetButton());
+			Assert.True(s.RunUntil(() => State(0) == "QuestBossWindowState", 600));
+		}
+	}
+
 	// A launch resumes the tutorial at its boss: the brigade's soldiers fight at the hero's side;
 	// the tutorial ends (6) into 16_TutorialAfterLoading, where a free card is drawn; the touch
 	// after it ends the tutorial (7) and opens the quest map.

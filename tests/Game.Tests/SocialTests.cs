@@ -429,6 +429,21 @@ public class SocialTests : IDisposable
 		Assert.True(s.RunUntil(() => Player.EventBoothProgress[0] == EventQuestMaster.GetAchieveResult(0), 300));
 	}
 
+	// A booth without a boss rolls no boss quest: the top of the roll is a battle with enemies.
+	[Fact]
+	public void DailyEventBoothWithoutABossFightsItsEnemies()
+	{
+		Boot(() => Player.EntryEventQuest(1, 1));
+		EventQuest.UiStatus = QuestUiStatus.MAP;
+		Load("20_DailyEventQuest");
+		TapUntil("PrefabBoothS(Clone)", () => s.Find("QuestWindowTop") != null && Text("QuestWindowQuestId2") == "1", 60);
+		Assert.True(EventQuestMaster.GetBossId(0) < 0);
+
+		UnityEngine.Random.seed = 12;	// the roll's top value, 99
+		TapUntil("QuestWindowButtonDecide", () => s.Scene == "13_Battle");
+		Assert.True(Battle.TeamNum2 > 0);
+	}
+
 	// Giving up wipes the run; the server learns it from the upload, so the list shows again.
 	[Fact]
 	public void DailyEventGiveUpReturnsToTheList()
