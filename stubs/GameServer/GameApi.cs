@@ -213,12 +213,14 @@ public partial class GameServer
 			Grimoire(2, "Grimoire of Magic", "Staves and wands", 0, "r", "data/gacha/grimoire_2.csv", "", 50, 0),
 			// The tutorial's draw; hidden from the list.
 			Grimoire(1000, "First Grimoire", "The first card", -1, "l", "data/gacha/grimoire_1000.csv", "", 0, 0),
+			// The yellow pool, listed only in the yellow mode that the ranking opens; paid in yellow orbs.
+			Grimoire(3, "Yellow Grimoire", "Drawn with yellow orbs", 0, "l", "data/gacha/grimoire_1.csv", "", 0, 5, 4),
 		};
 	}
 
-	static Dictionary<string, object> Grimoire(int id, string name, string text, int column, string side, string csv, string omake, int gem, int orb)
+	static Dictionary<string, object> Grimoire(int id, string name, string text, int column, string side, string csv, string omake, int gem, int orb, int color = 0)
 	{
-		return Obj("grimoire_id", id, "name", name, "description", text, "color_type", 0, "book_vol", 1, "column_index", column, "column_side", side,
+		return Obj("grimoire_id", id, "name", name, "description", text, "color_type", color, "book_vol", 1, "column_index", column, "column_side", side,
 			"upper_lv", 99, "lower_lv", 0, "quest_release", 0, "gacha_cnt", 1, "gacha_last_cnt", 0, "gacha_csv_path", csv, "gacha_last_csv_path", "",
 			"omake_csv_path", omake, "omake_csv_2_path", "", "omake_csv_3_path", "", "limit_count", -1, "gem_cost", gem, "orb_cost", orb, "is_overlap_flag", 0);
 	}
@@ -345,7 +347,7 @@ public partial class GameServer
 			return (object)m;
 		}).ToList();
 		List<object> mine = list.Where(m => (long)((Dictionary<string, object>)m)["pid"] == me.Pid).ToList();
-		return Reply(1, "my_ranking", mine, "ranking_list", list.Take(254).ToList(), "info_html", "", "telop_str", "");
+		return Reply(1, "my_ranking", mine, "ranking_list", list.Take(254).ToList(), "info_html", "info/info.html", "telop_str", "");
 	}
 
 	// ---- arena
