@@ -6,7 +6,7 @@ namespace StandIn
 {
 	public static class Program
 	{
-		// Commands: tap NAME|PATH, type TEXT, back (closes a web page), wait N, look, quit; from the script file if given, else standard input.
+		// Commands: tap NAME|PATH[#N] (the N-th of that name), type TEXT, back (closes a web page), wait N, look, quit; from the script file if given, else standard input.
 		public static int Main(string[] args)
 		{
 			TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
@@ -43,7 +43,7 @@ namespace StandIn
 							Console.WriteLine("== quit");
 							return 0;
 						default:
-							Console.WriteLine("commands: tap NAME, type TEXT, back, wait N, look, quit");
+							Console.WriteLine("commands: tap NAME[#N], type TEXT, back, wait N, look, quit");
 							break;
 					}
 				}

@@ -63,10 +63,14 @@ namespace StandIn
 			return condition();
 		}
 
-		// The active object with that name, or at the end of that path (a/b/c); null if none.
+		// The active object with that name, or at the end of that path (a/b/c, or the full path from the root); null if none.
+		// NAME#N: the N-th such object (from 1) in the order they were made.
 		public GameObject Find(string nameOrPath)
 		{
-			return EngineHost.Objects.FirstOrDefault(go => go.activeInHierarchy && (go.name == nameOrPath || Path(go).EndsWith("/" + nameOrPath)));
+			int hash = nameOrPath.LastIndexOf('#'), n;
+			if (hash < 0 || !int.TryParse(nameOrPath.Substring(hash + 1), out n)) { hash = nameOrPath.Length; n = 1; }
+			string name = nameOrPath.Substring(0, hash);
+			return EngineHost.Objects.Where(go => go.activeInHierarchy && ("/" + Path(go)).EndsWith("/" + name)).ElementAtOrDefault(n - 1);
 		}
 
 		// Waits (at most maxFrames) for the object to be active, then touches it: the press frame and the release frame.
