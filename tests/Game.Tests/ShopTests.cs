@@ -139,6 +139,21 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// The second entry (Item_window#2: every entry's collider has that name) sells its own item.
+	[Fact]
+	public void ShopItemBuysTheSecondEntrysItem()
+	{
+		using (var s = Open("07_ShopItem"))
+		{
+			Assert.True(s.Tap("Item_window#2"));
+			Assert.Equal("AP Potion L", Text(s, "ItemPurchaseName"));
+			int potions = Player.ItemNum[1];
+			Assert.True(s.Tap("ItemPurchaseButtonDecide"));
+			Assert.True(s.RunUntil(() => Text(s, "ItemWindowText1") == "You bought AP Potion L", 300));
+			Assert.Equal(potions + 1, Player.ItemNum[1]);
+		}
+	}
+
 	// The server refuses a spend beyond its balance: the error dialog, and nothing is granted.
 	[Fact]
 	public void ShopItemGrantsNothingWhenTheServerRefuses()
