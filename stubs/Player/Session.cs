@@ -183,8 +183,9 @@ namespace StandIn
 				if (table != null) f.SetValue(null, Array.CreateInstance(f.FieldType.GetElementType(), Enumerable.Range(0, table.Rank).Select(table.GetLength).ToArray()));
 			}
 			Player.Init(true);
-			// No tutorial touch is waiting.
+			// No tutorial touch is waiting, and the gacha is not on the ranking's yellow pools.
 			Tutorial.isTouch = false;
+			Gacha2.sIsYellowOnly = false;
 			// No billing answer is waiting.
 			KpHandlerImpl.isProductPurchase = 0;
 			// The main menu asks the server for its marks at most every 10 s of game time, which starts at 0 again.
