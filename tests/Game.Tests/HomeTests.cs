@@ -129,7 +129,7 @@ public class HomeTests : IDisposable
 		}
 	}
 
-	// Issue 15: the server the Player starts keeps its accounts in the data folder, so after a
+	// The server the Player starts keeps its accounts in the data folder, so after a
 	// relaunch the perk is still taken.
 	[Fact]
 	public void ThePerkStaysTakenAfterARelaunch()
