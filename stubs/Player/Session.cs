@@ -70,7 +70,7 @@ namespace StandIn
 			int hash = nameOrPath.LastIndexOf('#'), n;
 			if (hash < 0 || !int.TryParse(nameOrPath.Substring(hash + 1), out n)) { hash = nameOrPath.Length; n = 1; }
 			string name = nameOrPath.Substring(0, hash);
-			return EngineHost.Objects.Where(go => go.activeInHierarchy && ("/" + Path(go)).EndsWith("/" + name)).ElementAtOrDefault(n - 1);
+			return EngineHost.Objects.Where(go => go.activeInHierarchy && (go.name == name || ("/" + Path(go)).EndsWith("/" + name))).ElementAtOrDefault(n - 1);
 		}
 
 		// Waits (at most maxFrames) for the object to be active, then touches it: the press frame and the release frame.
