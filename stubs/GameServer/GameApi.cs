@@ -341,7 +341,7 @@ public partial class GameServer
 			foreach (string k in new[] { "rank_total", "old_rank_total", "rank_win", "old_rank_win", "rank_help_win", "old_rank_help_win", "rank_max_damage", "old_rank_max_damage" })
 				m[k] = rank;
 			m["total_point"] = m["monthly_total_point"] = 10 * win;
-			m["win_ratio"] = win + lose > 0 ? (double)win / (win + lose) : 0.0;
+			m["win_ratio"] = win + lose > 0 ? 100.0 * win / (win + lose) : 0.0;
 			m["help_win_ratio"] = 0.0;
 			m["max_damage_point"] = 0;
 			return (object)m;

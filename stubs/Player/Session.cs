@@ -15,7 +15,6 @@ namespace StandIn
 		public readonly List<string> Loads = new List<string>();
 
 		readonly bool ownServer;
-		readonly Dictionary<WebViewObject, string> closed = new Dictionary<WebViewObject, string>();
 		// The settings and DataMgr as the session found them, given back on Dispose.
 		readonly string oldDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 		readonly string oldServer = Environment.GetEnvironmentVariable("GAME_SERVER");
@@ -101,25 +100,23 @@ namespace StandIn
 			return list;
 		}
 
-		// Web views showing a page: loaded, and not closed by Back since.
+		// Web views showing a page: loaded, and not hidden by the game since.
 		public List<WebViewObject> Pages()
 		{
 			var list = new List<WebViewObject>();
 			foreach (GameObject go in EngineHost.Objects)
 				if (go.activeInHierarchy)
 					foreach (WebViewObject w in go.GetComponents<WebViewObject>())
-						if (w.callback != null && w.url + w.html != "" && (!closed.TryGetValue(w, out string page) || page != w.url + w.html)) list.Add(w);
+						if (w.callback != null && w.url + w.html != "" && !w.hidden) list.Add(w);
 			return list;
 		}
 
-		// The Android back key on a page: the web view plug-in takes it and tells the page's callback "close".
+		// The Android back key on a page: the web view plug-in takes it and tells the page's callback "close"; the game hides the page or not.
 		public bool Back()
 		{
 			List<WebViewObject> pages = Pages();
 			if (pages.Count == 0) return false;
-			WebViewObject w = pages[pages.Count - 1];
-			closed[w] = w.url + w.html;
-			w.callback("close");
+			pages[pages.Count - 1].callback("close");
 			EngineHost.Run(2);
 			return true;
 		}
@@ -190,6 +187,9 @@ namespace StandIn
 			KpHandlerImpl.isProductPurchase = 0;
 			// The main menu asks the server for its marks at most every 10 s of game time, which starts at 0 again.
 			typeof(MainMenuController).GetField("NewMarkConnectLastTime", Static).SetValue(null, -(float)typeof(MainMenuController).GetField("NEW_MARK_INTERVAL", Static).GetValue(null));
+			// The ranking opens on its first tab (0).
+			FieldInfo rankType = typeof(Ranking).GetField("RankType", Static);
+			rankType.SetValue(null, Activator.CreateInstance(rankType.FieldType));
 			// The card dock's filter and sort start unset (0).
 			foreach (string name in new[] { "SortType", "FilterParts", "FilterElements" })
 			{

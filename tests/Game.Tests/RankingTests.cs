@@ -51,21 +51,53 @@ public class RankingTests : IDisposable
 		}
 	}
 
-	// The yellow button opens the gacha on the yellow pools only.
+	// The win-ratio tab shows each member's wins out of their fights, in percent.
+	[Fact]
+	public void TheWinRatioTabShowsAPercentage()
+	{
+		using (var rival = new Session(rivalDir, server))
+		{
+			HomeStart.ToHome(rival, "Bruno");
+			GameServer.Account account = server.FindLogin(Player.HspMemberId.ToString());
+			account.Data["win"] = 3L;
+			account.Data["lose"] = 1L;
+		}
+		using (var s = new Session(dir, server))
+		{
+			OpenRanking(s, "Bruno");
+			Assert.True(s.Tap("TabsRank1"));
+			Assert.True(s.RunUntil(() => RowOf(s, "Bruno")?.GetComponent<RankingCell>().CellPoint.GetComponent<TextMesh>().text == "75.0 %", 300));
+		}
+	}
+
+	// The info page stays open on the back key until its own cancel button; then the yellow button
+	// opens the gacha on the yellow pools only.
 	[Fact]
 	public void TheYellowButtonOpensTheYellowGacha()
 	{
 		using (var s = new Session(dir, server))
 		{
-			HomeStart.ToIdle(s);
-			Assert.True(s.Tap("ButtonRanking"));
-			Assert.True(s.RunUntil(() => s.Scene == "03_Ranking" && RowOf(s, "Aldo") != null, 300));
-			// The buttons slide in after the rows.
+			OpenRanking(s, "Aldo");
+			Assert.True(s.Tap("BtnInfo"));
+			Assert.True(s.RunUntil(() => s.Pages().Count > 0, 300));
+			Assert.True(s.Back());
+			Assert.NotEmpty(s.Pages());
+			Assert.True(s.Tap("BtnCancel"));
+			Assert.True(s.RunUntil(() => s.Pages().Count == 0, 60));
 			s.Wait(60);
 			Assert.True(s.Tap("BtnYellow"));
 			Assert.True(s.RunUntil(() => s.Scene == "07_Gacha2", 300));
 			Assert.True(Gacha2.sIsYellowOnly);
 		}
+	}
+
+	// From home to the ranking, until the row of that name is listed and the buttons have slid in after the rows.
+	static void OpenRanking(Session s, string name)
+	{
+		HomeStart.ToIdle(s);
+		Assert.True(s.Tap("ButtonRanking"));
+		Assert.True(s.RunUntil(() => s.Scene == "03_Ranking" && RowOf(s, name) != null, 300));
+		s.Wait(60);
 	}
 
 	// The list row (a cell root under the list) that shows that name.

@@ -1,4 +1,4 @@
-// Stand-in for WebViewObject (native web view plug-in): keeps its callback and records the page; renders nothing.
+// Stand-in for WebViewObject (native web view plug-in): keeps its callback and records the page and whether it is hidden; renders nothing.
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
@@ -8,6 +8,8 @@ public class WebViewObject : MonoBehaviour
 	public Callback callback { get; private set; }
 	public string url { get; private set; }
 	public string html { get; private set; }
+	// Pages load at once here, so a load shows the page until the game hides it.
+	public bool hidden { get; private set; }
 
 	public void Init(Callback cb)
 	{
@@ -17,12 +19,14 @@ public class WebViewObject : MonoBehaviour
 	public void LoadURL(string url)
 	{
 		this.url = url;
+		hidden = false;
 	}
 
 	// This copy takes one argument: the address of a bundled page.
 	public void LoadHTML(string url)
 	{
 		html = url;
+		hidden = false;
 	}
 
 	public void SetMargins(int left, int top, int right, int bottom)
@@ -35,5 +39,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetVisibility(bool v)
 	{
+		hidden = !v;
 	}
 }
