@@ -131,6 +131,9 @@ namespace StandIn
 		// Toggles that take taps while they show "off" (IsAlwaysCollider): "Class.button".
 		static readonly HashSet<string> AlwaysCollider = new HashSet<string> { "CardDetailTabbedDialogController.rareButtons0", "CardDetailTabbedDialogController.rareButtons1" };
 
+		// Labels whose text the code reads as a template, the value going in at the '/': "Class.field" → text.
+		static readonly Dictionary<string, string> Templates = new Dictionary<string, string> { { "InArena.ArenaBonusTextObject", "/" } };
+
 		// Dialogs that take taps while the code turns its UI cameras off: their buttons are on a
 		// layer of their own, which a UI camera that the code never names sees.
 		static readonly Type[] Dialogs = { typeof(CardDetailTabbedDialogController) };
@@ -167,6 +170,9 @@ namespace StandIn
 			{
 				Link(c, made);
 				EngineHost.FillSerializedFields(c, Count);
+				foreach (var t in Templates)
+					if (t.Key.StartsWith(c.GetType().Name + "."))
+						((GameObject)c.GetType().GetField(t.Key.Substring(t.Key.IndexOf('.') + 1)).GetValue(c)).GetComponent<TextMesh>().text = t.Value;
 				foreach (Transform child in c.transform)
 					if (!made.ContainsKey(child.name)) made[child.name] = child.gameObject;
 			}

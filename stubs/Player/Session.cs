@@ -187,9 +187,11 @@ namespace StandIn
 			KpHandlerImpl.isProductPurchase = 0;
 			// The main menu asks the server for its marks at most every 10 s of game time, which starts at 0 again.
 			typeof(MainMenuController).GetField("NewMarkConnectLastTime", Static).SetValue(null, -(float)typeof(MainMenuController).GetField("NEW_MARK_INTERVAL", Static).GetValue(null));
-			// The ranking opens on its first tab (0).
+			// The ranking opens on its first tab (0); the arena room on the player's page, with no bonus time rolled.
 			FieldInfo rankType = typeof(Ranking).GetField("RankType", Static);
 			rankType.SetValue(null, Activator.CreateInstance(rankType.FieldType));
+			typeof(InArena).GetField("NowPage", Static).SetValue(null, -1);
+			Arena.BonusStart = false;
 			// The card dock's filter and sort start unset (0).
 			foreach (string name in new[] { "SortType", "FilterParts", "FilterElements" })
 			{

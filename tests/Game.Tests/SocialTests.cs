@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using StandIn;
 using UnityEngine;
@@ -227,6 +228,8 @@ public class SocialTests : IDisposable
 			Call(Const.HOUND_API_ARENA_BATTLE_RESULT, "pid", "" + rival, "point", "500", "win", "1", "lose", "0");
 		}
 		Call(Const.HOUND_API_ARENA_ENTRY, "pid", "" + Player.Pid, "open_id", 1, "com_level", 4);
+		// The room opens on the player's page: with the rival on top, 150 points keep the player on the first.
+		if (rival != 0) Call(Const.HOUND_API_ARENA_BATTLE_RESULT, "pid", "" + Player.Pid, "point", "150", "win", "1", "lose", "0");
 		Load("06_Arena");
 		Assert.True(Loaded("06_InArena"));
 		Assert.True(s.RunUntil(() => Row("Gladiator 5") != null, 120));
@@ -268,6 +271,17 @@ public class SocialTests : IDisposable
 		Assert.Equal(6000, BattleData.EquipIdBridge[1, 1]);
 		Assert.Equal(2, BattleData.EquipLevelBridge[1, 1]);
 		Assert.Equal(-1, Battle.VsComId[1]);
+	}
+
+	// A bonus time that a battle rolled starts on entering the room: its multiplier shows, then the rows take taps.
+	[Fact]
+	public void InArenaStartsTheBonusTimeARollGave()
+	{
+		Boot();
+		Arena.BonusStart = true;
+		EnterRoom();
+		Assert.True(s.RunUntil(() => Regex.IsMatch(Text("ArenaBonusTextObject"), @"^\d(\.\d)?$"), 200));
+		TapUntil(() => Child(Row("Gladiator 5"), "ArenaMemberButton"), () => s.Scene == "13_Battle");
 	}
 
 	// Another player's gear view offers a follow, which the server keeps.
