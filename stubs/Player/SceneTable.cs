@@ -171,8 +171,10 @@ namespace StandIn
 				Link(c, made);
 				EngineHost.FillSerializedFields(c, Count);
 				foreach (var t in Templates)
-					if (t.Key.StartsWith(c.GetType().Name + "."))
-						((GameObject)c.GetType().GetField(t.Key.Substring(t.Key.IndexOf('.') + 1)).GetValue(c)).GetComponent<TextMesh>().text = t.Value;
+				{
+					string[] p = t.Key.Split('.');
+					if (p[0] == c.GetType().Name) ((GameObject)c.GetType().GetField(p[1]).GetValue(c)).GetComponent<TextMesh>().text = t.Value;
+				}
 				foreach (Transform child in c.transform)
 					if (!made.ContainsKey(child.name)) made[child.name] = child.gameObject;
 			}

@@ -187,15 +187,13 @@ namespace StandIn
 			KpHandlerImpl.isProductPurchase = 0;
 			// The main menu asks the server for its marks at most every 10 s of game time, which starts at 0 again.
 			typeof(MainMenuController).GetField("NewMarkConnectLastTime", Static).SetValue(null, -(float)typeof(MainMenuController).GetField("NEW_MARK_INTERVAL", Static).GetValue(null));
-			// The ranking opens on its first tab (0); the arena room on the player's page, with no bonus time rolled.
-			FieldInfo rankType = typeof(Ranking).GetField("RankType", Static);
-			rankType.SetValue(null, Activator.CreateInstance(rankType.FieldType));
+			// The arena room opens on the player's page, with no bonus time rolled.
 			typeof(InArena).GetField("NowPage", Static).SetValue(null, -1);
 			Arena.BonusStart = false;
-			// The card dock's filter and sort start unset (0).
-			foreach (string name in new[] { "SortType", "FilterParts", "FilterElements" })
+			// The ranking's tab (the first) and the card dock's filter and sort start unset (0).
+			foreach (var (type, name) in new[] { (typeof(Ranking), "RankType"), (typeof(CardDockController), "SortType"), (typeof(CardDockController), "FilterParts"), (typeof(CardDockController), "FilterElements") })
 			{
-				FieldInfo f = typeof(CardDockController).GetField(name, Static);
+				FieldInfo f = type.GetField(name, Static);
 				f.SetValue(null, Activator.CreateInstance(f.FieldType));
 			}
 			// AssetBundleManager counts the loads in flight; their frames are gone.
