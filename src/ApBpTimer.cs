@@ -91,7 +91,7 @@ public class ApBpTimer : MonoBehaviour
 					Player.NowAp = Player.MaxAp;
 					break;
 				}
-				ApTimeStamp = (int)NowTImeAp;//回復を行う度に時刻を更新
+				ApTimeStamp += HEAL_TIME;//回復を行う度に時刻を更新
 				Player.ApLastTime = HEAL_TIME;
 			}
 			// Seconds left until the next point; e.g. 50 seconds into a 180 period gives 130.
@@ -128,7 +128,7 @@ public class ApBpTimer : MonoBehaviour
 					Player.NowBp = Player.MaxBp;
 					break;
 				}
-				BpTimeStamp = (int)NowTImeBp;//回復を行う度に時刻を更新
+				BpTimeStamp += HEAL_TIME_BP;//回復を行う度に時刻を更新
 				Player.BpLastTime = HEAL_TIME_BP;
 			}
 			Player.BpLastTime = HEAL_TIME_BP - (int)diffBp;//時間(秒)
