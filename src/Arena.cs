@@ -944,8 +944,16 @@ public GameObject TopMenuObject;
 		}
 
 
-		// For grand prix, MemberMe comes from the earlier match data and must exist already.
+		// For grand prix, MemberMe comes from the earlier match data, or is created here if none exists.
 		if (SelectInfo.Rule == ArenaRule.Grandprix) {
+			if (MemberMe == null) {
+				MemberMe = new TMember();
+				MemberMe.Id        = (int)Player.Pid;
+				MemberMe.ComId     = -1;
+				MemberMe.Gender    = Player.Gender[0];
+				MemberMe.HairType  = Player.HairType[0];
+				MemberMe.HairColor = Player.HairColor[0];
+			}
 			MemberMe.Rank      = SelectInfo.MyRank;
 			MemberMe.Name      = Player.Name[0];
 			MemberMe.Pts       = SelectInfo.MyPoint;
