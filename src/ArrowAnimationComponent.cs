@@ -28,6 +28,7 @@ public class ArrowAnimationComponent : MonoBehaviour{
 
 	GameObject MoveObject;
 	Transform DefTransform;
+	Vector3 DefPosition;
 	int MoveVec = -1;
 
 	float AnimationRange;
@@ -50,18 +51,18 @@ public class ArrowAnimationComponent : MonoBehaviour{
 			case 0:
 				// Offset is sin(frame / speed) / range, so a larger range gives a smaller swing;
 				// with both 1 the swing is ±1 unit with a period of about 6.3 frames.
-				ExtensionTransform.SetLocalPositionY( MoveObject.transform ,DefTransform.localPosition.y + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
+				ExtensionTransform.SetLocalPositionY( MoveObject.transform ,DefPosition.y + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
 				break;
 			case 1:
-				ExtensionTransform.SetLocalPositionX( MoveObject.transform ,DefTransform.localPosition.x + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
+				ExtensionTransform.SetLocalPositionX( MoveObject.transform ,DefPosition.x + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
 				break;
 			case 2:
-				ExtensionTransform.SetLocalPositionX( MoveObject.transform ,DefTransform.localPosition.x - Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
-				ExtensionTransform.SetLocalPositionY( MoveObject.transform ,DefTransform.localPosition.y + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
+				ExtensionTransform.SetLocalPositionX( MoveObject.transform ,DefPosition.x - Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
+				ExtensionTransform.SetLocalPositionY( MoveObject.transform ,DefPosition.y + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
 				break;
 			case 3:
-				ExtensionTransform.SetLocalPositionX( MoveObject.transform ,DefTransform.localPosition.x + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
-				ExtensionTransform.SetLocalPositionY( MoveObject.transform ,DefTransform.localPosition.y + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
+				ExtensionTransform.SetLocalPositionX( MoveObject.transform ,DefPosition.x + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
+				ExtensionTransform.SetLocalPositionY( MoveObject.transform ,DefPosition.y + Mathf.Sin( AnimationCount / AnimationSpeed ) / AnimationRange );
 				break;
 			}
 
@@ -76,9 +77,9 @@ public class ArrowAnimationComponent : MonoBehaviour{
 		// vec must be 0 to 7 or the table lookup throws.
 		MoveObject.transform.rotation = Quaternion.Euler(0 , 0 , vecRotate[vec] );
 		MoveVec = vec;
-		// This holds the same Transform as the moving object, not a copy, so the base position
-		// read in Update is the current one.
+		// The start position is copied, so Update swings the object around where it was set.
 		DefTransform = MoveObject.transform;
+		DefPosition = MoveObject.transform.localPosition;
 		AnimationRange = 1f;
 		AnimationSpeed = 1f;
 		AnimationCount = 0;
@@ -90,6 +91,7 @@ public class ArrowAnimationComponent : MonoBehaviour{
 		MoveObject.transform.rotation = Quaternion.Euler(0 , 0 , vecRotate[vec] );
 		MoveVec = vec;
 		DefTransform = MoveObject.transform;
+		DefPosition = MoveObject.transform.localPosition;
 		AnimationRange = range;
 		AnimationSpeed = speed;
 		AnimationCount = 0;
