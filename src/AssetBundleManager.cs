@@ -259,7 +259,7 @@ public class AssetBundleManager : MonoBehaviour
 			AssetBundleRef abRef = new AssetBundleRef(url, version, www.assetBundle);
 			// An entry is added even on error, holding a null bundle, which makes GetAssetBundle
 			// return null for that key.
-			dictAssetBundleRefs.Add(keyName, abRef);
+			dictAssetBundleRefs[keyName] = abRef;
 		}
 	}
 
@@ -277,8 +277,8 @@ public class AssetBundleManager : MonoBehaviour
 	{
 		string keyName = url + version.ToString();
 		AssetBundleRef abRef = new AssetBundleRef(url, version, assetBundle);
-		// Dictionary.Add throws if the key is already present.
-		dictAssetBundleRefs.Add(keyName, abRef);
+		// An existing entry for the key is replaced.
+		dictAssetBundleRefs[keyName] = abRef;
 	}
 
 	public static void Unload(string url, int version)
