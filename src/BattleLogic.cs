@@ -261,7 +261,7 @@ public void DebugGui()
 			header.SummonData[j].Atk_Phy = ((string)smn_hash["atk_phy"]).ToFloat();
 			header.SummonData[j].Atk_Mag = ((string)smn_hash["atk_mag"]).ToFloat();
 			header.SummonData[j].Def_Phy = ((string)smn_hash["def_phy"]).ToFloat();
-			header.SummonData[j].Def_Mag = ((string)smn_hash["def_phy"]).ToFloat();
+			header.SummonData[j].Def_Mag = ((string)smn_hash["def_mag"]).ToFloat();
 			header.SummonData[j].Type = int.Parse((string)smn_hash["type"]);
 			header.SummonData[j].Wait = int.Parse((string)smn_hash["wait"]);
 			header.SummonData[j].Gender = int.Parse((string)smn_hash["gender"]);
@@ -3482,7 +3482,7 @@ IsDbgStandby = true;
 			bool is_defend = false;
 			float number = Damage(index, out is_defend, ch.MagAtk * ch.SupportMagAtk * ch.SupportResizeValue, oppo.MagDef * oppo.SupportMagDef * oppo.SupportResizeValue, BattleData.EquipLevelBridge[index, 0], 1f, false);
 			number *= power;
-			if (skill.getEtcSkilldata(ch.Target, "Protection-Magic-Time") > 0f) {
+			if (skill.getEtcSkilldata(i, "Protection-Magic-Time") > 0f) {
 				number = 0f;
 				is_defend = true;
 			}
@@ -3495,7 +3495,7 @@ IsDbgStandby = true;
 			ch.SkillDamage += number;
 			if (oppo.Hp <= 0f) {
 				int temp_num = ch.MotionFrame;
-				ChangeStatus(ch.Target, 7);
+				ChangeStatus(i, 7);
 				if (header.EffectSkillCharaIndex == index) {
 					ch.MotionFrame = temp_num;
 				}
