@@ -285,6 +285,7 @@ public class BattlePointCounter : MonoBehaviour
                     obj[i].SetActive(false);
                     continue;
                 }
+                obj[i].SetActive(true);
                 SetMesh(obj[i] , wins % 10);
                 wins /= 10;
             }
