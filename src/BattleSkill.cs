@@ -1000,7 +1000,7 @@ public class BattleSkill : MonoBehaviour
 				}
 				// Enemy-range skills need a current target; without one the slot is skipped and
 				// its use is kept.
-				if(SkillMaster.GetRange(skill_id) > 2 && chara.Target < 0)continue;
+				if(SkillMaster.GetRange(skill_id) > 2 && chara.Target < 0){ skill_id = -1; continue; }
 				chara.SkillNum[i, j]--;
 				p_checked = j;
 				break;
@@ -2486,19 +2486,19 @@ public class BattleSkill : MonoBehaviour
 			// 移動限界をはじく
 			if(logic.BgType >= 4 && logic.BgType <= 7){
 				float pos = (float)ch.PosX + (float)move_x;
-				if(ch.PosX > 450)
+				if(pos > 450)
 				{
 					move_x = (int)(450 - ch.PosX);
-				}else if(ch.PosX < 10)
+				}else if(pos < 10)
 				{
 					move_x = (int)(10 - ch.PosX);
 				}
 			}else if(logic.IsBossExist && ch.IsBoss == 0){
 				float pos = (float)ch.PosX + (float)move_x;
-				if(ch.PosX > 730)
+				if(pos > 730)
 				{
 					move_x = (int)(730 - ch.PosX);
-				}else if(ch.PosX < -270)
+				}else if(pos < -270)
 				{
 					move_x = (int)(-270 - ch.PosX);
 				}
@@ -2630,6 +2630,7 @@ public class BattleSkill : MonoBehaviour
 			// 全体に発動
 			for(int i = 0; i < logic.CharaNum; i++){
 				oe = header.Chara[i];
+				success = false;
 				if(ch.Team != oe.Team)
 				{
 					// 生きているやつだけ
@@ -2676,12 +2677,8 @@ public class BattleSkill : MonoBehaviour
 						// 素早さダウン
 						if(oe.SupportResistParaDown[4] != 0f)
 						{
-							// The all-enemies speed debuff is written to the skill target, not the
-							// current loop character, while the resistance comes from the loop
-							// character.
-							var ch2 = header.Chara[ch.DoingSkillTarget];
-							ch2.SupportSpeed = ch2.SupportAlwaysSpeed * SkillMaster.GetValue(ch.DoingSkillId);
-							ch2.SupportSpeedTimer = (int)((float)SkillMaster.GetTimer(ch.DoingSkillId) * oe.SupportResistParaDown[4]);
+							oe.SupportSpeed = oe.SupportAlwaysSpeed * SkillMaster.GetValue(ch.DoingSkillId);
+							oe.SupportSpeedTimer = (int)((float)SkillMaster.GetTimer(ch.DoingSkillId) * oe.SupportResistParaDown[4]);
 							success = true;
 						}
 						break;	
@@ -2765,8 +2762,7 @@ public class BattleSkill : MonoBehaviour
 				is_success = true;
 			}
 			break;
-		// Heavy poison sets the ailment but leaves is_success false, so no effect is shown and
-		// false is returned.
+		// Heavy poison works like poison but sets ailment 2.
 		case 19:
 			frame = (int)(SkillMaster.GetTimer(ch.DoingSkillId) * t_ch.SupportResistPoison);
 			if(frame > 0)
@@ -2784,6 +2780,7 @@ public class BattleSkill : MonoBehaviour
 				e_id2 = 123;
 				pos1 = new Vector3(0, 0, 0);
 				ang1 = new Vector3(0, 180, 0);
+				is_success = true;
 			}
 			break;
 		case 20:
@@ -4039,7 +4036,7 @@ public class BattleSkill : MonoBehaviour
 		{
 		case 7:
 		// 毒
-			if(ch.SupportResistPoison == 0)return;
+			if(tch.SupportResistPoison == 0)return;
 			tch.SupportAilment = 1;
 			tch.SupportAilmentTimer = -1;
 			tch.CurPartsCtrl.SetCondition(0);
