@@ -127,6 +127,7 @@ public class BgController : MonoBehaviour
 		if( type >= 4 && type <= 7 )
 		{
 			// 背後に出す背景の場合
+			BgSub = null;
 
 			Debug.Log("//▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲▽▲");
 			Debug.Log(">>>LoadBackGroundResouce!!");
@@ -164,8 +165,8 @@ public class BgController : MonoBehaviour
 		}
 
 		// Cases 0 to 3 and 8 pair Bg1 with Bg1Sub for scrolling, and each enables its own front
-		// layer pair plus, in some cases, an effect. Cases 4 to 7 use Bg1024 as BgMain and leave
-		// BgSub unchanged.
+		// layer pair plus, in some cases, an effect. Cases 4 to 7 use Bg1024 as BgMain, with
+		// BgSub cleared above so nothing scrolls.
 		switch( type )
 		{
 			case 0:	// 背景１
