@@ -259,9 +259,9 @@ public class BonusEffectController : MonoBehaviour
 //-------------------------------------------------------
 	// ボーナス表示
 	private IEnumerator _OpenRankBonus(string name) {
-		// An empty or null list leaves sequence unchanged, so the main loop waits for the frame
-		// tap to set AllEnd.
+		// An empty or null list sets AllEnd, so the main loop ends without waiting for a tap.
 		if(mBonusListData == null || mBonusListData.Count <= 0) {
+			sequence = GetBonusSequence.AllEnd;
 			yield break;
 		}
 		BonusData bonusData		= mBonusListData[0];
