@@ -1692,6 +1692,7 @@ public class Boot : SceneBase
 			{
 				// えらーは起こりません
 				xf.PushState( idx, NetworkErrorDialogState, null, "N15" ) ;
+				yield break;
 			}
 			
 			// デバッグ用文字列。
