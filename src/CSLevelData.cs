@@ -38,9 +38,9 @@ public class CSLevelData {
             // Each call replaces the previous rows instead of adding to them.
             LevelDataFile = new System.Collections.ArrayList();
 
-            // Splitting on '\n' only leaves a trailing '\r' on lines ending in CRLF, and a line
-            // holding just '\r' is not empty, so it is kept.
-            string[] line = levelData.Split('\n');
+            // Splitting on both '\r' and '\n' handles CRLF endings; the empty pieces this
+            // produces are skipped below.
+            string[] line = levelData.Split(new char[]{'\r', '\n'});
             foreach(string lineStr in line){
                 // Skipping empty lines means a level index counts only non-empty lines, not lines
                 // of the source text.
