@@ -89,9 +89,9 @@ public class CardList
             TCard c = CardLstOrg[i];
             c.Equip = TCard.EQUIP_NONE;
             int tmpEquip;
-            // Looks up by list position i rather than c.Index, which differs once negative IDs
+            // Looks up by slot index c.Index, which differs from list position i once negative IDs
             // have been skipped.
-            if (equipedCards.TryGetValue(i, out tmpEquip) == true)
+            if (equipedCards.TryGetValue(c.Index, out tmpEquip) == true)
             {
                 c.Equip = tmpEquip;
             }
@@ -105,9 +105,9 @@ public class CardList
     /// </summary>
     public CardList FilterAndSort(CardFilterParts p, CardFilterElements e, CardSortType t)
     {
-        // With no part or element filter, tmpCardLst is still CardLst itself, so sorting below
-        // reorders it in place, and CardLstOrg too right after SetCardData or Revert.
-        List<TCard> tmpCardLst = CardLst;
+        // tmpCardLst starts as a copy of CardLst, so sorting below never reorders CardLstOrg
+        // in place, even right after SetCardData or Revert.
+        List<TCard> tmpCardLst = new List<TCard>(CardLst);
         bool isDeafult = true;
 
         switch (p)
