@@ -400,13 +400,13 @@ public class CardMaster {
 		int skillId = -1;
 		switch( index ) {
 			case 0 :
-				skillId = int.Parse(string.Empty + data["skill1_id"]);
+				skillId = data["skill1_id"].ToInt(-1);
 				break;
 			case 1 :
-				skillId = int.Parse(string.Empty + data["skill2_id"]);
+				skillId = data["skill2_id"].ToInt(-1);
 				break;
 			case 2 :
-				skillId = int.Parse(string.Empty + data["skill3_id"]);
+				skillId = data["skill3_id"].ToInt(-1);
 				break;
 		}
 
@@ -697,6 +697,7 @@ public class CardMaster {
 		float def_1 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 2] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 2]);
+			def_1 = float.Parse( string.Empty + data["def_mag"] );
 			float add = float.Parse( string.Empty + data["def_mag_up"]);
 			def_1 += add * (BattleData.EquipLevelBridge[chara_index, 2] - 1);
 		}
@@ -869,21 +870,21 @@ public class CardMaster {
 			Dictionary<string, string> data = CardMaster.GetCardData(Player.EquipData[character_id, i]);
 
 			string skillId = data["skill1_id"];
-			if (skillId == null) {
+			if (skillId == null || skillId.Trim() == string.Empty) {
 				ids[i, 0] = -1;
 			} else {
 				ids[i, 0] = int.Parse(skillId);
 			}
 
 			skillId = data["skill2_id"];
-			if (skillId == null) {
+			if (skillId == null || skillId.Trim() == string.Empty) {
 				ids[i, 1] = -1;
 			} else {
 				ids[i, 1] = int.Parse(skillId);
 			}
 
 			skillId = data["skill3_id"];
-			if (skillId == null) {
+			if (skillId == null || skillId.Trim() == string.Empty) {
 				ids[i, 2] = -1;
 			} else {
 				ids[i, 2] = int.Parse(skillId);
@@ -952,21 +953,21 @@ public class CardMaster {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, i]);
 
 			string skillId = data["skill1_id"];
-			if (skillId == null) {
+			if (skillId == null || skillId.Trim() == string.Empty) {
 				ids[i, 0] = -1;
 			} else {
 				ids[i, 0] = int.Parse(skillId);
 			}
 
 			skillId = data["skill2_id"];
-			if (skillId == null) {
+			if (skillId == null || skillId.Trim() == string.Empty) {
 				ids[i, 1] = -1;
 			} else {
 				ids[i, 1] = int.Parse(skillId);
 			}
 
 			skillId = data["skill3_id"];
-			if (skillId == null) {
+			if (skillId == null || skillId.Trim() == string.Empty) {
 				ids[i, 2] = -1;
 			} else {
 				ids[i, 2] = int.Parse(skillId);
@@ -1258,11 +1259,11 @@ public class CardMaster {
 
 		try {
 			id = int.Parse(string.Empty + data["evolution" + (index + 1)]);
-			Debug.Log("EVO:Evolution1 = " +int.Parse(string.Empty + data["evolution1"]) );
-			Debug.Log("EVO:Evolution2 = " +int.Parse(string.Empty + data["evolution2"]) );
-			Debug.Log("EVO:Evolution3 = " +int.Parse(string.Empty + data["evolution3"]) );
-			Debug.Log("EVO:Evolution4 = " +int.Parse(string.Empty + data["evolution4"]) );
-			Debug.Log("EVO:Evolution5 = " +int.Parse(string.Empty + data["evolution5"]) );
+			Debug.Log("EVO:Evolution1 = " + data["evolution1"] );
+			Debug.Log("EVO:Evolution2 = " + data["evolution2"] );
+			Debug.Log("EVO:Evolution3 = " + data["evolution3"] );
+			Debug.Log("EVO:Evolution4 = " + data["evolution4"] );
+			Debug.Log("EVO:Evolution5 = " + data["evolution5"] );
 		}catch(System.Exception e){
 			Debug.Log("EVO:ERR..." +e);
 			id = -1;
