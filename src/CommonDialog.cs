@@ -242,6 +242,7 @@ public class CommonDialog : MonoBehaviour
 		{
 			Destroy (mBlack);
 		}
+		mBlack = _bk_object;
 	}
 
     public void SetButtonActive(string _name,bool _activeSelf,Action<bool> cb = null)
