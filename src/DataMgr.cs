@@ -208,7 +208,7 @@ public static class DataMgr
 
 			// Clearing the low bit drops an unpaired last element, e.g. 7 parts give 6, so pairs
 			// 0-1, 2-3, 4-5 are read and datas[i+1] stays in range.
-			int len = datas.Length & 0xFFFE;
+			int len = datas.Length & ~1;
 
 			for(int i = 0; i < len; i += 2) {
 				sDataMap[datas[i]] = datas[i+1];
