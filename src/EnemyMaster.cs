@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// プレイヤーマップ＆敵出現マスター
@@ -160,9 +161,9 @@ public class EnemyMaster
     public static float GetScale(int enemy_id)
     {
         Hashtable data = GetEnemyData(enemy_id);
-        // Parsed with float.Parse and the current culture, so the scale column's decimal separator
-        // has to match that culture.
-        return float.Parse("" + data["scale"]);
+        // Parsed with float.Parse and the invariant culture, so the scale column uses a dot as its
+        // decimal separator.
+        return float.Parse("" + data["scale"], CultureInfo.InvariantCulture);
     }
     
     public static int IsBoss(int enemy_id)
