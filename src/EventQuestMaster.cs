@@ -325,9 +325,10 @@ public class EventQuestMaster {
     string value = null;
     int booth_no = 0;
     int num = 0;
-    // Scans booth numbers in order, capped at 300. GetBoothData wraps them, so the scan only ends
-    // early if a row is missing. Otherwise a looped floor is counted once per loop.
-    for(int i = 0; i < 300; i++) {
+    // Scans booth numbers in order, capped at 300 and at the event's booth count, so each booth is
+    // seen once. The scan ends early if a row is missing.
+    int booth_count = GetBoothCount();
+    for(int i = 0; i < 300 && i < booth_count; i++) {
       value = GetBoothData(booth_no, Csv1Enum.FLOOR_NO);
       if(value == null) {
         break;
