@@ -33,7 +33,7 @@ public class EventQuestMemberController : ArenaMemberController
 	{
 		if((memberType & EventQuestMemberType.MEMBER) == EventQuestMemberType.MEMBER){
 			if(isOpen && (memberType & EventQuestMemberType.SELF) == EventQuestMemberType.SELF){
-				messageSelfTextObject.SetText(name);
+				messageSelfTextObject.SetText(message);
 				messageSelfFrameObject.SetActive(true);
 				messageSelfTextObject.SetActive(true);
 				messageTextObject.SetActive(false);
