@@ -43,9 +43,9 @@ public static class ExtensionDictionary
                 break;
             }
 
-            // This still reads container when an earlier level was not a dictionary, so a path
+            // When an earlier level was not a dictionary, container is null, so a path
             // running past a leaf stops here.
-            if (container.ContainsKey(k))
+            if (container != null && container.ContainsKey(k))
             {
                 container = container.GetValue(k) as Dictionary<string, TVALUE>;
             }
