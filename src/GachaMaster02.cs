@@ -210,7 +210,7 @@ public class GachaMaster2
 			RareRepeatCsvList = new Dictionary<int, List<string[]>>();
 			// Every row's first column is a rarity key. It is stripped below so the rest lines up
 			// with the normal column layout, where the item id is the fifth column.
-			List<string[]> hound_csv = Dynolib.ZipDecode(System.IO.Path.Combine(path, "data/Hound_Data_RareRepeat.csv"), false).ParseCSV( 0 );	
+			List<string[]> hound_csv = (path == null) ? new List<string[]>() : Dynolib.ZipDecode(System.IO.Path.Combine(path, "data/Hound_Data_RareRepeat.csv"), false).ParseCSV( 0 );	
 			foreach(string[] vect in hound_csv)
 			{
 				//6列ない場合は追加不可能
