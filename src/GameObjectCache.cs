@@ -123,7 +123,11 @@ public class GameObjectCache {
 		Debug.Log("/* ++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++ */");
 		Debug.Log("【ObjectCache】 -pushCacheObject:"+cacheName);
 		// Reparents under the root so the object outlives its scene; an existing entry under the
-		// same name is replaced without being destroyed.
+		// same name is replaced and destroyed.
+		GameObject oldObject;
+		if(CacheHash.TryGetValue(cacheName, out oldObject) && oldObject != cacheObject){
+			GameObject.Destroy(oldObject);
+		}
 		cacheObject.transform.parent = CacheRoot.transform;
 		CacheHash[cacheName] = cacheObject;
 	}
