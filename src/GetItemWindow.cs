@@ -22,6 +22,7 @@ public class GetItemWindow
 	private GameObject selfEffect;
 	private int itemCode;
 	private bool openFlag;
+	private Vector3 iconScale;
 	/// <summary>
 	/// Direct children of the prefab root. Only "Window" has the item parts below it.
 	/// </summary>
@@ -131,6 +132,7 @@ public class GetItemWindow
 			}
 
 		}
+		iconScale = windowCommon["Icon"].transform.localScale;
 		// Fills the window and sets the whole popup active.
 		setItem(_itemCode);
 	}
@@ -264,8 +266,7 @@ public class GetItemWindow
 			return;
 		}
 
-		// Codes 100000–100004 draw the icon at half scale. Other codes do not reset the scale, so
-		// a reused window keeps the half scale.
+		// Codes 100000–100004 draw the icon at half scale. Other codes restore the original scale.
 		if (_itemCode >= 100000 && _itemCode <= 100004)
 		{
 
@@ -278,6 +279,7 @@ public class GetItemWindow
 		{
 			subBuf = windowCommon["Icon"];
 			subBuf.SetActive(true);
+			subBuf.transform.localScale = iconScale;
 		}
 
 
@@ -334,10 +336,10 @@ public class GetItemWindow
 		GameObject cong = buf.transform.Find("cong").gameObject;
 		Animation flasha = flash.GetComponent<Animation>();
 
-		// With use_cong false, Effect_Cong is deactivated, and a later call with true plays its
-		// clips on an inactive object.
+		// With use_cong false, Effect_Cong is deactivated; a later call with true activates it again.
 		if (use_cong)
 		{
+			buf.SetActive(true);
 			flasha["Effect_congra_flash"].time = 0.0f;
 			flasha.Play("Effect_congra_flash");
 
