@@ -1684,6 +1684,7 @@ public partial class Home : SceneBase
 		var nextRank = cardRank + addRank;
 		//ランクアップ
 		if (!Player.SaveCardRankUp (card, nextRank)) { //API
+			BlockClicking (false);
 			yield break;
 		}
 		var cdCard = this.cardList.GetCard (card.Index);
