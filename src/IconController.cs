@@ -42,6 +42,7 @@ public class IconController : MonoBehaviour
 	public void Set(int card_id)
 	{	
 		this.CardId = card_id;
+		if (card_id >= 100000 || card_id < 0) this.CardId_Bak = -1;
 		// Ids from 100000 up are items and 0 to 99999 are cards; a negative id only hides the
 		// picture, leaving frames and parts as they were.
 		if(card_id >= 100000) this.SetItemTexture();
@@ -54,7 +55,7 @@ public class IconController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Items reload on every call, leave CardId_Bak untouched and keep every frame and the parts
+	/// Items reload on every call, after Set has forgotten CardId_Bak, and keep every frame and the parts
 	/// marker hidden.
 	/// </summary>
 	private void SetItemTexture()
