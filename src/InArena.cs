@@ -1466,7 +1466,7 @@ public class InArena : SceneBase
 	IEnumerator _CloseArenaDialog()
 	{
         this.ArenaDialogTop.animation.Play( "Window_zoom_out" );
-		this.BlackOut.SetActive( false);
+		this.ArenaDialogBlackOut.SetActive( false);
 		
         yield return new WaitForSeconds(0.3f);
 		
@@ -1877,9 +1877,9 @@ public class InArena : SceneBase
 			Battle.TeamNum2 = SetupCharaData( Battle.TeamNum1, ch_lst);
         } else {
             Quest.ResultBoss = 0;//BIGジャイアントに使われていなければ０である。ので0で初期化する。
-            // COM slots start at char_cnt, not at the helper-extended TeamNum1. The boss flag and
+            // COM slots start after the helpers, at TeamNum1. The boss flag and
             // the boss battle count select the boss.
-            Battle.TeamNum2 = SetupComData( char_cnt, ArenaMemberComId, is_boss_flag, battle_cnt_boss );
+            Battle.TeamNum2 = SetupComData( Battle.TeamNum1, ArenaMemberComId, is_boss_flag, battle_cnt_boss );
         }
 		
         Battle.BattleNum = Battle.TeamNum1 + Battle.TeamNum2;
