@@ -39,8 +39,11 @@ public class LRUDictionary<TKEY, TVALUE> where TVALUE : ILRUDictionaryValue
     {
         lock (this._lock)
         {
-            // Re-adding a key moves it to the back, but the old value's size is not subtracted
+            // Re-adding a key moves it to the back, and the old value's size is subtracted
             // before the new one is added.
+            TVALUE old;
+            if (this._dict.TryGetValue(key, out old))
+                this._capacity -= old.Size();
             this._queue.Remove(key);
             this._queue.AddLast(key);
             this._dict[key] = value;
@@ -127,9 +130,12 @@ public class LRUDictionary<TKEY, TVALUE> where TVALUE : ILRUDictionaryValue
 
     public void Clear()
     {
-        // No dispose callback is run for the cleared values.
-        this._dict.Clear();
-        this._queue.Clear();
-        this._capacity = 0;
+        lock (this._lock)
+        {
+            // No dispose callback is run for the cleared values.
+            this._dict.Clear();
+            this._queue.Clear();
+            this._capacity = 0;
+        }
     }
 }
