@@ -299,6 +299,13 @@ public class MakingCharacter : SceneBase
                 else if (go == ButtonBack)
                 {
                     SePlay.Play((int)SE_LIST.CANCEL);
+                    if (!this.is1stMaking)
+                    {
+                        Player.CardMaxNum -= 5;
+                        Player.CardNowNum--;
+                        Player.CharacterNum--;
+                        this.is1stMaking = true;
+                    }
                     SceneChange("01_11_MakingMovieCountry");
                 }
                 else if (go == GenderButtonLeft)
