@@ -73,6 +73,8 @@ public class Option : SceneBase {
 				{
 					SePlay.Play(5);
 					CloseHelp();
+					TopMenuBottom.SetActive(true);
+					TopMenuObject.ClearButtonBackHookOneShot();
 				}
 				// Split on the first comma only as a separator; a URL that itself holds commas
 				// would be cut at the first one.
