@@ -177,9 +177,9 @@ public class OthersEquip : SceneBase {
 				BlackOut.SetActive(false);
 				UiTop.SetActive(true);
 				SetUiText(CharaIdx);
-				// Uses Player.CharacterNum here but EquipItems.Length in StateMain when choosing
+				// Uses EquipItems.Length here, as in StateMain, when choosing
 				// whether the right arrow shows.
-				if (CharaIdx+1 < Player.CharacterNum) {
+				if (CharaIdx+1 < EquipItems.Length) {
 					ArrowRight.SetActive(true);
 				} else {
 					ArrowRight.SetActive(false);
