@@ -1616,10 +1616,10 @@ public class Quest : SceneBase
 		for (int i=0; i<3; i++)
 		{
 			if (enemy_id[i] >= 0) {
-				// Equipment is placed by the enemy count while VsComId is placed by the enemy_id
-				// slot. The two indexes agree only when no earlier enemy_id entry is negative.
+				// Equipment and VsComId are both placed by the enemy count, so negative enemy_id
+				// entries leave no gaps in the roster.
 				QuestMaster.SetEnemyEquipBridge(enemy_id[i], Battle.TeamNum1 + enemy_num, rnd);
-				Battle.VsComId[Battle.TeamNum1 + i] = enemy_id[i];
+				Battle.VsComId[Battle.TeamNum1 + enemy_num] = enemy_id[i];
 				enemy_num++;
 			}
 		}
