@@ -17,8 +17,8 @@ public class ShopGemController : MonoBehaviour {
 
     /// <summary>
     /// Shows the base gem count, the bonus gem count and the price. A count or price of zero or
-    /// less switches the panel to its reward layout. The bonus branch only ever hides its objects
-    /// and never shows them, so a reused panel keeps them hidden after one zero bonus.
+    /// less switches the panel to its reward layout. The bonus branch shows its objects for a
+    /// positive bonus and hides them otherwise.
     /// </summary>
     public void Set(int gem1, int gem2, int price) {
 
@@ -34,6 +34,8 @@ public class ShopGemController : MonoBehaviour {
         }
 
         if (gem2 > 0) {
+            ShopGemNum2.SetActive(true);
+            ShopGemTxt2.SetActive(true);
             ShopGemNum2.GetComponent<TextMesh>().text = "+" + gem2;
         } else {
             ShopGemNum2.SetActive(false);
