@@ -2,6 +2,7 @@
 /// Data classes of the skill.
 
 using System.Collections.Generic;
+using System.Globalization;
 
 /// ● skilldata.csv 定義
 /// SKILL_ID,
@@ -282,7 +283,7 @@ public class SkillMaster
 		SkillData[SkillDataLastIndex, 1] = skill_name;
 		SkillData[SkillDataLastIndex, 2] = skill_effect;
 		SkillData[SkillDataLastIndex, 3] = "" + skill_element;
-		SkillData[SkillDataLastIndex, 4] = "" + skill_value;
+		SkillData[SkillDataLastIndex, 4] = skill_value.ToString(CultureInfo.InvariantCulture);
 		SkillData[SkillDataLastIndex, 5] = "" + skill_parameter;
 		SkillData[SkillDataLastIndex, 6] = "" + skill_timer;
 		SkillData[SkillDataLastIndex, 7] = "" + skill_timing;
@@ -347,9 +348,8 @@ public class SkillMaster
 	/// </summary>
 	public static int getLastSkillID()
 	{
-		// Length of a rectangular array counts every cell, 1024 × 15 = 15360, however many rows
-		// were loaded.
-		return SkillData.Length;
+		// The last filled row, loaded or appended, is one before the next free row.
+		return SkillDataLastIndex - 1;
 	}
 	
 	/// <summary>
@@ -527,8 +527,8 @@ public class SkillMaster
 		}
 		try
 		{
-			// float.Parse follows the current culture's decimal separator.
-			tmp_cost = float.Parse(tmp_value);	// cost取得
+			// The CSV always uses a dot as the decimal separator, whatever the current culture.
+			tmp_cost = float.Parse(tmp_value, CultureInfo.InvariantCulture);	// cost取得
 		}
 		catch
 		{
