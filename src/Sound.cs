@@ -16,6 +16,7 @@ public class Sound : MonoBehaviour {
 
 	private bool isMuting = false;
 	private int audioTimeSamples = 0;
+	private bool wasPlayingOnPause = false;
 	/// <summary>
 	/// A flag is true once a load was attempted, even when Resources.Load returned null.
 	/// </summary>
@@ -34,6 +35,7 @@ public class Sound : MonoBehaviour {
 		if(pauseStatus){
 			// Saves the playback position, since Stop resets it; ResumeAudio restores it.
 			audioTimeSamples = audio.timeSamples;
+			wasPlayingOnPause = audio.isPlaying;
 			audio.Stop();
 		}else{
 			ResumeAudio();
@@ -44,8 +46,10 @@ public class Sound : MonoBehaviour {
 	private void ResumeAudio()
 	{
 		audio.timeSamples = audioTimeSamples;
-		// Volume starts at zero even when muted, so a later unmute resumes silent until a fade
-		// runs.
+		if(!wasPlayingOnPause){
+			return;
+		}
+		// Volume starts at zero so the fade below rises from silence.
 		audio.volume = 0.0f;
 		if(isMuting){
 			return;
@@ -90,6 +94,8 @@ public class Sound : MonoBehaviour {
 		Debug.Log("SOUND Play");
 		if(isMuting){
 			PlayingIndex = -1;
+			// The clip is kept so that MuteOff plays the track asked for while muted.
+			audio.clip = SoundSource[index];
 			return;
 		}
 		PlayingIndex = index;
@@ -120,6 +126,7 @@ public class Sound : MonoBehaviour {
 		Debug.Log("SOUND Stop");
 		PlayingIndex = -1;
 		audio.Stop();
+		audio.clip = null;
 	}
 	
 	public void MuteOn(){
@@ -131,8 +138,12 @@ public class Sound : MonoBehaviour {
 	public void MuteOff(){
 		Debug.Log("SOUND MUTE:OFF");
 		isMuting = false;
-		// Plays the current clip again even if nothing was playing before mute, without a fade.
-		this.audio.Play();
+		// Plays the current clip again with a fade, unless Stop has cleared it.
+		if(this.audio.clip != null){
+			this.audio.volume = 0.0f;
+			this.audio.Play();
+			StartCoroutine(_VolumeOn());
+		}
 	}
 	
 	
