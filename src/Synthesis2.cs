@@ -370,7 +370,7 @@ public class Synthesis2 : SceneBase
                 DialogParams prm = new DialogParams();
                 prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\n実行して下さい。";
                 prm.is_gray = true;
-                xf.PushState(0, DialogState, null, prm);
+                xf.ReplaceState(0, DialogState, null, prm);
                 yield break;
             }
 
@@ -382,7 +382,7 @@ public class Synthesis2 : SceneBase
                 DialogParams prm = new DialogParams();
                 prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\n実行して下さい。";
                 prm.is_gray = true;
-                xf.PushState(0, DialogState, null, prm);
+                xf.ReplaceState(0, DialogState, null, prm);
                 yield break;
             }
 
@@ -1001,9 +1001,9 @@ public class Synthesis2 : SceneBase
                 {
                     CardDockCtl.DisplayCards(reset_pos, delegate (List<TCard> lst) {
                         return lst.Where(delegate (TCard card) {
-                            // && binds tighter than ||, so this reads as: has an evolve skill, OR
-                            // (is not 343 AND has the same id as the base).
-                            return (CardMaster.GetEvoSkillId(card.Id) >= 0 || card.Id != 343 && card.Id == EvoBeforeCard.Id) && 
+                            // This reads as: (has an evolve skill OR has the same id as the base)
+                            // AND is not 343.
+                            return (CardMaster.GetEvoSkillId(card.Id) >= 0 || card.Id == EvoBeforeCard.Id) && card.Id != 343 && 
                                 card.Equip == 100000 && 
                                 (card.Index != EvoBeforeCard.Index);
                         }).ToList();
