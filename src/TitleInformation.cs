@@ -73,7 +73,7 @@ public class OrbController : MonoBehaviour
 				IconOrb4.SetActive(true);
 				break;
 			case 100105:
-				IconOrb10.SetActive(true);
+				if (IconOrb10) IconOrb10.SetActive(true);
 				break;
 			case 100106:
 				IconOrb6.SetActive(true);
@@ -176,9 +176,9 @@ public class ParticleController : MonoBehaviour
 	/// </summary>
 	public void SetSize(Vector2 _size, int pIndex)
 	{
+		Init();
 		if (pIndex >= particleArray.Count)
 			return;
-		Init();
 		for (int num= 0; num<particleArray.Count; num++)
 		{
 			if (pIndex == num || pIndex == -1)
@@ -193,9 +193,9 @@ public class ParticleController : MonoBehaviour
 
 	public void SetEnergy(Vector2 _size, int pIndex)
 	{
+		Init();
 		if (pIndex >= particleArray.Count)
 			return;
-		Init();
 		for (int num = 0; num < particleArray.Count; num++)
 		{
 			if (pIndex == num || pIndex == -1)
@@ -210,9 +210,9 @@ public class ParticleController : MonoBehaviour
 	}
 	public void SetEmission(Vector2 _size, int pIndex)
 	{
+		Init();
 		if (pIndex >= particleArray.Count)
 			return;
-		Init();
 		for (int num = 0; num < particleArray.Count; num++)
 		{
 			if (pIndex == num || pIndex == -1)
