@@ -66,7 +66,7 @@ public class TopMenu : MonoBehaviour {
             ActionPointNow.GetComponent<TextMesh>().text = "" + Player.NowAp;
 
             Vector3 tmp = ActionPointGauge.transform.localScale;
-            // Guards against dividing by zero here. Update divides with no such guard.
+            // Guards against dividing by zero here. Update applies the same guard.
             if (Player.MaxAp > 0) {
                 tmp.x = ((float)Player.NowAp / (float)Player.MaxAp);
             } else {
@@ -110,12 +110,12 @@ public class TopMenu : MonoBehaviour {
     void Update() {
 
         Vector3 tmp = ActionPointGauge.transform.localScale;
-        // There is no zero check here. A MaxAp of 0 gives NaN or infinity as the gauge scale.
-        tmp.x = (float)Player.NowAp/(float)Player.MaxAp;
+        // A maximum of 0 shows an empty gauge, as in Start.
+        tmp.x = (Player.MaxAp > 0) ? (float)Player.NowAp/(float)Player.MaxAp : 0.0f;
         ActionPointGauge.transform.localScale = tmp;
 
         tmp = BattlePointGauge.transform.localScale;
-        tmp.x = (float)Player.NowBp / (float)Player.MaxBp;
+        tmp.x = (Player.MaxBp > 0) ? (float)Player.NowBp / (float)Player.MaxBp : 0.0f;
         BattlePointGauge.transform.localScale = tmp;
 
 
