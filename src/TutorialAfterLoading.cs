@@ -159,8 +159,8 @@ public class TutorialAfterLoading : SceneBase
 		}
 		else
 		{
-			// A total of zero reads as 0%, not full, and it also avoids dividing by zero.
-			percent = 0;
+			// A total of zero means nothing to load, so it reads as full, and it also avoids dividing by zero.
+			percent = 1;
 		}
 		
 		// Moves the gauge a tenth of the way toward the target each frame, so it eases rather than
