@@ -7,9 +7,10 @@ namespace jp.co.quaronex.common
     {
         public int Compare(GeWrap g1, GeWrap g2)
         {
-            // Orders entities by level only, so two entities on the same level compare equal and
-            // SortedDictionary rejects the second as a duplicate key.
-            return g1.lv - g2.lv;
+            // Orders entities by level, then by id, so entities on the same level stay distinct keys.
+            int ret = g1.lv - g2.lv;
+            if (ret != 0) return ret;
+            return string.CompareOrdinal(g1.ge.GameEntityId, g2.ge.GameEntityId);
         }
     }
 
