@@ -657,6 +657,8 @@ public class Synthesis2 : SceneBase
         //ランクアップ処理
         if ( !Player.SaveCardRankUp(card, nextRank ) ) {
             //終了
+            xf.ReplaceState(0, IdleState, null, null);
+            TopMenuCtl.Active(true);
             yield break;
         }
 
