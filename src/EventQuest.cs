@@ -1442,7 +1442,7 @@ public abstract class EventQuest : EventQuestBase {
 				for( int i=0; i<3; ++i ){
 					if( enemy_id[i] >= 0 ){
 						EventQuestMaster.SetEnemyEquipBridge( enemy_id[i], Battle.TeamNum1 + enemy_num, rnd );
-						Battle.VsComId[ Battle.TeamNum1+i ] = enemy_id[i];
+						Battle.VsComId[ Battle.TeamNum1+enemy_num ] = enemy_id[i];
 						++enemy_num;
 					}
 				}
