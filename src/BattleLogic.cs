@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 public class BattleLogic : MonoBehaviour
 {
@@ -429,10 +430,10 @@ public void DebugGui()
 						hash = ArenaEnemyMaster.GetEnemyData(VsComIds[i]);
 					}
 					ch.WeaponLevel = int.Parse(string.Empty + hash["level"]);
-					ch.PhyAtk = float.Parse(string.Empty + hash["atk_phy"]);
-					ch.MagAtk = float.Parse(string.Empty + hash["atk_mag"]);
-					ch.PhyDef = float.Parse(string.Empty + hash["def_phy"]);
-					ch.MagDef = float.Parse(string.Empty + hash["def_mag"]);
+					ch.PhyAtk = float.Parse(string.Empty + hash["atk_phy"], CultureInfo.InvariantCulture);
+					ch.MagAtk = float.Parse(string.Empty + hash["atk_mag"], CultureInfo.InvariantCulture);
+					ch.PhyDef = float.Parse(string.Empty + hash["def_phy"], CultureInfo.InvariantCulture);
+					ch.MagDef = float.Parse(string.Empty + hash["def_mag"], CultureInfo.InvariantCulture);
 					ch.AttackIntervalMax = int.Parse(string.Empty + hash["wait"]) + 10;
 					ch.AttackInterval = ch.AttackIntervalMax;
 					ch.MaxHp = int.Parse(string.Empty + hash["hp"]);
@@ -441,11 +442,11 @@ public void DebugGui()
 					ch.IsHelper = false;
 				} else if (Player.Menu == 3) {
 					Dictionary<string, string> dict = EventQuestEnemyMaster.GetEnemyData(VsComIds[i]);
-					ch.PhyAtk = float.Parse(string.Empty + dict["atk_phy"]);
-					ch.MagAtk = float.Parse(string.Empty + dict["atk_mag"]);
-					ch.PhyDef = float.Parse(string.Empty + dict["def_phy"]);
-					ch.MagDef = float.Parse(string.Empty + dict["def_mag"]);
-					ch.MaxHp = float.Parse(string.Empty + dict["hp"]);
+					ch.PhyAtk = float.Parse(string.Empty + dict["atk_phy"], CultureInfo.InvariantCulture);
+					ch.MagAtk = float.Parse(string.Empty + dict["atk_mag"], CultureInfo.InvariantCulture);
+					ch.PhyDef = float.Parse(string.Empty + dict["def_phy"], CultureInfo.InvariantCulture);
+					ch.MagDef = float.Parse(string.Empty + dict["def_mag"], CultureInfo.InvariantCulture);
+					ch.MaxHp = float.Parse(string.Empty + dict["hp"], CultureInfo.InvariantCulture);
 					ch.WeaponLevel = int.Parse(string.Empty + dict["level"]);
 					ch.AttackIntervalMax = int.Parse(string.Empty + dict["wait"]);
 					ch.AttackInterval = ch.AttackIntervalMax;
@@ -465,11 +466,11 @@ public void DebugGui()
 						calc_hp = header.Chara[0].MaxHp;
 					}
 					Dictionary<string, string> dict = EventQuestEnemyMaster.GetEnemyData(VsComIds[i]);
-					ch.PhyAtk = float.Parse(string.Empty + dict["atk_phy"]) * calc_hp;
-					ch.MagAtk = float.Parse(string.Empty + dict["atk_mag"]) * calc_hp;
-					ch.PhyDef = float.Parse(string.Empty + dict["def_phy"]) * calc_hp;
-					ch.MagDef = float.Parse(string.Empty + dict["def_mag"]) * calc_hp;
-					ch.MaxHp = float.Parse(string.Empty + dict["hp"]);
+					ch.PhyAtk = float.Parse(string.Empty + dict["atk_phy"], CultureInfo.InvariantCulture) * calc_hp;
+					ch.MagAtk = float.Parse(string.Empty + dict["atk_mag"], CultureInfo.InvariantCulture) * calc_hp;
+					ch.PhyDef = float.Parse(string.Empty + dict["def_phy"], CultureInfo.InvariantCulture) * calc_hp;
+					ch.MagDef = float.Parse(string.Empty + dict["def_mag"], CultureInfo.InvariantCulture) * calc_hp;
+					ch.MaxHp = float.Parse(string.Empty + dict["hp"], CultureInfo.InvariantCulture);
 					ch.WeaponLevel = int.Parse(string.Empty + dict["level"]);
 					ch.AttackIntervalMax = int.Parse(string.Empty + dict["wait"]);
 					ch.AttackInterval = ch.AttackIntervalMax;
@@ -481,11 +482,11 @@ public void DebugGui()
 					// factor of 1.5 at 4000 HP gives 6000.
 					float base_hp = header.Chara[0].MaxHp;
 					Hashtable hash = EnemyMaster.GetEnemyData(VsComIds[i]);
-					ch.PhyAtk = float.Parse(string.Empty + hash["atk_phy"]) * base_hp;
-					ch.MagAtk = float.Parse(string.Empty + hash["atk_mag"]) * base_hp;
-					ch.PhyDef = float.Parse(string.Empty + hash["def_phy"]) * base_hp;
-					ch.MagDef = float.Parse(string.Empty + hash["def_mag"]) * base_hp;
-					ch.MaxHp = (int)(float.Parse(string.Empty + hash["hp"]) * base_hp);
+					ch.PhyAtk = float.Parse(string.Empty + hash["atk_phy"], CultureInfo.InvariantCulture) * base_hp;
+					ch.MagAtk = float.Parse(string.Empty + hash["atk_mag"], CultureInfo.InvariantCulture) * base_hp;
+					ch.PhyDef = float.Parse(string.Empty + hash["def_phy"], CultureInfo.InvariantCulture) * base_hp;
+					ch.MagDef = float.Parse(string.Empty + hash["def_mag"], CultureInfo.InvariantCulture) * base_hp;
+					ch.MaxHp = (int)(float.Parse(string.Empty + hash["hp"], CultureInfo.InvariantCulture) * base_hp);
 					ch.WeaponLevel = int.Parse(string.Empty + hash["level"]);
 					ch.AttackIntervalMax = int.Parse(string.Empty + hash["wait"]) + 10;
 					ch.AttackInterval = ch.AttackIntervalMax;

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using jp.co.quaronex.common;
+using System.Globalization;
 
 /// <summary>
 /// ブートクラス
@@ -739,7 +740,7 @@ public class Boot : SceneBase
 			// Any configured disable version at or above the app's own 2.9 turns the SDK off for
 			// this build; "2.9" or "3.0" disables it, "2.8" does not. A non-numeric value throws
 			// here.
-			if ( noah_disable_ver.Length > 0 && 2.9f <= float.Parse( noah_disable_ver ) )
+			if ( noah_disable_ver.Length > 0 && 2.9f <= float.Parse( noah_disable_ver, CultureInfo.InvariantCulture ) )
 			{
 				NoahHandler.SetEnable( false ) ;
 				xf.PopState( idx ) ;
@@ -822,7 +823,7 @@ public class Boot : SceneBase
 				xf.PushState( idx, NetworkErrorDialogState, null, "N07" ) ;
 				yield break;
 			}
-			float new_version = float.Parse( clms[ 1 ] ) ;
+			float new_version = float.Parse( clms[ 1 ], CultureInfo.InvariantCulture ) ;
 			Debug.Log( "Check APK Version Now:"+2.9f+" New:"+new_version ) ;
 
 			// デバッグ版はデバッグするためにだます
@@ -870,7 +871,7 @@ public class Boot : SceneBase
 				float ver = 0 ;
 				if ( ver_str.Length > 0 )
 				{
-					ver = float.Parse( ver_str ) ;
+					ver = float.Parse( ver_str, CultureInfo.InvariantCulture ) ;
 				}
 	
 				// 既にロード済みの場合はロードしない

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Dresses a character model with textures and equipment effects.
@@ -357,8 +358,8 @@ public class CSCharacterPartsController : MonoBehaviour {
 					pos = (string[])pos[1].Split ("|" [0]);
 					
 					//X,Y
-					float posX = (float)Convert.ToDouble(pos[0]);
-					float posY = (float)Convert.ToDouble(pos[1]);
+					float posX = (float)Convert.ToDouble(pos[0], CultureInfo.InvariantCulture);
+					float posY = (float)Convert.ToDouble(pos[1], CultureInfo.InvariantCulture);
 					
 					//あら省略時
 					float speedZ = -1; //空パーティクルが最初のデータの位置。
@@ -368,14 +369,14 @@ public class CSCharacterPartsController : MonoBehaviour {
 					float rotateZ = 0f;
 					
 					// A negative size is treated as not given.
-					if(pos.Length>2 && (float)Convert.ToDouble( pos[2] )>=0 ){
-						partsZ = (float)Convert.ToDouble( pos[2] );
+					if(pos.Length>2 && (float)Convert.ToDouble( pos[2], CultureInfo.InvariantCulture )>=0 ){
+						partsZ = (float)Convert.ToDouble( pos[2], CultureInfo.InvariantCulture );
 					}
 					if(pos.Length>3){
-						speedZ = (float)Convert.ToDouble( pos[3] );
+						speedZ = (float)Convert.ToDouble( pos[3], CultureInfo.InvariantCulture );
 					}
 					if(pos.Length>4){
-						rotateZ = (float)Convert.ToDouble( pos[4] );
+						rotateZ = (float)Convert.ToDouble( pos[4], CultureInfo.InvariantCulture );
 					}
 					Debug.Log ("PosX:"+posX+" PosY:"+posY+" P-Size:"+partsZ+" PosZ:"+speedZ);
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 // -----------------------------------------------------------------------
 // カードマスター
@@ -266,7 +267,7 @@ public class CardMaster {
 			try{
 				// A card whose magic attack is higher than its physical attack counts as a magic
 				// weapon; rows with unparsable stats are left out.
-				if(float.Parse(string.Empty + data["atk_phy"]) < float.Parse(string.Empty + data["atk_mag"])){
+				if(float.Parse(string.Empty + data["atk_phy"], CultureInfo.InvariantCulture) < float.Parse(string.Empty + data["atk_mag"], CultureInfo.InvariantCulture)){
 					_MagicWeaponCardDic[card_id] = true;
 				}
 			}catch{
@@ -520,8 +521,8 @@ public class CardMaster {
 		}
 
 		Dictionary<string, string> data = CardMaster.GetCardData(card_id);
-		float atk = float.Parse( string.Empty + data["atk_phy"] );
-		float add = float.Parse( string.Empty + data["atk_phy_up"]);
+		float atk = float.Parse( string.Empty + data["atk_phy"], CultureInfo.InvariantCulture );
+		float add = float.Parse( string.Empty + data["atk_phy_up"], CultureInfo.InvariantCulture);
 		// Stats grow linearly from level 1; e.g. base 100 with +5 per level at level 10 gives 145.
 		atk += add * (level - 1);
 
@@ -536,8 +537,8 @@ public class CardMaster {
 		}
 
 		Dictionary<string, string> data = CardMaster.GetCardData(card_id);
-		float atk = float.Parse( string.Empty + data["atk_mag"] );
-		float add = float.Parse( string.Empty + data["atk_mag_up"]);
+		float atk = float.Parse( string.Empty + data["atk_mag"], CultureInfo.InvariantCulture );
+		float add = float.Parse( string.Empty + data["atk_mag_up"], CultureInfo.InvariantCulture);
 		atk += add * (level - 1);
 
 		return atk;
@@ -551,8 +552,8 @@ public class CardMaster {
 		}
 
 		Dictionary<string, string> data = CardMaster.GetCardData(card_id);
-		float def = float.Parse( string.Empty + data["def_phy"] );
-		float add = float.Parse( string.Empty + data["def_phy_up"]);
+		float def = float.Parse( string.Empty + data["def_phy"], CultureInfo.InvariantCulture );
+		float add = float.Parse( string.Empty + data["def_phy_up"], CultureInfo.InvariantCulture);
 		def += add * (level - 1);
 
 		return def;
@@ -566,8 +567,8 @@ public class CardMaster {
 		}
 
 		Dictionary<string, string> data = CardMaster.GetCardData(card_id);
-		float def = float.Parse( string.Empty + data["def_mag"] );
-		float add = float.Parse( string.Empty + data["def_mag_up"]);
+		float def = float.Parse( string.Empty + data["def_mag"], CultureInfo.InvariantCulture );
+		float add = float.Parse( string.Empty + data["def_mag_up"], CultureInfo.InvariantCulture);
 		def += add * (level - 1);
 
 		return def;
@@ -611,8 +612,8 @@ public class CardMaster {
 		}
 
 		Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 0]);
-		float atk = float.Parse( string.Empty + data["atk_phy"] );
-		float add = float.Parse( string.Empty + data["atk_phy_up"]);
+		float atk = float.Parse( string.Empty + data["atk_phy"], CultureInfo.InvariantCulture );
+		float add = float.Parse( string.Empty + data["atk_phy_up"], CultureInfo.InvariantCulture);
 
 		atk += add * (BattleData.EquipLevelBridge[chara_index, 0] - 1);
 
@@ -627,8 +628,8 @@ public class CardMaster {
 		}
 
 		Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 0]);
-		float atk = float.Parse( string.Empty + data["atk_mag"] );
-		float add = float.Parse( string.Empty + data["atk_mag_up"]);
+		float atk = float.Parse( string.Empty + data["atk_mag"], CultureInfo.InvariantCulture );
+		float add = float.Parse( string.Empty + data["atk_mag_up"], CultureInfo.InvariantCulture);
 
 		atk += add * (BattleData.EquipLevelBridge[chara_index, 0] - 1);
 
@@ -641,40 +642,40 @@ public class CardMaster {
 		float def = 0;
 		if(BattleData.EquipIdBridge[chara_index, 1] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 1]);
-			def = float.Parse( string.Empty + data["def_phy"] );
-			float add = float.Parse( string.Empty + data["def_phy_up"]);
+			def = float.Parse( string.Empty + data["def_phy"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_phy_up"], CultureInfo.InvariantCulture);
 			def += add * (BattleData.EquipLevelBridge[chara_index, 1] - 1);
 		}
 
 		float def_1 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 2] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 2]);
-			def_1 = float.Parse( string.Empty + data["def_phy"] );
-			float add = float.Parse( string.Empty + data["def_phy_up"]);
+			def_1 = float.Parse( string.Empty + data["def_phy"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_phy_up"], CultureInfo.InvariantCulture);
 			def_1 += add * (BattleData.EquipLevelBridge[chara_index, 2] - 1);
 		}
 		
 		float def_2 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 3] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 3]);
-			def_2 = float.Parse( string.Empty + data["def_phy"] );
-			float add = float.Parse( string.Empty + data["def_phy_up"]);
+			def_2 = float.Parse( string.Empty + data["def_phy"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_phy_up"], CultureInfo.InvariantCulture);
 			def_1 += add * (BattleData.EquipLevelBridge[chara_index, 3] - 1);
 		}
 
 		float def_3 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 4] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 4]);
-			def_3 = float.Parse( string.Empty + data["def_phy"] );
-			float add = float.Parse( string.Empty + data["def_phy_up"]);
+			def_3 = float.Parse( string.Empty + data["def_phy"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_phy_up"], CultureInfo.InvariantCulture);
 			def_3 += add * (BattleData.EquipLevelBridge[chara_index, 4] - 1);
 		}
 
 		float def_4 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 5] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 5]);
-			def_4 = float.Parse( string.Empty + data["def_phy"] );
-			float add = float.Parse( string.Empty + data["def_phy_up"]);
+			def_4 = float.Parse( string.Empty + data["def_phy"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_phy_up"], CultureInfo.InvariantCulture);
 			def_4 += add * (BattleData.EquipLevelBridge[chara_index, 5] - 1);
 		}
 
@@ -689,40 +690,40 @@ public class CardMaster {
 		float def = 0;
 		if(BattleData.EquipIdBridge[chara_index, 1] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 1]);
-			def = float.Parse( string.Empty + data["def_mag"] );
-			float add = float.Parse( string.Empty + data["def_mag_up"]);
+			def = float.Parse( string.Empty + data["def_mag"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_mag_up"], CultureInfo.InvariantCulture);
 			def += add * (BattleData.EquipLevelBridge[chara_index, 1] - 1);
 		}
 		
 		float def_1 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 2] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 2]);
-			def_1 = float.Parse( string.Empty + data["def_mag"] );
-			float add = float.Parse( string.Empty + data["def_mag_up"]);
+			def_1 = float.Parse( string.Empty + data["def_mag"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_mag_up"], CultureInfo.InvariantCulture);
 			def_1 += add * (BattleData.EquipLevelBridge[chara_index, 2] - 1);
 		}
 		
 		float def_2 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 3] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 3]);
-			def_2 = float.Parse( string.Empty + data["def_mag"] );
-			float add = float.Parse( string.Empty + data["def_mag_up"]);
+			def_2 = float.Parse( string.Empty + data["def_mag"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_mag_up"], CultureInfo.InvariantCulture);
 			def_2 += add * (BattleData.EquipLevelBridge[chara_index, 3] - 1);
 		}
 		
 		float def_3 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 4] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 4]);
-			def_3 = float.Parse( string.Empty + data["def_mag"] );
-			float add = float.Parse( string.Empty + data["def_mag_up"]);
+			def_3 = float.Parse( string.Empty + data["def_mag"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_mag_up"], CultureInfo.InvariantCulture);
 			def_3 += add * (BattleData.EquipLevelBridge[chara_index, 4] - 1);
 		}
 		
 		float def_4 = 0;
 		if(BattleData.EquipIdBridge[chara_index, 5] != -1) {
 			Dictionary<string, string> data = CardMaster.GetCardData(BattleData.EquipIdBridge[chara_index, 5]);
-			def_4 = float.Parse( string.Empty + data["def_mag"] );
-			float add = float.Parse( string.Empty + data["def_mag_up"]);
+			def_4 = float.Parse( string.Empty + data["def_mag"], CultureInfo.InvariantCulture );
+			float add = float.Parse( string.Empty + data["def_mag_up"], CultureInfo.InvariantCulture);
 			def_4 += add * (BattleData.EquipLevelBridge[chara_index, 5] - 1);
 		}
 

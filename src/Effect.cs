@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Central table of battle effects. Each ID constant below is also the row index into EffectList
@@ -1100,24 +1101,24 @@ public class Effect
 				// fields (x and z) are required. A malformed field throws here, outside the try
 				// block.
 				effecttmp3 = effecttmp3[1].Split('|');
-				float tmpPosx = float.Parse(effecttmp3[0]);
-				float tmpPosz = float.Parse(effecttmp3[1]);
+				float tmpPosx = float.Parse(effecttmp3[0], CultureInfo.InvariantCulture);
+				float tmpPosz = float.Parse(effecttmp3[1], CultureInfo.InvariantCulture);
 				float tmpPosy = -1f;
 				float tmpScale = -1f;
 				float tmpRotationX = 0f;
 				// The optional third field is multiplied by the display scale. For example, 2 at
 				// scale 0.55 gives a particle size of 1.1. A negative value leaves the size at -1,
 				// so no resize happens.
-				if(effecttmp3.Length > 2 && float.Parse(effecttmp3[2]) >= 0f){
-					tmpScale = float.Parse(effecttmp3[2])* _scale;
+				if(effecttmp3.Length > 2 && float.Parse(effecttmp3[2], CultureInfo.InvariantCulture) >= 0f){
+					tmpScale = float.Parse(effecttmp3[2], CultureInfo.InvariantCulture)* _scale;
 				}
 				if(effecttmp3.Length > 3){
 					// The fourth field is parsed, but only whether it is present matters below. It
 					// switches which table column supplies y.
-					tmpPosy = float.Parse(effecttmp3[3]);
+					tmpPosy = float.Parse(effecttmp3[3], CultureInfo.InvariantCulture);
 				}
 				if(effecttmp3.Length > 4){
-					tmpRotationX = float.Parse(effecttmp3[4]);
+					tmpRotationX = float.Parse(effecttmp3[4], CultureInfo.InvariantCulture);
 				}
 				tmpEffect = UnityEngine.Object.Instantiate(EffectSource[effecttmppc], pos, Quaternion.identity) as GameObject;
 				tmpEffect.transform.parent = _parentParts.transform;

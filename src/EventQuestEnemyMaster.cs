@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class EventQuestEnemyMaster {
 
@@ -162,7 +163,7 @@ public class EventQuestEnemyMaster {
 	
 	public static float GetScale (int enemy_id) {
 		Dictionary<string, string> edata = GetEnemyData(enemy_id);
-		float ret = float.Parse("" + edata["scale"]);
+		float ret = float.Parse("" + edata["scale"], CultureInfo.InvariantCulture);
 		return ret;
 	}
 	

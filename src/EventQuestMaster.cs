@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 
@@ -493,7 +494,7 @@ public class EventQuestMaster {
     BattleData.CharaScaleBridge[index] = 1f;
     string scale = null;
     if (enemy_data.TryGetValue("scale", out scale)) {
-      BattleData.CharaScaleBridge[index] = float.Parse(scale);
+      BattleData.CharaScaleBridge[index] = float.Parse(scale, CultureInfo.InvariantCulture);
     }
     BattleData.EquipIdBridge[index, 0] = int.Parse(weapon);
     BattleData.EquipIdBridge[index, 1] = int.Parse(helmet);

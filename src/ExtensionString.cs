@@ -3,6 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 // Stringの拡張メソッド
 public static class ExtensionString
@@ -41,9 +42,8 @@ public static class ExtensionString
         float result = defaultValue;
         try
         {
-            // Parsing follows the current culture, so the decimal separator depends on the device
-            // locale.
-            result = float.Parse(str);
+            // The data always uses a dot as the decimal separator, whatever the device locale.
+            result = float.Parse(str, CultureInfo.InvariantCulture);
         }
         catch (Exception e)
         {

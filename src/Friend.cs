@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using jp.co.quaronex.common;
 
 public class Friend : SceneBase
@@ -831,8 +832,8 @@ public class Friend : SceneBase
 
 				APIConnecter conn = APIConnecter.Create(Const.HOUND_API_RELATIONSHIP_GPS_UPDATE);
 				conn.AddField("pid",Player.Pid.ToString());
-				conn.AddField("lat",lat.ToString());
-				conn.AddField("lon",lon.ToString());
+				conn.AddField("lat",lat.ToString(CultureInfo.InvariantCulture));
+				conn.AddField("lon",lon.ToString(CultureInfo.InvariantCulture));
 				
 				yield return StartCoroutine(_LoadApi(idx,conn,delegate(APIResponseReply reply,Dictionary<string,object> _resp){
 					reply_flag = reply;
