@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using StandIn;
 using UnityEngine;
@@ -56,6 +57,42 @@ public class BootTests : IDisposable
 			Assert.Equal(account.FriendCode, Player.FriendCode);
 			Assert.Equal(0, Player.CharacterNum);
 			Assert.Equal(new List<string> { "00_Boot" }, s.Loads);
+		}
+	}
+
+	// A device whose culture writes decimals with a comma still reads the update list's dot
+	// versions, and boots to the title.
+	[Fact]
+	public void ADeviceWithCommaDecimalsBootsToTheTitle()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			using (var s = new Session(dir, server))
+			{
+				BootAsNewPlayer(s);
+			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	// A grimoire master that does not parse ends the boot in the N15 error, not at the title.
+	[Fact]
+	public void AGrimoireMasterThatDoesNotParseStopsTheBoot()
+	{
+		using (var s = new Session(dir, server))
+		{
+			BootAsNewPlayer(s);
+		}
+		File.WriteAllText(Path.Combine(dir, "data/Hound_Data_RareRepeat.csv"), "not a zip");
+		using (var s = new Session(dir, server))
+		{
+			Assert.True(s.RunUntil(() => Text(s, "DialogText") != null && Text(s, "DialogText").EndsWith("N15"), 3000));
+			Assert.Null(s.Find("TitleLogo"));
 		}
 	}
 
@@ -128,6 +165,34 @@ public class BootTests : IDisposable
 			Console.SetOut(console);
 		}
 		Assert.Matches("/jp/api/boot/\n -> send[^\n]*\n -> resp\\[[^\n]*\"reply_flag\":1[,}]", log.ToString());
+	}
+
+	// A hero whose upload fails, given up with back, leaves no hero, card or card slots behind.
+	[Fact]
+	public void AHeroGivenUpAfterAFailedUploadLeavesNothingBehind()
+	{
+		using (var s = new Session(dir, server))
+		{
+			BootAsNewPlayer(s);
+			Assert.True(s.Tap("ButtonStart"));
+			Assert.True(s.RunUntil(() => s.Find("common/cancelButton") != null, 600));
+			Assert.True(s.Tap("common/cancelButton"));
+			Assert.True(s.Tap("IconLednica", 60));
+			Assert.True(s.Tap("NationDetailButtonDecide", 60));
+			Assert.True(s.RunUntil(() => s.Scene == "01_41_MakingCharacter", 600));
+			int cards = Player.CardNowNum, slots = Player.CardMaxNum;
+			Assert.True(s.Tap("ButtonNext"));
+			server.Maintenance = true;
+			Assert.True(s.Tap("WindowButtonTop"));
+			Assert.True(s.RunUntil(() => Text(s, "WindowText") == "通信に失敗しました\n電波の届く場所で\nリトライして下さい", 600));
+			Assert.True(s.Tap("WindowButtonCancel"));
+			Assert.True(s.RunUntil(() => s.Find("WindowTop") == null, 60));
+			Assert.True(s.Tap("ButtonBack"));
+			Assert.True(s.RunUntil(() => s.Scene == "01_11_MakingMovieCountry", 300));
+			Assert.Equal(0, Player.CharacterNum);
+			Assert.Equal(cards, Player.CardNowNum);
+			Assert.Equal(slots, Player.CardMaxNum);
+		}
 	}
 
 	// AP comes back while the game is away: the next launch adds a point for each 180 s since the

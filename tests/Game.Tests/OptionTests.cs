@@ -31,6 +31,29 @@ public class OptionTests : IDisposable
 		Assert.True(s.RunUntil(() => !option.OptionSetting.activeSelf, 30));
 	}
 
+	// Help closed from its own page gives back the bottom menu, and the top menu's back then leaves
+	// the options.
+	[Fact]
+	public void HelpClosedByItsPageLeavesTheBackButtonToTheOptions()
+	{
+		using (var s = new Session(dir, server))
+		{
+			HomeStart.ToIdle(s);
+			Assert.True(s.Tap("ButtonMainMenu"));
+			Assert.True(s.Tap("ButtonOption", 30));
+			Assert.True(s.RunUntil(() => s.Scene == "10_Option", 300));
+			Option option = GameObject.Find("Script").GetComponent<Option>();
+			Assert.True(s.RunUntil(() => option.OptionTop.activeSelf && !option.SceneChangeBg.activeSelf, 60));
+
+			Assert.True(s.Tap("ButtonHelp"));
+			Assert.True(s.RunUntil(() => s.Pages().Count > 0, 120));
+			Assert.True(s.Back());
+			Assert.True(s.RunUntil(() => option.TopMenuBottom.activeSelf, 10));
+			Assert.True(s.Tap("ButtonBack"));
+			Assert.True(s.RunUntil(() => s.Scene == "03_Home", 300));
+		}
+	}
+
 	// BGM off is kept in the save; the event notice off is posted to the server; Title goes back to the title.
 	[Fact]
 	public void SettingsAreKeptAndTitleRestarts()

@@ -409,6 +409,29 @@ public class ShopTests : IDisposable
 		}
 	}
 
+	// An evolution the server refuses shows the network dialog; closing it gives the screen back,
+	// and the same evolution then goes through.
+	[Fact]
+	public void SynthesisTakesTapsAgainAfterARefusedEvolution()
+	{
+		using (var s = Open("05_Synthesis2", () => { Player.AddCard(0); Player.AddCard(10225); }))
+		{
+			Pick(s, true, 0);
+			Pick(s, false, 10225);
+			Assert.True(s.Tap("CenterButton"));
+			server.Maintenance = true;
+			Assert.True(s.Tap("EvolutionCardDetailButtonDecide"));
+			Assert.True(s.RunUntil(() => Text(s, "common/text") == "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\n実行して下さい。", 300));
+			server.Maintenance = false;
+			Assert.True(s.Tap("common/cancelButton"));
+			Assert.True(s.RunUntil(() => s.Find("BlackOut") == null, 120));
+
+			Assert.True(s.Tap("CenterButton"));
+			Assert.True(s.Tap("EvolutionCardDetailButtonDecide"));
+			Assert.True(s.RunUntil(() => s.Scene == "05_SynthesisMovie", 300));
+		}
+	}
+
 	// A Bronze Sword sold from its detail's sell tab (the NGUI buttons of the dialog): gold by the boot's synthesis prices
 	// (1 * 50 + rank 1 * 5), the card removed, and the sale shown.
 	[Fact]

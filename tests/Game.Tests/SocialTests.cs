@@ -323,6 +323,19 @@ public class SocialTests : IDisposable
 		Assert.True(wp > 0);
 	}
 
+	// Closing the room's dialog takes its own dim layer away with it.
+	[Fact]
+	public void InArenaClosesADialogWithItsDimLayer()
+	{
+		server.ArenaWpLimit = 0;
+		Boot();
+		EnterRoom();
+		Assert.True(s.RunUntil(() => Text("ArenaDialogText1") != null && Text("ArenaDialogText1").StartsWith("WPの"), 120));
+		Assert.NotNull(s.Find("ArenaDialogBlackOut"));
+		TapUntil("ArenaDialogButtonCancel", () => s.Find("ArenaDialogTop") == null);
+		Assert.Null(s.Find("ArenaDialogBlackOut"));
+	}
+
 	// The opponent the server picks is fought and named in the result.
 	[Fact]
 	public void GrandPrixEntryFightsTheOpponentTheServerPicks()
