@@ -77,8 +77,8 @@ public GameObject TopMenuObject;
 		if( !Const.IsDebugBuild() ){ return; }
 		int i = 0;
 		GUI.Button(new Rect( 0, i++ * 30, 280, 30 ), "Memory " + CheckMemory.GetMemoryDataString() );
-		GUI.Button(new Rect( 0, i++ * 30, 280, 30 ), "cur : " + xf.DebugCurState(0) );
-		GUI.Button(new Rect( 0, i++ * 30, 280, 30 ), "prev: " + xf.DebugPrevState(0) );
+		GUI.Button(new Rect( 0, i++ * 30, 280, 30 ), "cur : " + sm.DebugCurState(0) );
+		GUI.Button(new Rect( 0, i++ * 30, 280, 30 ), "prev: " + sm.DebugPrevState(0) );
 	}
 
     protected override void Awake()
@@ -92,7 +92,7 @@ public GameObject TopMenuObject;
         Battle.BattleResultWin = false;
         // State machine with one layer (index 0) and depth 8; every state below runs on layer 0 or
         // the idx it was handed.
-        xf = new StateMachine( 1,8 );
+        sm = new StateMachine( 1,8 );
 
         SelectInfo = null;
         SelectInfoObject = null;
@@ -132,7 +132,7 @@ public GameObject TopMenuObject;
         if (conn.IsError())
         {
             EffectEnterScene();
-            xf.PushState(0, NetworkErrorDialogState);
+            sm.PushState(0, NetworkErrorDialogState);
             yield break;
         }
 
@@ -141,19 +141,19 @@ public GameObject TopMenuObject;
         if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE)
         {
             EffectEnterScene();
-            xf.PushState(0, MainteDialogState);
+            sm.PushState(0, MainteDialogState);
             yield break;
         }
         else if (reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_ARENA_COUNT)
         {
             EffectEnterScene();
-            xf.PushState(0, CollectDialogState);
+            sm.PushState(0, CollectDialogState);
             yield break;
         }
         else if (reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS)
         {
             EffectEnterScene();
-            xf.PushState(0, NetworkErrorDialogState);
+            sm.PushState(0, NetworkErrorDialogState);
             yield break;
         }
 
@@ -170,18 +170,18 @@ public GameObject TopMenuObject;
         if (IsEntry)
         {
             // The response is handed over as dlv; ToInArenaState pops itself if it gets null.
-            xf.PushState(0, ToInArenaState, null, resp);
+            sm.PushState(0, ToInArenaState, null, resp);
         }
         else
         {
-            xf.PushState(0, WebViewState, null, resp);
+            sm.PushState(0, WebViewState, null, resp);
         }
     }
 
     void Update()
     {
         // 状態遷移
-        xf.UpdateAll();
+        sm.UpdateAll();
     }
 
 
@@ -192,7 +192,7 @@ public GameObject TopMenuObject;
 
     IEnumerator _WebViewState(int idx, uint loop, object dlv)
     {
-        using (xf.Bind(0))
+        using (sm.Bind(0))
         {
             // On the first tick it waits 0.5 s for the fade, then shows the page if one exists;
             // later ticks wait until the view is closed.
@@ -224,8 +224,8 @@ public GameObject TopMenuObject;
             var resp = (Dictionary<string, object>)dlv;
             // Pushed in this order so RewardState sits on top and runs first; ArenaListState is
             // reached when the reward state pops.
-            xf.PushState(0, ArenaListState, null, resp);
-            xf.PushState(0, RewardState, null, resp);
+            sm.PushState(0, ArenaListState, null, resp);
+            sm.PushState(0, RewardState, null, resp);
         }
     }
 
@@ -236,7 +236,7 @@ public GameObject TopMenuObject;
         {
             if (dlv == null)
             {
-                xf.PopState(idx);
+                sm.PopState(idx);
                 return;
             }
 
@@ -248,7 +248,7 @@ public GameObject TopMenuObject;
             var reward = resp.GetValue("reward") as Dictionary<string, object>;
             if (reward == null)
             {   //データが来てなかったら以下飛ばす
-                xf.PopState(idx);
+                sm.PopState(idx);
                 return;
             }
 
@@ -310,13 +310,13 @@ public GameObject TopMenuObject;
         {
             if (RewardAlertMsg != null && RewardAlertMsg.Length > 0)
             {
-                xf.PushState(idx, RankBonusDialogState, null, RewardAlertMsg);
+                sm.PushState(idx, RankBonusDialogState, null, RewardAlertMsg);
                 RewardAlertMsg = null;
             }
             else
             {
                 Scroller.Active(true);
-                xf.PopState(idx);
+                sm.PopState(idx);
             }
         }
 
@@ -428,8 +428,8 @@ public GameObject TopMenuObject;
 			if( ArenaNum <= 0 ){
 				// A null state is pushed under the dialog so that closing the dialog leaves
 				// nothing running.
-				xf.PushState(idx, null, null );
-				xf.PushState(idx, NoArenaDialogState, null, null );
+				sm.PushState(idx, null, null );
+				sm.PushState(idx, NoArenaDialogState, null, null );
 				return;
 			}
 			else{
@@ -454,7 +454,7 @@ public GameObject TopMenuObject;
 				TopMenuScript.SetButtonBackHookOneShot(BackArenaList);
 				ArenaListScrollY = Scroller.ScrollY();
 				if( Infos[i].IsClosed == 0 ){
-					xf.PushState(idx, ArenaDetailState);
+					sm.PushState(idx, ArenaDetailState);
 				}
 				else{
 					// A closed arena opens its results; history is saved so the results screen can
@@ -470,7 +470,7 @@ public GameObject TopMenuObject;
     {
         Scroller.ScrollYto(ArenaListScrollY);
         SePlay.Play(5);
-        xf.PushState(0, ArenaListState);
+        sm.PushState(0, ArenaListState);
     }
 
 
@@ -484,7 +484,7 @@ public GameObject TopMenuObject;
     /// </summary>
     IEnumerator _ArenaDetailState( int idx, uint loop, object dlv )
     {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				ScrollController scl = ArenaDetailTop.GetComponent<ScrollController>();
 				scl.ScrollYto(0.0f);
@@ -573,7 +573,7 @@ public GameObject TopMenuObject;
 				{
 					// A short wait lets the panel appear before the alert covers it.
 					yield return new WaitForSeconds(0.3f);
-					xf.PushState(idx, NotEnoughMemberAlertState);
+					sm.PushState(idx, NotEnoughMemberAlertState);
 					yield break;
 				}
 			}
@@ -608,7 +608,7 @@ public GameObject TopMenuObject;
 	void ToInArenaState( int idx, uint loop, object dlv )
 	{
 		if( dlv == null ){
-			xf.PopState(idx);
+			sm.PopState(idx);
 			return;
 		}
 		var resp = (Dictionary<string, object>)dlv;
@@ -655,7 +655,7 @@ public GameObject TopMenuObject;
 			SceneBase.Loading1.SetActive(true);
 			SceneBase.Loading2.SetActive(true);
 			ToInArena(resp);
-			xf.PushNoneState(idx);
+			sm.PushNoneState(idx);
 		}
 
 	}
@@ -875,7 +875,7 @@ public GameObject TopMenuObject;
 		yield return StartCoroutine( conn.connect() );
 
 		if (conn.IsError()) {
-			xf.PushState(idx, NetworkErrorDialogState);
+			sm.PushState(idx, NetworkErrorDialogState);
 			yield break;
 		}
 
@@ -885,12 +885,12 @@ public GameObject TopMenuObject;
 		// room_id.
 		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE)
 		{
-			xf.PushState(idx, MainteDialogState);
+			sm.PushState(idx, MainteDialogState);
 			yield break;
 		}
 		else if (reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_ARENA_COUNT)
 		{
-			xf.PushState(idx, CollectDialogState);
+			sm.PushState(idx, CollectDialogState);
 			yield break;
 		}
 
@@ -920,7 +920,7 @@ public GameObject TopMenuObject;
 			yield return StartCoroutine( conn.connect() );
 
 		if (conn.IsError()) {
-			xf.PushState(idx, NetworkErrorDialogState);
+			sm.PushState(idx, NetworkErrorDialogState);
 			yield break;
 		}
 
@@ -929,17 +929,17 @@ public GameObject TopMenuObject;
 		var reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
 		if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE)
 		{
-			xf.PushState(idx, MainteDialogState);
+			sm.PushState(idx, MainteDialogState);
 			yield break;
 		}
 		else if (reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_ARENA_COUNT)
 		{
-			xf.PushState(idx, CollectDialogState);
+			sm.PushState(idx, CollectDialogState);
 			yield break;
 		}
 		else if (reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS)
 		{
-			xf.PushState(idx, NetworkErrorDialogState);
+			sm.PushState(idx, NetworkErrorDialogState);
 			yield break;
 		}
 
@@ -1030,7 +1030,7 @@ public GameObject TopMenuObject;
 			// negative count shows the full message.
 			int emp_num = Player.CardMaxNum - Player.CardNowNum;
 			if( (special == null || special.Length <= 0) && emp_num > 3 ){
-				xf.PopState(idx);
+				sm.PopState(idx);
 				return;
 			}
 			SePlay.Play(8);
@@ -1070,7 +1070,7 @@ public GameObject TopMenuObject;
 		if (clk == DialogButtonCancel) {
 			SePlay.Play(5);
 			CloseDialog();
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 
 	}
@@ -1096,7 +1096,7 @@ public GameObject TopMenuObject;
 		if (clk == DialogButtonCancel) {
 			SePlay.Play(5);
 			CloseDialog();
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 
@@ -1121,7 +1121,7 @@ public GameObject TopMenuObject;
 		if (clk == DialogButtonCancel) {
 			SePlay.Play(5);
 			CloseDialog();
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 

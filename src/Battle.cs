@@ -181,8 +181,8 @@ public class Battle : SceneBase {
 		int number_y	= 0;
 
 		GUI.Button( new Rect(0, number_y++ * button_y, 120, button_y), "FPS [ " + (int)DebugFps + " ]" );
-		GUI.Button( new Rect(0, number_y++ * button_y, 120, button_y), "cur : " + xf.DebugCurState(0) );
-		GUI.Button( new Rect(0, number_y++ * button_y, 120, button_y), "prev: " + xf.DebugPrevState(0) );
+		GUI.Button( new Rect(0, number_y++ * button_y, 120, button_y), "cur : " + sm.DebugCurState(0) );
+		GUI.Button( new Rect(0, number_y++ * button_y, 120, button_y), "prev: " + sm.DebugPrevState(0) );
 		
 		if(logic != null)	logic.DebugGui();
 	}
@@ -217,8 +217,8 @@ public class Battle : SceneBase {
 			StartCoroutine(conn.connect(null));
 		}
 		
-		xf = new StateMachine(2, 10);
-		xf.PushState(0, InitState);
+		sm = new StateMachine(2, 10);
+		sm.PushState(0, InitState);
 	}
 
 	/// <summary>
@@ -242,7 +242,7 @@ public class Battle : SceneBase {
 			}
 		}
 		
-		xf.UpdateAll();
+		sm.UpdateAll();
 	}
 
 	/// <summary>
@@ -263,7 +263,7 @@ public class Battle : SceneBase {
 
 	private	IEnumerator _InitState(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			
 			if ( loop == 0 ) {
 				
@@ -328,7 +328,7 @@ public class Battle : SceneBase {
 					WLoading1.SetActive(false);
 					WLoading2.SetActive(false);
 					LoadingText.SetActive(false);
-					xf.PushState(idx, AppearState);
+					sm.PushState(idx, AppearState);
 				}
 			}
 		}
@@ -342,7 +342,7 @@ public class Battle : SceneBase {
 
 	private	IEnumerator _AppearState(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			if (loop == 0) {
 				
 				bool is_fadein = true;
@@ -367,7 +367,7 @@ public class Battle : SceneBase {
 						bgm_index = 5;
 						is_fadein = false;
 
-						xf.PushState(idx, Event1State);
+						sm.PushState(idx, Event1State);
 					}
 				}
 				
@@ -378,7 +378,7 @@ public class Battle : SceneBase {
 			}
 			else if( loop == 1 ) {
 
-				xf.PushState(idx, StartBattleState);
+				sm.PushState(idx, StartBattleState);
 			}
 		}
 	}
@@ -398,7 +398,7 @@ public class Battle : SceneBase {
 
 	private	IEnumerator _StartBattleState(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			
 			if (loop == 0) {
 
@@ -454,7 +454,7 @@ public class Battle : SceneBase {
 					logic.ClearArenaEffect();
 				}
 				
-				xf.PushState(idx, BattleMainState);
+				sm.PushState(idx, BattleMainState);
 			}
 		}
 	}
@@ -462,7 +462,7 @@ public class Battle : SceneBase {
 	// アリーナ演出ログ呼び出しタスク
 	private	IEnumerator _CallSkillLog()
 	{
-		while ( xf.CurState(0) == StartBattleState ) {
+		while ( sm.CurState(0) == StartBattleState ) {
 			yield return 1;
 			logic.PerformSkillLog(-1,-1);
 		}
@@ -505,7 +505,7 @@ public class Battle : SceneBase {
 						BattleResultWin = true;
 					}
 
-					xf.PushState(idx, FinishBattleState);
+					sm.PushState(idx, FinishBattleState);
 					return;
 				}
 				
@@ -561,7 +561,7 @@ public class Battle : SceneBase {
 
 	private	IEnumerator _FinishBattleState(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			
 			if (loop == 0) {
 				
@@ -614,33 +614,33 @@ public class Battle : SceneBase {
 				if ( Player.Menu == Player.MENU_QUEST ) {
 					
 					if ( BattleResultWin ) {
-						xf.PushState(idx, EndBattleQuestWinState);
-						xf.PushState(idx, ExpCountUpState);
+						sm.PushState(idx, EndBattleQuestWinState);
+						sm.PushState(idx, ExpCountUpState);
 					} else {
-						xf.PushState(idx, EndBattleQuestLoseState);
+						sm.PushState(idx, EndBattleQuestLoseState);
 					}
 
 				}else if( Player.Menu == Player.MENU_DAILY_EVENT_QUEST ){
-					xf.PushState(idx, EndBattleDailyEventQuestState);
+					sm.PushState(idx, EndBattleDailyEventQuestState);
 					if ( BattleResultWin ) {
-						xf.PushState(idx, ExpCountUpState);
+						sm.PushState(idx, ExpCountUpState);
 					}
 
 				}else if( Player.Menu == Player.MENU_WEEKLY_EVENT_QUEST ){
-					xf.PushState(idx, EndBattleWeeklyEventQuestState);
-					xf.PushState(idx, ExpCountUpState);
-					xf.PushState(idx, EventPointUpState);
+					sm.PushState(idx, EndBattleWeeklyEventQuestState);
+					sm.PushState(idx, ExpCountUpState);
+					sm.PushState(idx, EventPointUpState);
 				} else if ( Player.Menu == Player.MENU_ARENA ) {
 
-					xf.PushState(idx, ArenaBattleEnd);
+					sm.PushState(idx, ArenaBattleEnd);
 
 				} else if ( Player.Menu == Player.MENU_FRIEND ) {
 
-					xf.PushState(idx, FriendTestBattleEnd);
+					sm.PushState(idx, FriendTestBattleEnd);
 					
 				} else if ( Player.Menu == Player.MENU_RANKING ) {
 
-					xf.PushState(idx, RankingTestBattleEnd);
+					sm.PushState(idx, RankingTestBattleEnd);
 				}
 			}
 		}
@@ -656,7 +656,7 @@ public class Battle : SceneBase {
 
 	private	IEnumerator _ExpCountUpState(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			// 獲得経験値
 			int exp_master = 0;
 			if ( Player.Menu == Player.MENU_QUEST ) {
@@ -733,9 +733,9 @@ public class Battle : SceneBase {
 				yield return new WaitForSeconds(0.5f);
 				
 				if(ResultLevelUp) {
-					xf.ReplaceState(idx, LevelUpState);
+					sm.ReplaceState(idx, LevelUpState);
 				}else{
-					xf.PopState(idx);
+					sm.PopState(idx);
 				}
 			}
 		}
@@ -749,7 +749,7 @@ public class Battle : SceneBase {
 	
 	private	IEnumerator _ArenaBattleEnd(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			
 			if ( loop == 0 ) {
 
@@ -866,7 +866,7 @@ public class Battle : SceneBase {
 				yield return StartCoroutine(conn.connect());
 				
 				if ( conn.IsError() ) {
-					xf.PushState(idx, NetworkErrorDialogState);
+					sm.PushState(idx, NetworkErrorDialogState);
 					yield break;
 				}
 				
@@ -875,13 +875,13 @@ public class Battle : SceneBase {
 				// 状況確認
 				APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
 				if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE ) {
-					xf.PushState(idx, MainteDialogState);
+					sm.PushState(idx, MainteDialogState);
 					yield break;
 				}
 				if ( ReplyFlagErrPage.CheckReplyFlag99(reply_flag) ) { yield break; }
 
 				if ( reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS ) {
-					xf.PushState(idx, NetworkErrorDialogState);
+					sm.PushState(idx, NetworkErrorDialogState);
 					yield break;
 				}
 
@@ -913,7 +913,7 @@ public class Battle : SceneBase {
 				if(Input.GetMouseButtonUp(0) || battlePointCounter.IsCountEnd()) {
 					battlePointCounter.Skip();
 					yield return new WaitForSeconds(0.5f);
-					xf.PushNoneState(idx);
+					sm.PushNoneState(idx);
 					InArena.IsBattleAfter = true;
 					SceneChange("06_Arena");
 				}
@@ -930,7 +930,7 @@ public class Battle : SceneBase {
 	private	IEnumerator _FriendTestBattleEnd(int idx, uint loop, object dlv)
 	{
 		
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			if ( loop > 0 ) {
 				yield break;
 			}
@@ -949,7 +949,7 @@ public class Battle : SceneBase {
 	private	IEnumerator _RankingTestBattleEnd(int idx, uint loop, object dlv)
 	{
 		
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			if ( loop > 0 ) {
 				yield break;
 			}
@@ -967,7 +967,7 @@ public class Battle : SceneBase {
 
 	private	IEnumerator _EventPointUpState(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			if( loop == 0 ) {
 				float multi = WeeklyEventQuest.ComboMulti;
 				if(multi<1.0f) multi = 1.0f;
@@ -991,7 +991,7 @@ public class Battle : SceneBase {
 				battlePointCounter.Skip();
 				yield return new WaitForSeconds(0.5f);
 				BattlePoint.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1003,7 +1003,7 @@ public class Battle : SceneBase {
 	
 	private	IEnumerator _LevelUpState(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 
 			if( loop == 0 ) {
 				ResultLevelUp = false;
@@ -1016,7 +1016,7 @@ public class Battle : SceneBase {
 				WindowTop.animation.Play("Window_zoom_out");
 				yield return new WaitForSeconds(0.5f);
 				WindowTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1029,7 +1029,7 @@ public class Battle : SceneBase {
 	private	IEnumerator _GrimoireState(int idx, uint loop, object dlv)
 	{
 		
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			
 			if( loop == 0 ) {
 				
@@ -1060,7 +1060,7 @@ public class Battle : SceneBase {
 				BattleGrimoireBlackOut.SetActive(false);
 				yield return new WaitForSeconds(1.0f);
 				BattleGrimoire.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1083,13 +1083,13 @@ public class Battle : SceneBase {
 					Player.GrimoireLevel[3] = BattleData.GrimoireAddition[i][1];
 					MainMenuController.UpdateNewMark(MainMenuNewMark.SHOP, true);
 					Player.SaveGrimoire();
-					xf.PushState(idx, GrimoireState);
+					sm.PushState(idx, GrimoireState);
 					break;
 				}
 			}
 			
 			if(movie.GetMovie( conte_id, (int)EventTiming.CHARA_1_WAIT ) == 1) {
-				xf.PushState(idx, Event2State);
+				sm.PushState(idx, Event2State);
 				return;
 			}
 		}
@@ -1137,7 +1137,7 @@ public class Battle : SceneBase {
 	
 	private	IEnumerator _Event1State(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 
 			StartCoroutine(_FadeIn());
 
@@ -1145,7 +1145,7 @@ public class Battle : SceneBase {
 			logic.FacialCommon();
 			yield return StartCoroutine(movie.MovieStart( QuestMaster.GetConte(Quest.SelectQuestId) ) );
 			
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	
@@ -1156,7 +1156,7 @@ public class Battle : SceneBase {
 	
 	private	IEnumerator _Event2State(int idx, uint loop, object dlv)
 	{
-		using( xf.Bind(idx) ) {
+		using( sm.Bind(idx) ) {
 			
 			if( loop == 0 ) {
 				WhiteOut.SetActive(true);
@@ -1175,7 +1175,7 @@ public class Battle : SceneBase {
 				yield return new WaitForSeconds(1.0f); 
 				SoundPlay.Play(7);
 				yield return StartCoroutine( movie.MovieEnd( QuestMaster.GetConte(Quest.SelectQuestId) ) );
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}

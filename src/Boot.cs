@@ -79,8 +79,8 @@ public class Boot : SceneBase
 
 		int	grid = 0 ;
 		GUI.Button( new Rect( 0, grid++ * 20, 240, 20 ), Const.HOUND_URL ) ;
-		GUI.Button( new Rect( 0, grid++ * 20, 240, 20 ), "cur : " + xf.DebugCurState(1) ) ;
-		GUI.Button( new Rect( 0, grid++ * 20, 240, 20 ), "prev: " + xf.DebugPrevState(1) ) ;
+		GUI.Button( new Rect( 0, grid++ * 20, 240, 20 ), "cur : " + sm.DebugCurState(1) ) ;
+		GUI.Button( new Rect( 0, grid++ * 20, 240, 20 ), "prev: " + sm.DebugPrevState(1) ) ;
 		GUI.Button( new Rect( 0, grid++ * 20, 680, 20 ), Dynolib.GetDocumentPath() ) ;
 		GUI.Button( new Rect( 0, grid++ * 20, 680, 20 ), DebugMsg ) ;
 		GUI.Button( new Rect( 0, grid++ * 20, 240, 20 ), "Res Save Ver from = [" + PlayerPrefs.GetString( "res_ver" ).Trim() + "], to = [" + ResSaveVersion + "]" ) ;
@@ -110,7 +110,7 @@ public class Boot : SceneBase
 			DebugIsHspSkip = ! DebugIsHspSkip ;
 		}
 
-		if( xf.CurState(1) == new FuncStateUpdate( StandbyState ) )
+		if( sm.CurState(1) == new FuncStateUpdate( StandbyState ) )
 		{
 			if( GUI.Button( new Rect( 0, grid++ * 20 + 20, 210, 30 ), "RESET" ) )
 			{
@@ -125,7 +125,7 @@ public class Boot : SceneBase
 				Player.SetupGameObject(false);
 				Player.SaveAll();
 
-				xf.PushState( 1, StandbyState, null, null ) ;
+				sm.PushState( 1, StandbyState, null, null ) ;
 			}
 		}
 	}
@@ -141,7 +141,7 @@ public class Boot : SceneBase
 		//新規登録であれば、読んだというようにしちゃう
 		PlayerPrefs.SetString(SUGGEST_READ_KEY, "IS_READ");
 
-		xf.PushState( 1, Setup2State, null, null ) ;
+		sm.PushState( 1, Setup2State, null, null ) ;
 	}
 
 	/**
@@ -169,7 +169,7 @@ public class Boot : SceneBase
 			// エラー
 			Player.LoadFriendCode() ;
 			Player.SendLog( "login error 002. new hsp id = "+HspController.GetMemberNo()+", ("+Player.FriendCode+")" ) ;
-			xf.PushState( 1, LoginFailureDialogState, null, "002" + Player.FriendCode ) ;
+			sm.PushState( 1, LoginFailureDialogState, null, "002" + Player.FriendCode ) ;
 		}
 		else
 		{
@@ -182,7 +182,7 @@ public class Boot : SceneBase
 
 			// 新規で始めることにする
 			DeleteData() ;
-			xf.PushState( 1, LoginState, null, null ) ;
+			sm.PushState( 1, LoginState, null, null ) ;
 		}
 
 		// ユーザー情報がクリアされたのでHSPのメンバ番号もクリア
@@ -224,7 +224,7 @@ public class Boot : SceneBase
 		SceneChangeCallback = OnSceneChange;
 
 		// ステートマシンの初期化
-		this.xf = new StateMachine( 2, 8 ) ;
+		this.sm = new StateMachine( 2, 8 ) ;
 	}
 
 	void Start()
@@ -241,18 +241,18 @@ public class Boot : SceneBase
 		}
 
 		// 初期化処理
-		xf.PushState( 1, InitState, null, null ) ;
+		sm.PushState( 1, InitState, null, null ) ;
 
 		// サブループステートマシンの開始
-		xf.PushState( 0, SubState, SubMsgState, null ) ;
+		sm.PushState( 0, SubState, SubMsgState, null ) ;
 	}
 
 	void Update()
 	{
-		if( xf == null ) { return ; }
+		if( sm == null ) { return ; }
 
 		// メインステートマシンの動作
-		xf.UpdateAll() ;
+		sm.UpdateAll() ;
 	}
 
 	private void SubState( int idx, uint loop, System.Object dlv )
@@ -277,7 +277,7 @@ public class Boot : SceneBase
 	
 	private IEnumerator _InitState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if ( loop > 0 ) { yield break; }
 	
@@ -335,13 +335,13 @@ public class Boot : SceneBase
 			// ロード前チェック
 			if ( ! Dynolib.CheckUsableMemory() )
 			{
-				xf.PushState( idx, MemoryErrorDialogState, null, "memory check" ) ;
+				sm.PushState( idx, MemoryErrorDialogState, null, "memory check" ) ;
 				yield break;
 			}
 	
 			if ( Application.internetReachability == NetworkReachability.NotReachable )
 			{
-				xf.PushState( idx, NetworkErrorDialogState, null, "N01" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N01" ) ;
 				yield break;
 			}
 			// The tick count makes every request URL unique so no cached copy of the file is
@@ -352,7 +352,7 @@ public class Boot : SceneBase
 			if ( www.error != null )
 			{
 				Debug.Log( "config.tsv error(" + www.error + ") : " + config_url );
-				xf.PushState( idx, NetworkErrorDialogState, null, "N02" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N02" ) ;
 				yield break;
 			}
 			Debug.Log( "config.csv Loaded!!!" ) ;
@@ -386,7 +386,7 @@ public class Boot : SceneBase
 			Debug.Log( "tips.txt Loaded!!!" ) ;
 			if ( www.error != null )
 			{
-				xf.PushState( idx, NetworkErrorDialogState, null, "N03" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N03" ) ;
 				yield break;
 			}
 			
@@ -397,7 +397,7 @@ public class Boot : SceneBase
 			Debug.Log( "battle_tips.txt Loaded!!!" ) ;
 			if ( www.error != null )
 			{
-				xf.PushState( idx, NetworkErrorDialogState, null, "N04" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N04" ) ;
 				yield break;
 			}
 			
@@ -426,8 +426,8 @@ public class Boot : SceneBase
 					
 					// States are stacked, so the information view pushed second runs first and the
 					// maintenance dialog shows after it is closed.
-					xf.PushState( idx, MainteDialogState, null, msg ) ;
-					xf.PushState( idx, InformationState, null, null ) ;
+					sm.PushState( idx, MainteDialogState, null, msg ) ;
+					sm.PushState( idx, InformationState, null, null ) ;
 					yield break ;
 				}
 			}
@@ -437,19 +437,19 @@ public class Boot : SceneBase
 			{
 				if ( ! SceneBase.IsBooted )
 				{
-					xf.PushState( idx, Setup1State, null, null ) ;
+					sm.PushState( idx, Setup1State, null, null ) ;
 				}
 				else
 				{
-					xf.PushState( idx, Setup2State, null, null ) ;
+					sm.PushState( idx, Setup2State, null, null ) ;
 				}
 			}
 			else
 			{
 				// The SDK connect state is pushed after standby so it runs first and pops back to
 				// standby when done.
-				xf.PushState( idx, StandbyState, null, null ) ;
-				xf.PushState( idx, NoahConnectState, null, null ) ;
+				sm.PushState( idx, StandbyState, null, null ) ;
+				sm.PushState( idx, NoahConnectState, null, null ) ;
 			}
 		}
 	}
@@ -461,7 +461,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _InformationState( int idx, uint loop, System.Object dlv )
 	{
-		using ( xf.Bind( idx ) )
+		using ( sm.Bind( idx ) )
 		{
 			if ( loop == 1 )
 			{
@@ -527,7 +527,7 @@ public class Boot : SceneBase
 			
 			AppLifecycleComponent.SetBackKeyEnable( false ) ;
 			
-			xf.PopState( 1 ) ;
+			sm.PopState( 1 ) ;
 
 			yield break ;
 		}
@@ -554,7 +554,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _Setup1State( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			//同意済み(バージョン違い含む)なら飛ばして同意画面は二度と出てこないようにする
 			if ( loop == 0 )
@@ -563,7 +563,7 @@ public class Boot : SceneBase
 				// screen before, so it is never shown again.
 				if(PlayerPrefs.GetString("res_ver").Length > 0 || PlayerPrefs.GetString(SUGGEST_READ_KEY) == "IS_READ")
 				{
-					xf.PushState( idx, LoginState, null, null ) ;
+					sm.PushState( idx, LoginState, null, null ) ;
 				}
 				else
 				{
@@ -602,7 +602,7 @@ public class Boot : SceneBase
 			{
 				NewPlayTop.SetActive( false ) ;
 				BlackOut.SetActive( true );
-				xf.PushState( idx, LoginState, null, null ) ;
+				sm.PushState( idx, LoginState, null, null ) ;
 				yield break;
 			}
 		}
@@ -618,7 +618,7 @@ public class Boot : SceneBase
 	 */
 	private IEnumerator _LoginState( int idx, uint loop, System.Object dlv )
 	{
-		using ( xf.Bind( idx ) )
+		using ( sm.Bind( idx ) )
 		{
 			// クリック処理
 			bool	login_start = false ;
@@ -680,7 +680,7 @@ public class Boot : SceneBase
 				
 				if( DebugIsHspSkip )
 				{
-					xf.PushState( idx, Setup2State, null, null ) ;
+					sm.PushState( idx, Setup2State, null, null ) ;
 					yield break ;
 				}
 			}
@@ -713,10 +713,10 @@ public class Boot : SceneBase
 		LoadingText.SetActive( true ) ;
 
 		// ゲームオブジェクト初期化
-		xf.PushState( idx, Setup3State, null, null ) ;
+		sm.PushState( idx, Setup3State, null, null ) ;
 		
 		// Noahの初期化を開始
-		xf.PushState( idx, NoahConnectState, null, null ) ;
+		sm.PushState( idx, NoahConnectState, null, null ) ;
 	}
 
 	private void NoahConnectState( int idx, uint loop, System.Object dlv )
@@ -725,7 +725,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _NoahConnectState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			// 起動できないバージョンであれば、Noah自体を殺す
 			string noah_disable_ver ;
@@ -743,7 +743,7 @@ public class Boot : SceneBase
 			if ( noah_disable_ver.Length > 0 && 2.9f <= float.Parse( noah_disable_ver, CultureInfo.InvariantCulture ) )
 			{
 				NoahHandler.SetEnable( false ) ;
-				xf.PopState( idx ) ;
+				sm.PopState( idx ) ;
 				yield break;
 			}
 			
@@ -769,7 +769,7 @@ public class Boot : SceneBase
 				yield return new WaitForSeconds(1);
 			}
 
-			xf.PopState( idx ) ;
+			sm.PopState( idx ) ;
 		}
 	}
 
@@ -778,7 +778,7 @@ public class Boot : SceneBase
 		StartCoroutine( _Setup3State( idx, loop, dlv ) ) ;
 	}
 	private IEnumerator _Setup3State( int idx, uint loop, System.Object dlv ){
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			LoaderParaMax = 1 ;
 			// Parallel download count defaults to 1 unless the config sets "load_para_max"; a
@@ -813,14 +813,14 @@ public class Boot : SceneBase
 			{
 				Debug.Log( www.error );
 				Debug.Log( "ERROR:update.csv" );
-				xf.PushState( idx, NetworkErrorDialogState, null, "N06" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N06" ) ;
 				yield break;
 			}
 			string[] rows = www.text.Split("\n"[0]);
 			string[] clms = rows[ 0 ].Split( ","[ 0 ] );
 			if ( clms[ 0 ] != "hound_update_list")
 			{
-				xf.PushState( idx, NetworkErrorDialogState, null, "N07" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N07" ) ;
 				yield break;
 			}
 			float new_version = float.Parse( clms[ 1 ], CultureInfo.InvariantCulture ) ;
@@ -842,7 +842,7 @@ public class Boot : SceneBase
 			// update dialog before any resource is touched.
 			if ( new_version > 2.9f )
 			{
-				xf.PushState( idx, AppVersionUpDialog, null, null ) ;
+				sm.PushState( idx, AppVersionUpDialog, null, null ) ;
 				yield break;
 			}
 			
@@ -889,7 +889,7 @@ public class Boot : SceneBase
 				if ( www.error != null )
 				{
 					Player.SendLog( "csv load error : " + csv_url ) ;
-					xf.PushState( idx, NetworkErrorDialogState, null, "N08" ) ;
+					sm.PushState( idx, NetworkErrorDialogState, null, "N08" ) ;
 					yield break;
 				}
 				
@@ -977,7 +977,7 @@ public class Boot : SceneBase
 				    }
 				    
 					Debug.Log( "error : " + err_fl ) ;
-		 			xf.PushState( idx, NetworkErrorDialogState, null, "N09" ) ;
+		 			sm.PushState( idx, NetworkErrorDialogState, null, "N09" ) ;
 		 			yield break;
 		 		}
 		 		MainLoader.Clear();
@@ -1005,7 +1005,7 @@ public class Boot : SceneBase
 			
 			if ( is_csv_err )
 			{
-				xf.PushState( idx, NetworkErrorDialogState, null, "N10" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N10" ) ;
 				yield break ;
 			}
 			
@@ -1025,7 +1025,7 @@ public class Boot : SceneBase
 			
 			DebugMsg = "data unzip end" ;
 			yield return 1;
-			xf.PushState( idx, Setup4State, null, null ) ;
+			sm.PushState( idx, Setup4State, null, null ) ;
 		}
 	}
 
@@ -1039,7 +1039,7 @@ public class Boot : SceneBase
 			{
 				// A random code in 40..48 is shown; Random.Range with ints excludes the upper
 				// bound.
-				xf.PushState( idx, DataErrorDialogState, null, string.Empty + ( UnityEngine.Random.Range( 40, 49 ) ) ) ;
+				sm.PushState( idx, DataErrorDialogState, null, string.Empty + ( UnityEngine.Random.Range( 40, 49 ) ) ) ;
 				return ;
 			}
 		}
@@ -1048,7 +1048,7 @@ public class Boot : SceneBase
 			Player.Init( false ) ;
 			if ( ! Player.Load() )
 			{
-				xf.PushState( idx, DataErrorDialogState, null, string.Empty + ( UnityEngine.Random.Range( 40, 49 ) ) ) ;
+				sm.PushState( idx, DataErrorDialogState, null, string.Empty + ( UnityEngine.Random.Range( 40, 49 ) ) ) ;
 				return ;
 			}
 		}
@@ -1070,7 +1070,7 @@ public class Boot : SceneBase
 		StartCoroutine( _Setup5State( idx, loop, dlv ) ) ;
 	}
 	private IEnumerator _Setup5State( int idx, uint loop, System.Object dlv ){
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			// 見るファイルが何一つ無ければここで終了絵
 			if ( ImgLoader.GetTotalCnt() <= 0 )
@@ -1086,7 +1086,7 @@ public class Boot : SceneBase
 				PlayerPrefs.SetString( "res_ver", ResSaveVersion.ToString() ) ;
 				PlayerPrefs.Save() ;
 				
-				xf.PushState( idx, Setup6State, null, null ) ;
+				sm.PushState( idx, Setup6State, null, null ) ;
 				yield break;
 			}
 			
@@ -1102,7 +1102,7 @@ public class Boot : SceneBase
 				// 仮止め
 				ImgLoader.Suspend() ;
 				
-				xf.PushState( idx, Setup6State, null, null ) ;
+				sm.PushState( idx, Setup6State, null, null ) ;
 				yield break;
 			}
 			
@@ -1140,7 +1140,7 @@ public class Boot : SceneBase
 			Loading2.SetActive( true ) ;
 			LoadingBar.SetActive( false ) ;
 			
-			xf.PushState( idx, Setup6State, null, null ) ;
+			sm.PushState( idx, Setup6State, null, null ) ;
 		}
 	}
 
@@ -1172,13 +1172,13 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _Setup6State( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			Player.SetupGameObject( false ) ;
 			
 			yield return new WaitForSeconds(3);
 			
-			xf.PushState( idx, StandbyState, null, null ) ;
+			sm.PushState( idx, StandbyState, null, null ) ;
  		}
 	}
 
@@ -1190,14 +1190,14 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _StandbyState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if ( loop == 0 )
 			{
 				// APIにて取得したお知らせ情報のポップアップ
 				if( Player.IsTutorialEnd( false ) && PlayerPrefs.GetString( "res_ver" ).Length > 0 )
 				{
-					xf.PushState( idx, InformationState, null, null ) ;
+					sm.PushState( idx, InformationState, null, null ) ;
 				}
 
 				WeeklyEventQuest.EntryInit() ;
@@ -1256,7 +1256,7 @@ public class Boot : SceneBase
 				if( IsNoHspAccount() || Player.HspMemberId == 0 )
 				{
 					// まだないよね出してない
-					xf.PushState( idx, LoginState, null, null ) ;
+					sm.PushState( idx, LoginState, null, null ) ;
 				}
 				else
 				{
@@ -1276,7 +1276,7 @@ public class Boot : SceneBase
 			if( IsNoHspAccount() && Player.HspMemberId != 0 )
 			{
 				// エラーは起こりません
-				xf.PushState( idx, NetworkErrorDialogState, null, "N11" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N11" ) ;
 				yield break ;
 			}
 
@@ -1284,12 +1284,12 @@ public class Boot : SceneBase
 			if( IsNoHspAccount() || Player.HspMemberId == 0 )
 			{
 				// ログインをやる
-				xf.PushState( idx, LoginState, null, null ) ;
+				sm.PushState( idx, LoginState, null, null ) ;
 				yield break ;
 			}
 			
 			// そうでなければスタート画面へ
-			xf.PushNoneState( idx ) ;
+			sm.PushNoneState( idx ) ;
 			
 			// ホーム画面へ戻る場合はここでチュートリアル終了チェック
 			if ( SceneBase.IsBooted && Player.IsTutorialEnd( false ) )
@@ -1440,7 +1440,7 @@ public class Boot : SceneBase
 			if( HspController.GetMemberNo() <= 0 )
 			{
 				// まだないよね出してない
-				xf.PushState( idx, LoginState, null, null ) ;
+				sm.PushState( idx, LoginState, null, null ) ;
 			}
 			else
 			{
@@ -1473,13 +1473,13 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _NewlyDataState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			// After popping on a null payload this still falls through to the cast below on the
 			// next step; callers pass the response.
 			if ( dlv == null )
 			{
-				xf.PopState( idx ) ;
+				sm.PopState( idx ) ;
 				yield return 1;
 			}
 			
@@ -1509,12 +1509,12 @@ public class Boot : SceneBase
 			if ( ! DataMgr.SaveImmediate( 1 ) )
 			{
 				// 保存エラー
-				xf.PushState( idx, StorageErrorDialogState, null, Player.FriendCode ) ;				
+				sm.PushState( idx, StorageErrorDialogState, null, Player.FriendCode ) ;				
 				yield break ;
 			}
 			
 			// 自分を終了
-			xf.PopState( idx ) ;
+			sm.PopState( idx ) ;
 		}
 	}
 
@@ -1527,13 +1527,13 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _ReflectServerDataState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			// ロールバック中はサーバとの通信禁止
 			DebugIsRollBack = true ;
 
 			if( dlv == null ) {
-				xf.PopState( idx ) ;
+				sm.PopState( idx ) ;
 				yield break ;
 			}
 			
@@ -1552,7 +1552,7 @@ public class Boot : SceneBase
 			Loading2.SetActive( false ) ;
 
 			// 自分を終了
-			xf.PopState( idx ) ;
+			sm.PopState( idx ) ;
 		}
 	}
 
@@ -1568,11 +1568,11 @@ public class Boot : SceneBase
 		if ( ! is_success )
 		{
 			// エラー
-			xf.PushState( 1, NetworkErrorDialogState, null, "N12" ) ;
+			sm.PushState( 1, NetworkErrorDialogState, null, "N12" ) ;
 			return ;
 		}
 		
-		xf.PushState( 1, UploadedState, null, resp ) ;
+		sm.PushState( 1, UploadedState, null, resp ) ;
 	}
 
 	private void UploadedState( int idx, uint loop, System.Object dlv )
@@ -1589,36 +1589,36 @@ public class Boot : SceneBase
 			if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE )
 			{
 				string msg = ExtensionDictionary.GetStr( resp, "mainte_msg", string.Empty ) ;
-				xf.PushState( idx, MainteDialogState, null, msg ) ;
+				sm.PushState( idx, MainteDialogState, null, msg ) ;
 			}
 			else if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_NAM_ERROR )
 			{
-				xf.PushState( idx, NewlyDataState, null, resp ) ;
+				sm.PushState( idx, NewlyDataState, null, resp ) ;
 			}
 			else if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_INSTALLATION )
 			{
-				xf.PushState( idx, ReflectServerDataState, null, resp ) ;
+				sm.PushState( idx, ReflectServerDataState, null, resp ) ;
 			}
 			else if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_ROLLBACK )
 			{
-				xf.PushState( idx, ReflectServerDataState, null, resp ) ;
+				sm.PushState( idx, ReflectServerDataState, null, resp ) ;
 			}
 			// jsonエラー
 			else if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_STATUS_ERROR )
 			{
-				xf.PushState( idx, LoginFailureDialogState, null, "05" + friend_code );
+				sm.PushState( idx, LoginFailureDialogState, null, "05" + friend_code );
 			}
 // サーバで立て直しを行わなくなったので、第一引数はバリデーションエラー
 			else if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_PARAM_ERROR )
 			{
-				xf.PushState( idx, ReflectServerDataState, null, resp);
+				sm.PushState( idx, ReflectServerDataState, null, resp);
 				// Pushed after the reflect state so the dialog runs first and the server data is
 				// applied once it is closed.
-				xf.PushState( idx, DataErrorDialogState, null, string.Empty + UnityEngine.Random.Range( 20, 29 ) + friend_code) ;
+				sm.PushState( idx, DataErrorDialogState, null, string.Empty + UnityEngine.Random.Range( 20, 29 ) + friend_code) ;
 			}
 			else if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_SERVER_ERROR )
 			{
-				xf.PushState( idx, LoginFailureDialogState, null, string.Empty + UnityEngine.Random.Range( 30, 39 )+ friend_code) ;
+				sm.PushState( idx, LoginFailureDialogState, null, string.Empty + UnityEngine.Random.Range( 30, 39 )+ friend_code) ;
 			}
 			else
 			{
@@ -1636,7 +1636,7 @@ public class Boot : SceneBase
 			
 			NoticeComponent.RegistRemoteNotice() ;
 			
-			xf.PushState( idx, GrimoireLoadState, null, null ) ;
+			sm.PushState( idx, GrimoireLoadState, null, null ) ;
 		}
 	}
 
@@ -1649,7 +1649,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _GrimoireLoadState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			APIConnecter	conn = APIConnecter.Create(  Const.HOUND_API_GRIMOIRE ) ;
 			
@@ -1660,7 +1660,7 @@ public class Boot : SceneBase
 			if ( conn.IsError() )
 			{
 				// エラーはおこりません
-				xf.PushState( idx, NetworkErrorDialogState, null, "N13" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N13" ) ;
 				yield break ;
 			}
 			
@@ -1671,7 +1671,7 @@ public class Boot : SceneBase
 			if ( reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE )
 			{
 				string msg = ExtensionDictionary.GetStr( resp, "mainte_msg", string.Empty ) ;
-				xf.PushState( idx, MainteDialogState, null, msg ) ;
+				sm.PushState( idx, MainteDialogState, null, msg ) ;
 				
 				yield break;
 			}
@@ -1679,7 +1679,7 @@ public class Boot : SceneBase
 			if ( reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS )
 			{
 				// エラーは起こりません
-				xf.PushState( idx, NetworkErrorDialogState, null, "N14" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N14" ) ;
 				yield break;
 			}
 			
@@ -1692,7 +1692,7 @@ public class Boot : SceneBase
 			if ( ! GachaMaster2.Parse( lst, path ) )
 			{
 				// えらーは起こりません
-				xf.PushState( idx, NetworkErrorDialogState, null, "N15" ) ;
+				sm.PushState( idx, NetworkErrorDialogState, null, "N15" ) ;
 				yield break;
 			}
 			
@@ -1702,7 +1702,7 @@ public class Boot : SceneBase
 			// キャラが0だったら保存しない (b2_loginが失敗です)
 			if ( Player.CharacterNum <= 0 )
 			{
-				xf.PushState( idx, StandbyState, null, null ) ;
+				sm.PushState( idx, StandbyState, null, null ) ;
 				yield break;
 			}
 
@@ -1711,11 +1711,11 @@ public class Boot : SceneBase
 			if ( ! DataMgr.SaveImmediate( 1 ) )
 			{
 				// 保存エラー
-				xf.PushState( idx, StorageErrorDialogState, null, Player.FriendCode ) ;				
+				sm.PushState( idx, StorageErrorDialogState, null, Player.FriendCode ) ;				
 				yield break ;
 			}
 
-			xf.PushState( idx, Setup5State, null, null ) ;
+			sm.PushState( idx, Setup5State, null, null ) ;
 		}
 	}
 
@@ -1775,7 +1775,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _DataErrorDialogState( int idx, uint loop, System.Object code )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
@@ -1815,7 +1815,7 @@ public class Boot : SceneBase
 				// copy is taken on the next sync.
 				Player.Init( false ) ;
 				DataMgr.SetSaveCnt( 0 ) ;
-				xf.PopState( idx ) ;
+				sm.PopState( idx ) ;
 
 				yield break ;
 			}
@@ -1831,7 +1831,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _NetworkErrorDialogState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if ( loop == 0 )
 			{
@@ -1880,7 +1880,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _MainteDialogState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if ( loop == 0 )
 			{
@@ -1949,7 +1949,7 @@ public class Boot : SceneBase
 		if ( clk == DialogButtonCancel )
 		{
 			CloseDialog();
-			xf.PushState( idx, ErrorStandbyState, null, null ) ;
+			sm.PushState( idx, ErrorStandbyState, null, null ) ;
 			return ;
 		}
 	}
@@ -1985,7 +1985,7 @@ public class Boot : SceneBase
 		if ( clk == DialogButtonCancel )
 		{
 			CloseDialog();
-			xf.PushState( idx, ErrorStandbyState, null, null ) ;
+			sm.PushState( idx, ErrorStandbyState, null, null ) ;
 			return ;
 		}
 	}
@@ -1996,7 +1996,7 @@ public class Boot : SceneBase
 	}
 	private IEnumerator _AppVersionUpDialog( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if ( loop == 0 )
 			{
@@ -2026,7 +2026,7 @@ public class Boot : SceneBase
 			{
 				// Pushing an empty state stops this dialog from handling further clicks while the
 				// store link opens.
-				xf.PushState( idx, null, null, null ) ;
+				sm.PushState( idx, null, null, null ) ;
 				CloseDialog();
 				yield return new WaitForSeconds(1);
 				
@@ -2070,7 +2070,7 @@ public class Boot : SceneBase
 		if ( clk == DialogButtonCancel )
 		{
 			CloseDialog();
-			xf.PushState( idx, ErrorStandbyState, null, null ) ;
+			sm.PushState( idx, ErrorStandbyState, null, null ) ;
 			return ;
 		}
 	}

@@ -40,9 +40,9 @@ public class DailyEventQuest : EventQuest
 			AppLifecycleComponent.ForceBackKey();
 		}
 		pos++;
-		GUI.Button(new Rect(0, pos * screen_height, 300, screen_height), "cur : " + xf.DebugCurState(0));
+		GUI.Button(new Rect(0, pos * screen_height, 300, screen_height), "cur : " + sm.DebugCurState(0));
 		pos++;
-		GUI.Button(new Rect(0, pos * screen_height, 300, screen_height), "prev: " + xf.DebugPrevState(0));
+		GUI.Button(new Rect(0, pos * screen_height, 300, screen_height), "prev: " + sm.DebugPrevState(0));
 		pos++;
 
 		int booth_no = Player.EventBoothNo;
@@ -198,7 +198,7 @@ public class DailyEventQuest : EventQuest
 	protected override void OnClickEventOptionalButton()
 	{
 		SceneBase.SePlay.Play((int)SceneCommon.SeList.DECIDE_1);
-		xf.PushState(0, EventQuestInfoState, null, ApiRespCache);
+		sm.PushState(0, EventQuestInfoState, null, ApiRespCache);
 	}
 
 	private IEnumerator APIEventQuestIndex(Action<APIConnecter> cb = null)
@@ -235,7 +235,7 @@ public class DailyEventQuest : EventQuest
 
 	protected IEnumerator _ClearDialogState(int idx, uint loop, object dlv)
 	{
-		using(xf.Bind(idx))
+		using(sm.Bind(idx))
 		{
 			// The first pass of the state, with loop at 0, builds the dialog. Later passes only
 			// poll for clicks.
@@ -311,7 +311,7 @@ public class DailyEventQuest : EventQuest
 
 	private IEnumerator _EventQuestInfoState(int idx, uint loop, object dlv)
 	{
-		using(xf.Bind(idx))
+		using(sm.Bind(idx))
 		{
 			if(loop == 0)
 			{
@@ -321,7 +321,7 @@ public class DailyEventQuest : EventQuest
 				// shown.
 				if(event_list == null)
 				{
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 				
@@ -331,7 +331,7 @@ public class DailyEventQuest : EventQuest
 				
 				if(select_event == null)
 				{
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 				
@@ -439,7 +439,7 @@ public class DailyEventQuest : EventQuest
 				
 				SetBlackOut(false, false);
 				Scroller.Invalid_all = false;
-				xf.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 			
@@ -452,7 +452,7 @@ public class DailyEventQuest : EventQuest
 				EventQuestInfoTop.SetActive(false);
 				// The give-up confirmation is pushed on top of this info state, so this state
 				// stays on the stack under it.
-				xf.PushState(idx, GiveUpDialogState, null, null);
+				sm.PushState(idx, GiveUpDialogState, null, null);
 				yield break;
 			}
 		}
@@ -465,7 +465,7 @@ public class DailyEventQuest : EventQuest
 
 	protected IEnumerator _GiveUpDialogState(int idx, uint loop, object dlv)
 	{
-		using(xf.Bind(idx))
+		using(sm.Bind(idx))
 		{
 			string msg = (string)dlv;
 			CommonDialog dlg = GetCommonDialog();
@@ -497,7 +497,7 @@ public class DailyEventQuest : EventQuest
 			{
 				// An empty state is pushed so that clicks during the one-second close animation
 				// reach no handler.
-				xf.PushState(idx, null, null, null);
+				sm.PushState(idx, null, null, null);
 				SceneBase.SePlay.Play((int)SceneCommon.SeList.DECIDE_1);
 				dlg.CloseAnimation();
 				yield return new WaitForSeconds(1f);
@@ -507,7 +507,7 @@ public class DailyEventQuest : EventQuest
 				Player.ExitEventQuest();
 				Player.SaveEventQuestAll();
 				// This pops the empty state pushed above before the scene changes.
-				xf.PopState(idx);
+				sm.PopState(idx);
 				SceneChange("20_EventQuestEntry", false);
 				yield break;
 			}
@@ -522,8 +522,8 @@ public class DailyEventQuest : EventQuest
 				Scroller.Invalid_all = false;
 				// Two pops: the first closes the confirmation and the second closes the info panel
 				// underneath, returning to the stage view.
-				xf.PopState(idx);
-				xf.PopState(idx);
+				sm.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 		}

@@ -262,7 +262,7 @@ public abstract class EventQuest : EventQuestBase {
 		Player.HideGameObject();
 		
 		//
-		xf = new StateMachine( 5, 8 );
+		sm = new StateMachine( 5, 8 );
 
 		// Starts the overlay request early. It is applied once BackgroundSubState runs.
 		SetBlackOut( false );
@@ -271,14 +271,14 @@ public abstract class EventQuest : EventQuestBase {
 		SceneBase.Loading2.SetActive( true );
 		
         // Slot 0 holds the main flow, and slot 1 later holds the per-frame background state.
-        xf.PushState(0, InitState, null, null);
+        sm.PushState(0, InitState, null, null);
 	}
 
 	//
 	private void Update() {
 		if( IsDebugOpen )return;
 
-        xf.UpdateAll();
+        sm.UpdateAll();
 	}
 
 	protected void SceneChangeOnErrorState(int idx, uint loop, System.Object dlv) {
@@ -333,7 +333,7 @@ public abstract class EventQuest : EventQuestBase {
 	/// the next step runs on the next update.
 	/// </summary>
 	private IEnumerator _InitState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				QuestMapButtonAreaMap.SetActive(false);
 				EventOptionalButton.SetActive(true);
@@ -394,7 +394,7 @@ public abstract class EventQuest : EventQuestBase {
 				UiTop.SetActive(true);
 				UiTop.transform.SetPositionZ(1f);
 
-				xf.PushState(1, BackgroundSubState, null, null);
+				sm.PushState(1, BackgroundSubState, null, null);
 
 				MainMenuCtrl.AddListener( MenuOpenListener, MenuCloseListener );
 			}
@@ -402,14 +402,14 @@ public abstract class EventQuest : EventQuestBase {
 			//
 			if( loop == 3 ) {
 				if( IsEventClear ){
-					xf.PushState(0, ClearDialogState, null, null);
+					sm.PushState(0, ClearDialogState, null, null);
 				} else if( IsReleaseNewFloor ){
-					xf.PushState(0, NewFloorDialogState, null, null);
+					sm.PushState(0, NewFloorDialogState, null, null);
 				} else {
 					// Check item
 					if( 2 >= Player.CardMaxNum-Player.CardNowNum ){
-						xf.PushState(idx, SceneChangeHomeState, null, null);
-						xf.PushState(idx, DialogState, null, new DialogParam("装備所持数の空きが\n不足しています。\nイベントをプレイするには、\n合成かショップでの\nトランク拡張で所持数を\n２つ以上減らして下さい。",2));
+						sm.PushState(idx, SceneChangeHomeState, null, null);
+						sm.PushState(idx, DialogState, null, new DialogParam("装備所持数の空きが\n不足しています。\nイベントをプレイするには、\n合成かショップでの\nトランク拡張で所持数を\n２つ以上減らして下さい。",2));
 						yield break;
 					}
 
@@ -417,28 +417,28 @@ public abstract class EventQuest : EventQuestBase {
 					// reloads around battles.
 					switch( UiStatus ) {
 						case QuestUiStatus.MAP:
-							xf.PushState(0, MapState, null, null);
+							sm.PushState(0, MapState, null, null);
 							break;
 						case QuestUiStatus.QUEST:
 							// A negative booth number means no booth was chosen, so the map is
 							// shown instead.
 							if( 0 <= Player.EventBoothNo ){
-								xf.PushState(0, QuestWindowState, null, null);
+								sm.PushState(0, QuestWindowState, null, null);
 							} else{
-								xf.PushState(0, MapState, null, null);
+								sm.PushState(0, MapState, null, null);
 							}
 							break;
 						case QuestUiStatus.BATTLE_RESULT:
-							xf.PushState(0, AfterExecQuestState, null, null);
+							sm.PushState(0, AfterExecQuestState, null, null);
 							break;
 						case QuestUiStatus.QUEST_RESULT:
-							xf.PushState(0, QuestResultState, null, null);
+							sm.PushState(0, QuestResultState, null, null);
 							break;
 						case QuestUiStatus.BOSS:
-							xf.PushState(0, QuestBossWindowState, null, null);
+							sm.PushState(0, QuestBossWindowState, null, null);
 							break;
 						case QuestUiStatus.BOSS_KILL:
-							xf.PushState(0, QuestBossKillState, null, null);
+							sm.PushState(0, QuestBossKillState, null, null);
 							break;
 					}
 				}
@@ -489,11 +489,11 @@ public abstract class EventQuest : EventQuestBase {
 	protected void MenuOpenListener() {
 		// While the menu is open, a dummy state on slot 0 stops map input. Closing pops it.
 		Scroller.Invalid_all = true;
-		xf.PushState(0, DummyState, null, null);
+		sm.PushState(0, DummyState, null, null);
 	}
 	protected void MenuCloseListener() {
 		Scroller.Invalid_all = false;
-		xf.PopState(0);
+		sm.PopState(0);
 	}
 	
 	//
@@ -552,15 +552,15 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	protected void SetBlackOutBackState(int idx, uint loop, System.Object dlv) {
 		SetBlackOut(true, false);
-		xf.PopState(idx);
+		sm.PopState(idx);
 	}
 	protected void SetBlackOutFrontState(int idx, uint loop, System.Object dlv) {
 		SetBlackOut(true);
-		xf.PopState(idx);
+		sm.PopState(idx);
 	}
 	protected void SetBlackOutOffState(int idx, uint loop, System.Object dlv) {
 		SetBlackOut(false);
-		xf.PopState(idx);
+		sm.PopState(idx);
 	}
 
 	//
@@ -570,7 +570,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _MapState(idx, loop, dlv) );
 	}
 	protected virtual IEnumerator _MapState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				TopMenuScript.Active(true);
 				AppLifecycleComponent.SetBackKeyEnable (true);
@@ -585,7 +585,7 @@ public abstract class EventQuest : EventQuestBase {
 
 			for(int i=0; i<Player.QUEST_MAX; ++i ){
 				if( clk == QuestBooth[i] ){
-					xf.PushState(idx, QuestWindowState, null, new QuestWindowParam(i, true));
+					sm.PushState(idx, QuestWindowState, null, new QuestWindowParam(i, true));
 					yield break;
 				}
 			}
@@ -634,7 +634,7 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	protected IEnumerator _QuestWindowState(int idx, uint loop, System.Object dlv) {
 		QuestWindowParam prm;
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				UiStatus = QuestUiStatus.QUEST;
 				Scroller.Invalid_all = true;
@@ -661,12 +661,12 @@ public abstract class EventQuest : EventQuestBase {
 			// Boss result
 			if( loop == 1 ){
 				if( SelectBoothNo == 289 ){
-					xf.PushState(idx, DialogState, null, new DialogParam("本バージョンでは、\nまだこの先に行くことが\nできません。アップデートを\nお待ちください。",2) );
+					sm.PushState(idx, DialogState, null, new DialogParam("本バージョンでは、\nまだこの先に行くことが\nできません。アップデートを\nお待ちください。",2) );
 					yield break;
 				}
 
 				if( IsBossBattleTiming(SelectBoothNo) ){
-					xf.PushState(idx, QuestBossWindowState, null, null);
+					sm.PushState(idx, QuestBossWindowState, null, null);
 					yield break;
 				}
 			}
@@ -686,13 +686,13 @@ public abstract class EventQuest : EventQuestBase {
 
 			if( clk == QuestWindowButtonCancel ){
 				yield return StartCoroutine(_CloseQuestWindow());
-				xf.PushState(idx, MapState, null, null);
+				sm.PushState(idx, MapState, null, null);
 			} else if( clk == QuestWindowBonusItem ){
-				xf.PushState(idx, SetBlackOutBackState, null, null);
+				sm.PushState(idx, SetBlackOutBackState, null, null);
 
 				// 表示する
 				int bonus_item = EventQuestMaster.GetClearBonus(SelectBoothNo,Player.EventBoothClearCnt[SelectBoothNo]);
-				xf.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(bonus_item,false,false));
+				sm.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(bonus_item,false,false));
 			}
 			
 			// Start quest
@@ -702,9 +702,9 @@ public abstract class EventQuest : EventQuestBase {
 				if( Player.NowAp >= EventQuestMaster.GetApResult( SelectBoothNo ) ){
 					QuestWindowButtonDecide.SetActive(false);
 					QuestWindowButtonDecideOff.SetActive(true);
-					xf.PushState(idx, BeforeExecQuestState, null, null);
+					sm.PushState(idx, BeforeExecQuestState, null, null);
 				} else {
-					xf.PushState(idx, EmptyApState, null, null);
+					sm.PushState(idx, EmptyApState, null, null);
 				}
 			}
 		}
@@ -844,7 +844,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _QuestBossWindowState(idx, loop, dlv) );
 	}
 	protected virtual IEnumerator _QuestBossWindowState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				Scroller.Invalid_all = true;
 				SetBlackOut( true, false );
@@ -880,16 +880,16 @@ public abstract class EventQuest : EventQuestBase {
 			
 			if( clk == QuestWindowButtonCancel ){
 				yield return StartCoroutine(_CloseQuestWindow());
-				xf.PushState(idx, MapState, null, null);
+				sm.PushState(idx, MapState, null, null);
 			} else if( clk == QuestBossButtonDecide ){
-				xf.PushState(idx, BeforeExecQuestState, null, null);
+				sm.PushState(idx, BeforeExecQuestState, null, null);
 			}
 			else if( clk == QuestWindowBonusItem && QuestWindowBonusItem.activeSelf == true ){
-				xf.PushState(idx, SetBlackOutBackState, null, null);
+				sm.PushState(idx, SetBlackOutBackState, null, null);
 				
 				// 表示する
 				int bonus_item = EventQuestMaster.GetClearBonus(SelectBoothNo,Player.EventBoothClearCnt[SelectBoothNo]);
-				xf.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(bonus_item,false,false));
+				sm.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(bonus_item,false,false));
 			}
 		}
 	}
@@ -973,10 +973,10 @@ public abstract class EventQuest : EventQuestBase {
 	
 	protected IEnumerator _DialogState(int idx, uint loop, System.Object dlv) {
 		DialogParam prm;
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				if( dlv == null ){
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 				
@@ -1036,7 +1036,7 @@ public abstract class EventQuest : EventQuestBase {
 				SceneBase.SePlay.Play(5);
 				yield return new WaitForSeconds(0.3f);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 
 			// --------------------------
@@ -1047,7 +1047,7 @@ public abstract class EventQuest : EventQuestBase {
 				SceneBase.SePlay.Play(5);
 				yield return new WaitForSeconds(0.3f);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1056,7 +1056,7 @@ public abstract class EventQuest : EventQuestBase {
 	// New floor
 	//
 	protected virtual void ClearDialogState(int idx, uint loop, System.Object dlv) {
-		xf.PopState(idx);
+		sm.PopState(idx);
 	}
 
 	//
@@ -1066,7 +1066,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _NewFloorDialogState(idx, loop, dlv) );
 	}
 	protected IEnumerator _NewFloorDialogState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				// The flag is cleared before the reload, so the new floor does not show this
 				// dialog again.
@@ -1118,7 +1118,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _BeforeExecQuestState(idx, loop, dlv) );
 	}
 	protected IEnumerator _BeforeExecQuestState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			// Menu and back key are locked while the quest runs, and UiStatus marks the quest as
 			// running.
 			TopMenuScript.Active(false);
@@ -1147,9 +1147,9 @@ public abstract class EventQuest : EventQuestBase {
 			//
 			if( SelectedEventNo == EventQuestEvent.BATTLE ){
 				ResultProgress = EventQuestMaster.GetAchieveResult(Player.EventBoothNo);
-				xf.PushState(idx, BattleStartState, null, null);
+				sm.PushState(idx, BattleStartState, null, null);
 			} else if( SelectedEventNo == EventQuestEvent.BOSS ){
-				xf.PushState(idx, BattleStartState, null, null);
+				sm.PushState(idx, BattleStartState, null, null);
 			} else {
 				ResultExp = 0;
 				ResultBoss = 0;
@@ -1161,7 +1161,7 @@ public abstract class EventQuest : EventQuestBase {
 				// BattleStartState.
 				Player.NowAp -= use_ap;
 				Player.Stone -= use_stone;
-				xf.PushState(idx, AfterExecQuestState, null, null);
+				sm.PushState(idx, AfterExecQuestState, null, null);
 			}
 		}
 	}
@@ -1267,16 +1267,16 @@ public abstract class EventQuest : EventQuestBase {
 					obj.SetActive( false );
 				}
 
-				xf.PushState(idx, QuestBossKillState, null, null);
+				sm.PushState(idx, QuestBossKillState, null, null);
 			} else {
 				// After a lost boss battle, the boss window reopens without the intro effect.
-				xf.PushState(idx, QuestBossWindowState, null, false);
+				sm.PushState(idx, QuestBossWindowState, null, false);
 			}
 
 			// Add on boss kill
 			OnBossBattleAfter(idx);
 		} else{
-			xf.PushState(idx, QuestResultState, null, null);
+			sm.PushState(idx, QuestResultState, null, null);
 		}
 	}
 
@@ -1363,7 +1363,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _BattleStartState(idx, loop, dlv) );
 	}
 	protected IEnumerator _BattleStartState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				// Skill獲得経験値
 				float exp_rate = CheckQuestSkillExp();
@@ -1515,7 +1515,7 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	
 	protected IEnumerator _OpenSuccessEffectState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			SetBlackOut(true, true);
 			QuestEffectItemBronze.SetActive(false);
 			QuestEffectItemSilver.SetActive(false);
@@ -1548,7 +1548,7 @@ public abstract class EventQuest : EventQuestBase {
 			yield return new WaitForSeconds(3f);
 			QuestEffectSuccess.SetActive(false);
 			
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	
@@ -1573,17 +1573,17 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	
 	protected IEnumerator _ParameterDetailDialogState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				if( dlv == null ){
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 				
 				ParameterDetailParam prm = (ParameterDetailParam)dlv;
 				// Only equipment cards (0 to 99999) have a detail window. Other ids pop at once.
 				if( prm.cardId < 0 || prm.cardId >= 100000 ){
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 				
@@ -1659,7 +1659,7 @@ public abstract class EventQuest : EventQuestBase {
 				yield return new WaitForSeconds(0.3f);
 				ItemDetail.SetActive(false);
 				ItemFullWindow.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1669,7 +1669,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _PopupResultCardState(idx, loop, dlv) );
 	}
 	protected IEnumerator _PopupResultCardState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			// dlv must be a boxed int card id. The rarity picks the effect frame, 0 bronze to 5
 			// the top tier.
 			int card_id = (int)dlv;
@@ -1718,7 +1718,7 @@ public abstract class EventQuest : EventQuestBase {
 			yield return StartCoroutine(AssetBundleManager.WaitRoutine());
 			SceneBase.SePlay.Play(8);
 			
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	
@@ -1740,7 +1740,7 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	
 	protected IEnumerator _ResultItemOrOrbDialogState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				SetBlackOut( true, true );
 				SceneBase.SePlay.Play(8);
@@ -1775,7 +1775,7 @@ public abstract class EventQuest : EventQuestBase {
 				}
 				// The deletion waits one second, so the zoom-out started above can finish.
 				DeleteWindow();
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1786,7 +1786,7 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	
 	protected IEnumerator _ResultGoldOrStoneDialogState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				SetBlackOut( true, true );
 				
@@ -1828,7 +1828,7 @@ public abstract class EventQuest : EventQuestBase {
 				yield return new WaitForSeconds(0.3f);
 				QuestDialogTop.SetActive(false);
 	
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1838,7 +1838,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _QuestResultState(idx, loop, dlv) );
 	}
 	protected IEnumerator _QuestResultState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				TopMenuScript.Active(false);
 				UiStatus = QuestUiStatus.QUEST_RESULT;
@@ -1847,20 +1847,20 @@ public abstract class EventQuest : EventQuestBase {
 
 			if( loop == 1 ){
 				// Gauge up
-				xf.PushState( idx, GaugeUpState, null, null );
+				sm.PushState( idx, GaugeUpState, null, null );
 				
 				// Check if detail window
 				if( ResultItem >= 100000 && ResultItem <= 100109 ){
-					xf.PushState( idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem,ResultItemNum,false) );
+					sm.PushState( idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem,ResultItemNum,false) );
 				} else if( ResultItem >= 0 && ResultItem < 100000 ){
-					xf.PushState( idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultItem,true,IsResultItemLost) );
+					sm.PushState( idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultItem,true,IsResultItemLost) );
 				} else if( ResultGold > 0 || ResultItem == 100150 ){
-					xf.PushState( idx, ResultGoldOrStoneDialogState, null, null );
+					sm.PushState( idx, ResultGoldOrStoneDialogState, null, null );
 				}
 
 				// Open success effect
 				if( SelectedEventNo != EventQuestEvent.BATTLE ){
-					xf.PushState( idx, OpenSuccessEffectState, null, null );
+					sm.PushState( idx, OpenSuccessEffectState, null, null );
 				}
 			}
 			
@@ -1868,10 +1868,10 @@ public abstract class EventQuest : EventQuestBase {
 				// A finished star row goes to the clear flow. Otherwise the quest window reopens
 				// for the same booth.
 				if( ResultClearFlag ){
-					xf.PushState( idx, QuestClearState, null, null );
+					sm.PushState( idx, QuestClearState, null, null );
 				} else {
 					TopMenuScript.Active(true);
-					xf.PushState(idx, QuestWindowState, null, null);
+					sm.PushState(idx, QuestWindowState, null, null);
 				}
 			}
 		}
@@ -1884,7 +1884,7 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _GaugeUpState(idx, loop, dlv) );
 	}
 	protected virtual IEnumerator _GaugeUpState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				SetBlackOut(true, false);
 				QuestWindowButtonDecide.SetActive(false);
@@ -1936,7 +1936,7 @@ public abstract class EventQuest : EventQuestBase {
 					yield return new WaitForSeconds(1f);
 				}
 			} else if( GaugeMove < -30 ){
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1970,15 +1970,15 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _QuestClearState(idx, loop, dlv) );
 	}
 	protected IEnumerator _QuestClearState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				TopMenuScript.Active(false);
 				
 				// Bonus item
 				if( ResultBonus >= 100000 && ResultBonus <= 100109 ){
-					xf.PushState( idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultBonus,ResultBonusNum,true) );
+					sm.PushState( idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultBonus,ResultBonusNum,true) );
 				} else if( ResultBonus >= 0 ){
-					xf.PushState( idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultBonus,true,IsResultBonusLost) );
+					sm.PushState( idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultBonus,true,IsResultBonusLost) );
 				}
 
 				//
@@ -1988,19 +1988,19 @@ public abstract class EventQuest : EventQuestBase {
 			if( loop == 1 ){
 				// A boss booth whose stars are now full goes straight to the boss window.
 				if( IsBossBattleTiming( Player.EventBoothNo ) ){
-					xf.PushState(idx, QuestBossWindowState, null, null);
+					sm.PushState(idx, QuestBossWindowState, null, null);
 					yield break;
 				}
 
 				// イベント報酬取得
 				if( IsEventClear ){
-					xf.PushState(0, ClearDialogState, null, null);
+					sm.PushState(0, ClearDialogState, null, null);
 					yield break;
 				}
 				
 				//
 				if( IsReleaseNewFloor ){
-					xf.PushState(idx, NewFloorDialogState, null, null);
+					sm.PushState(idx, NewFloorDialogState, null, null);
 					yield break;
 				}
 			}
@@ -2016,7 +2016,7 @@ public abstract class EventQuest : EventQuestBase {
 			}
 			
 			if( loop == 3 ){
-				xf.PushState(idx, MapState, null, null);
+				sm.PushState(idx, MapState, null, null);
 			}
 		}
 	}
@@ -2027,34 +2027,34 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	
 	protected virtual IEnumerator _QuestBossKillState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				TopMenuScript.Active(false);
 				UiStatus = QuestUiStatus.BOSS_KILL;
 				
 				// Check if detail window
 				if( ResultItem >= 100000 && ResultItem <= 100109 ){
-					xf.PushState( idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem,ResultItemNum,false) );
+					sm.PushState( idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem,ResultItemNum,false) );
 				} else if( ResultItem >= 0 && ResultItem < 100000 ){
-					xf.PushState( idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultItem,true,IsResultItemLost) );
+					sm.PushState( idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultItem,true,IsResultItemLost) );
 				} else if( ResultGold > 0 || ResultItem == 100150 ){
-					xf.PushState( idx, ResultGoldOrStoneDialogState, null, null );
+					sm.PushState( idx, ResultGoldOrStoneDialogState, null, null );
 				}
 				
-				xf.PushState( idx, OpenBossKillEffectState, null, null );
+				sm.PushState( idx, OpenBossKillEffectState, null, null );
 				yield break;
 			}
 
 			// イベント報酬取得
 			if( loop == 1 ){
 				if( IsEventClear ){
-					xf.PushState(0, ClearDialogState, null, null);
+					sm.PushState(0, ClearDialogState, null, null);
 					yield break;
 				}
 				
 				//
 				if( IsReleaseNewFloor ){
-					xf.PushState(idx, NewFloorDialogState, null, null);
+					sm.PushState(idx, NewFloorDialogState, null, null);
 					yield break;
 				}
 			}
@@ -2067,7 +2067,7 @@ public abstract class EventQuest : EventQuestBase {
 				// Quest release animation
 				yield return StartCoroutine(_OpenQuestReleaseAnimation());
 
-				xf.PushState(idx, MapState, null, null);
+				sm.PushState(idx, MapState, null, null);
 			}
 		}
 	}
@@ -2077,14 +2077,14 @@ public abstract class EventQuest : EventQuestBase {
 		StartCoroutine( _OpenBossKillEffectState(idx, loop, dlv) );
 	}
 	protected IEnumerator _OpenBossKillEffectState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				SetBlackOut(true, true);
 				SceneBase.SePlay.Play(2);
 				QuestEffectBossKill.SetActive(true);
 				
 				yield return new WaitForSeconds(3f);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -2374,7 +2374,7 @@ public abstract class EventQuest : EventQuestBase {
 	}
 	
 	protected IEnumerator _EmptyApState(int idx, uint loop, System.Object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if( loop == 0 ){
 				SetBlackOut(true, true);
 				SceneBase.SePlay.Play(9);
@@ -2411,7 +2411,7 @@ public abstract class EventQuest : EventQuestBase {
 				yield return new WaitForSeconds(0.3f);
 				SetBlackOut(true,false);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 			
 			// --------------------------

@@ -39,11 +39,11 @@ public abstract class EventQuestBase : SceneBase
 				// On a transport error no reply code exists, so hook_state receives -1 as its
 				// payload. SceneChangeHomeState casts this payload to int, so it must always be an
 				// int.
-				xf.PushState( idx, hook_state, null, -1 );
+				sm.PushState( idx, hook_state, null, -1 );
 			}
 
 			// 「通信できませんでした・・・」という意味のエラーダイアログ表示状態を積む
-			xf.PushState( idx, ErrorDialogState, null, "通信に失敗しました\n電波の届く場所で\nリトライして下さい" );
+			sm.PushState( idx, ErrorDialogState, null, "通信に失敗しました\n電波の届く場所で\nリトライして下さい" );
 
 			return null;
 		}
@@ -59,29 +59,29 @@ public abstract class EventQuestBase : SceneBase
 		case APIResponseReply.RESPONSE_REPLAY_MAINTE:
 			// エラー後復帰先になる状態を積む
 			if (hook_state != null) {
-				xf.PushState( idx, hook_state, null, ret );
+				sm.PushState( idx, hook_state, null, ret );
 			}
 			
 			// 「現在メンテナンス中です・・・」という意味のエラーダイアログ表示状態を積む
-			xf.PushState( idx, ErrorDialogState, null, "ただいまメンテナンス中です" );
+			sm.PushState( idx, ErrorDialogState, null, "ただいまメンテナンス中です" );
 			break;
 		case APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_END:
 			// エラー後復帰先になる状態を積む
 			if (hook_state != null) {
-				xf.PushState( idx, hook_state, null, ret );
+				sm.PushState( idx, hook_state, null, ret );
 			}
 			
 			// 「イベントは終了」という意味のエラーダイアログ表示状態を積む
-			xf.PushState( idx, ErrorDialogState, null, "このイベントは終りました。" );
+			sm.PushState( idx, ErrorDialogState, null, "このイベントは終りました。" );
 			break;
 		case APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_COUNT:
 			// エラー後復帰先になる状態を積む
 			if (hook_state != null) {
-				xf.PushState( idx, hook_state, null, ret );
+				sm.PushState( idx, hook_state, null, ret );
 			}
 			
 			// 「集計中」という意味のエラーダイアログ表示状態を積む
-			xf.PushState( idx, ErrorDialogState, null, "ただいまイベント結果を\n集計中です。\nしばらくお待ちください。" );
+			sm.PushState( idx, ErrorDialogState, null, "ただいまイベント結果を\n集計中です。\nしばらくお待ちください。" );
 			break;
 			
 		// Entry refusal shows the same text as event end, but hook_state receives the distinct
@@ -89,20 +89,20 @@ public abstract class EventQuestBase : SceneBase
 		case APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_CANT_ENTRY:
 			// エラー後復帰先になる状態を積む
 			if (hook_state != null) {
-				xf.PushState( idx, hook_state, null, ret );
+				sm.PushState( idx, hook_state, null, ret );
 			}
 			
 			// 「イベント参加不可」という意味のエラーダイアログ表示状態を積む
-			xf.PushState( idx, ErrorDialogState, null, "このイベントは終りました。" );
+			sm.PushState( idx, ErrorDialogState, null, "このイベントは終りました。" );
 			break;
 		default:
 			// エラー後復帰先になる状態を積む
 			if (hook_state != null) {
-				xf.PushState( idx, hook_state, null, ret );
+				sm.PushState( idx, hook_state, null, ret );
 			}
 
 			// 「通信できませんでした・・・」という意味のエラーダイアログ表示状態を積む
-			xf.PushState( idx, ErrorDialogState, null, "通信に失敗しました\n電波の届く場所で\nリトライして下さい" );
+			sm.PushState( idx, ErrorDialogState, null, "通信に失敗しました\n電波の届く場所で\nリトライして下さい" );
 			break;
 		};
 
@@ -120,7 +120,7 @@ public abstract class EventQuestBase : SceneBase
 	/// </summary>
 	private IEnumerator _ErrorDialogState( int idx, uint loop, object dlv )
 	{
-		using( xf.Bind( idx ) ) {
+		using( sm.Bind( idx ) ) {
 			string msg = (string)dlv;
 			CommonDialog dlg = GetCommonDialog ();
 
@@ -163,7 +163,7 @@ public abstract class EventQuestBase : SceneBase
 				// state while the dialog is still visible.
 				yield return new WaitForSeconds (1.0f);
 				
-				xf.PopState (idx);
+				sm.PopState (idx);
 
 				yield break;
 			}

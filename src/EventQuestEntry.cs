@@ -98,7 +98,7 @@ public class EventQuestEntry : EventQuestBase
 	// Use this for initialization
 	IEnumerator Start () {
 		// The machine is rebuilt on every scene start. All states in this scene use index 0.
-		xf = new StateMachine (1);
+		sm = new StateMachine (1);
 
 		// These statics outlive the scene, so values left by a previous visit are cleared before
 		// the index call.
@@ -166,11 +166,11 @@ public class EventQuestEntry : EventQuestBase
 				Player.SaveEventQuestAll ();
 				
 				// イベント一覧
-				xf.PushState( 0, EventQuestListState, null, resp );
-				xf.PushState( 0, RewardState, null, resp );		//未フェッチ報酬チェック
+				sm.PushState( 0, EventQuestListState, null, resp );
+				sm.PushState( 0, RewardState, null, resp );		//未フェッチ報酬チェック
 
-				xf.PushState( 0, WebViewState );
-				xf.PushState( 0, FadeOutState );
+				sm.PushState( 0, WebViewState );
+				sm.PushState( 0, FadeOutState );
 			}
 			//ここまで////////////////////////////////////////////////
 		} ) );
@@ -201,7 +201,7 @@ public class EventQuestEntry : EventQuestBase
 		
 		Scroller.Invalid_all = false;
 
-		xf.PopState(0);
+		sm.PopState(0);
 	}
 	
 	private void FadeOutState( int idx, uint loop, object dlv )
@@ -211,17 +211,17 @@ public class EventQuestEntry : EventQuestBase
 	
 	private IEnumerator _FadeOutState( int idx, uint loop, object dlv )
 	{
-		using( xf.Bind( idx ) ) {
+		using( sm.Bind( idx ) ) {
 			if (loop == 0) {
 				yield return StartCoroutine (_FadeOut ());
-				xf.PopState (idx);
+				sm.PopState (idx);
 			}
 		}
 	}
 	
 	// Update is called once per frame
 	void Update () {
-		xf.UpdateAll ();
+		sm.UpdateAll ();
 	}
 	
 	void OnEnable() {
@@ -289,7 +289,7 @@ public class EventQuestEntry : EventQuestBase
 	
 	private IEnumerator _EventQuestListState( int idx, uint loop, object dlv )
 	{
-		using( xf.Bind( idx ) ) {
+		using( sm.Bind( idx ) ) {
 			// 初回の処理
 			if (loop == 0) {
 				
@@ -350,7 +350,7 @@ public class EventQuestEntry : EventQuestBase
 
 				if (EventQuestNum <= 0 ) {
 					// 開催中のイベントが無い旨のダイアログを表示する
-					xf.PushState( idx, NoArenaDialogState );
+					sm.PushState( idx, NoArenaDialogState );
 
 					
 					yield break;
@@ -393,7 +393,7 @@ public class EventQuestEntry : EventQuestBase
 					SceneBase.SePlay.Play (5);
 					
 					// EventQuestListState を次のループで積む
-					xf.PushState( 0, EventQuestListState);	
+					sm.PushState( 0, EventQuestListState);	
 				} );
 				
 				// ひとつ戻る の前にリストの状態を保存しておく
@@ -407,7 +407,7 @@ public class EventQuestEntry : EventQuestBase
 					}
 				} else {
 					// 情報ダイアログ表示するやつ
-					xf.PushState( idx, EventQuestInfoState );
+					sm.PushState( idx, EventQuestInfoState );
 				}
 
 				yield break;
@@ -423,7 +423,7 @@ public class EventQuestEntry : EventQuestBase
 	
 	private IEnumerator _EventQuestInfoState( int idx, uint loop, object dlv )
 	{
-		using( xf.Bind( idx ) ) {
+		using( sm.Bind( idx ) ) {
 			// 初回の処理
 			if (loop == 0) {
 
@@ -513,7 +513,7 @@ public class EventQuestEntry : EventQuestBase
 				EntryEventQuest (idx);
 				// An empty state is pushed to block further input while the entry request runs.
 				// The request's callback then changes scene or queues error states.
-				xf.PushState( idx );
+				sm.PushState( idx );
 				
 				yield break;
 			}
@@ -530,7 +530,7 @@ public class EventQuestEntry : EventQuestBase
 	{
 		if (loop == 0) {
 			if (dlv == null) {
-				xf.PopState( idx );
+				sm.PopState( idx );
 				return;
 			}
 			var resp = (Dictionary<string, object>)dlv;
@@ -538,7 +538,7 @@ public class EventQuestEntry : EventQuestBase
 			
 			var rewardResp = ExtensionDictionary.GetValue<string, object>( resp, "reward" ) as Dictionary<string, object>;
 			if (rewardResp == null) {
-				xf.PopState( idx );
+				sm.PopState( idx );
 				return;
 			}
 			var eventName = rewardResp.GetStr ("name", "イベント");
@@ -593,10 +593,10 @@ public class EventQuestEntry : EventQuestBase
 			if (RewardAlertMsg != null && RewardAlertMsg.Length > 0) {
 				// The alert is cleared once pushed, so when the dialog pops back here, the next
 				// pass takes the reload branch.
-				xf.PushState ( idx, RankBonusDialogState, null, RewardAlertMsg );
+				sm.PushState ( idx, RankBonusDialogState, null, RewardAlertMsg );
 				RewardAlertMsg = null;
 			} else {
-				xf.PushState ( idx );
+				sm.PushState ( idx );
 				SceneChange("20_EventQuestEntry", true);
 			}
 		}
@@ -616,7 +616,7 @@ public class EventQuestEntry : EventQuestBase
 			if (targetMsg == null || targetMsg.Length <= 0) {
 				if (remain > 3) {
 					// 所持数 4以上の場合はスルー
-					xf.PopState(idx);
+					sm.PopState(idx);
 					return;
 				}
 			}
@@ -667,7 +667,7 @@ public class EventQuestEntry : EventQuestBase
 			//フェードアニメーションを再生 BlackOutを非表示状態にする
 			CloseDialog();
 			
-			xf.PopState( idx );
+			sm.PopState( idx );
 		}
 
 	}
@@ -699,7 +699,7 @@ public class EventQuestEntry : EventQuestBase
 			//フェードアニメーションを再生 BlackOutを非表示状態にする
 			CloseDialog();
 			
-			xf.PopState( idx );
+			sm.PopState( idx );
 		}
 	}
 	

@@ -170,7 +170,7 @@ public class EventQuestRanking : SceneBase
 		
 		Scroller = ArenaList.GetComponent<ScrollController>();
 		
-		xf = new StateMachine(1, 10);
+		sm = new StateMachine(1, 10);
 	}
 
 	private IEnumerator Start()
@@ -236,7 +236,7 @@ public class EventQuestRanking : SceneBase
 		{
 			yield return StartCoroutine(EventQuestRankingReload(() => 
 			{
-				xf.PushState(0, EventQuestEventState);
+				sm.PushState(0, EventQuestEventState);
 	
 				ArenaTabButtonOn1.SetActive(false);
 				ArenaTabButtonOn2.SetActive(false);
@@ -245,15 +245,15 @@ public class EventQuestRanking : SceneBase
 				// Tab numbers outside 2 and 3 fall back to the group tab.
 				if(LastTabNo <= 1 || LastTabNo > 3) {			//	データの中身がおかしいとき
 					ArenaTabButtonOn1.SetActive(true);	
-					xf.PushState(0, EventQuestRankingRoomState);
+					sm.PushState(0, EventQuestRankingRoomState);
 				}
 				else if(LastTabNo == 2) {
 					ArenaTabButtonOn2.SetActive(true);
-					xf.PushState(0, EventQuestInfoState);
+					sm.PushState(0, EventQuestInfoState);
 				}
 				else if(LastTabNo == 3) {
 					ArenaTabButtonOn3.SetActive(true);
-					xf.PushState(0, EventQuestRankingRoomMemberState);
+					sm.PushState(0, EventQuestRankingRoomMemberState);
 				}
 			}));
 
@@ -286,7 +286,7 @@ public class EventQuestRanking : SceneBase
 			ArenaObjectMe.messageSelfTextObject.SetText(memberMessage);
 		}
 		
-		xf.UpdateAll();
+		sm.UpdateAll();
 	}
 	private void OnGUI()
 	{
@@ -315,7 +315,7 @@ public class EventQuestRanking : SceneBase
 		bool success = !conn.IsError();
 		var resp = conn.GetResponse();
 		if(conn.IsError()) {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 			if(cb != null) {
 				cb(success, resp);
 			}
@@ -330,16 +330,16 @@ public class EventQuestRanking : SceneBase
 			success = true;
 		}
 		else if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
-			xf.PushState(0, MainteDialogState);
+			sm.PushState(0, MainteDialogState);
 			success = false;
 		}
 		else if(reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_COUNT) {
-			xf.PushState(0, CollectDialogState);
+			sm.PushState(0, CollectDialogState);
 			TopMenuScript.Active(true);
 			success = false;
 		}
 		else {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 			TopMenuScript.Active(true);
 			success = false;
 		}
@@ -365,7 +365,7 @@ public class EventQuestRanking : SceneBase
 		bool success = !conn.IsError();
 		var resp = conn.GetResponse();
 		if(conn.IsError()) {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 			if(cb != null) {
 				cb(success, resp);
 			}
@@ -374,15 +374,15 @@ public class EventQuestRanking : SceneBase
 		
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
 		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
-			xf.PushState(0, MainteDialogState);
+			sm.PushState(0, MainteDialogState);
 			success = false;
 		}
 		else if(reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_COUNT) {
-			xf.PushState(0, CollectDialogState);
+			sm.PushState(0, CollectDialogState);
 			success = false;
 		}
 		else if(reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS) {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 			success = false;
 		}
 		if(cb != null) {
@@ -407,19 +407,19 @@ public class EventQuestRanking : SceneBase
 
 		var resp = conn.GetResponse();
 		if(conn.IsError()) {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 			yield break;
 		}
 		
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
 		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
-			xf.PushState(0, MainteDialogState);
+			sm.PushState(0, MainteDialogState);
 		}
 		else if(reply_flag == APIResponseReply.RESPONSE_REPLAY_WORN_EVENT_COUNT) {
-			xf.PushState(0, CollectDialogState);
+			sm.PushState(0, CollectDialogState);
 		}
 		else if(reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS) {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 		}
 		conn = null;
 	}
@@ -627,7 +627,7 @@ public class EventQuestRanking : SceneBase
 					ArenaTabButtonOn2.SetActive(false);
 					ArenaTabButtonOn3.SetActive(false);
 					LastTabNo = 1;
-					xf.PushState(idx, EventQuestRankingRoomState, null, false);
+					sm.PushState(idx, EventQuestRankingRoomState, null, false);
 				}
 				yield break;
 			}
@@ -644,7 +644,7 @@ public class EventQuestRanking : SceneBase
 					ArenaTabButtonOn2.SetActive(true);
 					ArenaTabButtonOn3.SetActive(false);
 					LastTabNo = 2;
-					xf.PushState(0, EventQuestInfoState);
+					sm.PushState(0, EventQuestInfoState);
 					SetMeAndTabAnimation(true);
 				}
 				yield break;
@@ -660,7 +660,7 @@ public class EventQuestRanking : SceneBase
 					ArenaTabButtonOn2.SetActive(false);
 					ArenaTabButtonOn3.SetActive(true);
 					LastTabNo = 3;
-					xf.PushState(idx, EventQuestRankingRoomMemberState, null, false);
+					sm.PushState(idx, EventQuestRankingRoomMemberState, null, false);
 				}
 				yield break;
 			}
@@ -718,7 +718,7 @@ public class EventQuestRanking : SceneBase
 			PutRankingList(NowPage, SLIDE_TYPE_NEXT);
 			ArenaObjectMyRoom.SetActive(true);
 			
-			xf.PopState(idx);
+			sm.PopState(idx);
 			yield break;
 		}
 	}
@@ -752,7 +752,7 @@ public class EventQuestRanking : SceneBase
 			if(ArenaObjectMyRoom != null) {
 				ArenaObjectMyRoom.SetActive(false);
 			}
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	
@@ -765,7 +765,7 @@ public class EventQuestRanking : SceneBase
 	{
 		// Bound to this state index so the state stays bound until the coroutine, including the
 		// asset wait, is done.
-		using(xf.Bind(idx)) {
+		using(sm.Bind(idx)) {
 			if(loop == 0) {
 				RankingType = EventQuestRankingType.INFO;
 
@@ -819,7 +819,7 @@ public class EventQuestRanking : SceneBase
 				
 				yield return StartCoroutine(AssetBundleManager.WaitAndActive(ArenaDetail));
 				
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 
@@ -846,7 +846,7 @@ public class EventQuestRanking : SceneBase
 		if(clk == DialogButtonCancel) {
 			SceneBase.SePlay.Play(5);
 			CloseDialog();
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 
@@ -1469,23 +1469,23 @@ public class EventQuestRanking : SceneBase
 		ArenaDialogBlackOut.SetActive(false);
 		
 		if(conn.IsError()) {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 			yield break;
 		}
 		Dictionary<string, object> resp = conn.GetResponse();
 		APIResponseReply reply_flag = (APIResponseReply)resp.GetInt("reply_flag");
 		if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
-			xf.PushState(0, MainteDialogState);
+			sm.PushState(0, MainteDialogState);
 			yield break;
 		}
 		if(reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS) {
-			xf.PushState(0, NetworkErrorDialogState);
+			sm.PushState(0, NetworkErrorDialogState);
 			yield break;
 		}
 		
 		// The button is hidden only after the server confirms the follow.
 		FollowButton.SetActive(false);
-		xf.PushState(0, FollowedDialogState);
+		sm.PushState(0, FollowedDialogState);
 		yield break;
 	}
 

@@ -15,7 +15,7 @@ public partial class Home
 	/// </summary>
 	private IEnumerator _TokutenState (int idx, uint loop, object dlv)
 	{
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			BlackOut.SetActive(true);
 			if (loop == 0) {
 				CodeStr = "";
@@ -39,7 +39,7 @@ public partial class Home
 				SePlay.Play (5);
 				yield return StartCoroutine (_CloseCodeWindow ());
 				BlackOut.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 			else if (clk == CodeInputSpace) {
 				SePlay.Play (6);
@@ -64,7 +64,7 @@ public partial class Home
 				var reply_flag = (resp == null) ? APIResponseReply.RESPONSE_REPLAY_SYSTEM_ERROR : (APIResponseReply)resp.GetInt("reply_flag");
 				if (reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS) {
 					prm.msg = (reply_flag == APIResponseReply.RESPONSE_REPLAY_TOKUTEN_ENDED) ? "この特典は終了しました" : "通信に失敗しました\n電波の届く場所で\nリトライして下さい";
-					xf.ReplaceState(idx, DialogState, null, prm);
+					sm.ReplaceState(idx, DialogState, null, prm);
 					yield break;
 				}
 				TokutenAlert = resp.GetStr("alert", "");
@@ -85,7 +85,7 @@ public partial class Home
 					var eff = new GameObject("BonusEffectController").AddComponent<BonusEffectController>();
 					eff.Init(bonus.GetData(true), "", BlackOut);
 					eff.Run(gameObject, CallbackClosedTokutenBonus, idx);
-					xf.ReplaceState(idx, null);
+					sm.ReplaceState(idx, null);
 				}
 				else {
 					CallbackClosedTokutenBonus(idx);

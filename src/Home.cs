@@ -148,8 +148,8 @@ public partial class Home : SceneBase
 			//GUIステータス
 			if(GUI.Button(new Rect(0f, (n++)*h, 280f, h), "screen size (H) : " + Screen.height)) {}
 			if(GUI.Button(new Rect(0f, (n++)*h, 280f, h), "Tutorial=" + Tutorial.Status)) {}
-			if(GUI.Button(new Rect(0f, (n++)*h, 280f, h), "cur : " + xf.DebugCurState(0))) {}
-			if(GUI.Button(new Rect(0f, (n++)*h, 280f, h), "prev: " + xf.DebugPrevState(0))) {}
+			if(GUI.Button(new Rect(0f, (n++)*h, 280f, h), "cur : " + sm.DebugCurState(0))) {}
+			if(GUI.Button(new Rect(0f, (n++)*h, 280f, h), "prev: " + sm.DebugPrevState(0))) {}
 			//使いそうな順
 			n++;
 			if(GUI.Button(new Rect(0f, (n++)*h, 280f, h), "DEBUG-OPEN")){ openDebug = true; }
@@ -404,9 +404,9 @@ public partial class Home : SceneBase
 
 		StartCoroutine (_EffectEnterScene ());
 
-		xf = new StateMachine (2, 20); //xf初期化
-		xf.PushState(0, InitState);
-		xf.PushState(1, FacialState);
+		sm = new StateMachine (2, 20); //xf初期化
+		sm.PushState(0, InitState);
+		sm.PushState(1, FacialState);
 
 		playerEquipNow = new TPlayerEquip[Player.CharacterNum];
 		playerEquipNew = new TPlayerEquip[Player.CharacterNum];
@@ -426,7 +426,7 @@ public partial class Home : SceneBase
 	{
 		// デバッグモードはxf更新を停止
 		if(openDebug) return;
-		xf.UpdateAll();
+		sm.UpdateAll();
 	}
 	#endregion
 
@@ -495,7 +495,7 @@ public partial class Home : SceneBase
 
 	private void CallbackClosedBonus(object dlv){
 		int next_state = (int)dlv;
-		xf.PopState(next_state);
+		sm.PopState(next_state);
 	}
 
 	private void CallbackClosedTokutenBonus(object dlv){
@@ -503,9 +503,9 @@ public partial class Home : SceneBase
 		if(TokutenAlert.Length>0){
 			var prm = new DialogParams();
 			prm.msg = TokutenAlert;
-			xf.ReplaceState(next_state, DialogState, null, prm); //ダイアログ表示
+			sm.ReplaceState(next_state, DialogState, null, prm); //ダイアログ表示
 		}else{
-			xf.PopState(next_state); //ダイアログ終了
+			sm.PopState(next_state); //ダイアログ終了
 		}
 	}
 
@@ -524,7 +524,7 @@ public partial class Home : SceneBase
 				Player.ControllerN[i].Anime("idle", "facial_common");
 			}
 			// Pushing null ends this slot's state once the faces are set.
-			xf.PushState(idx, null);
+			sm.PushState(idx, null);
 		}
 	}
 
@@ -590,12 +590,12 @@ public partial class Home : SceneBase
 
 		// シーン切り替え時の画面が消えてから画面入力xfを開始する。
 		if(SceneChangeBg.activeSelf) return;
-		xf.PushState(0, IdleState);
+		sm.PushState(0, IdleState);
 		// Notices and login bonuses are pushed only after the tutorial; pushed last, the bonus
 		// shows first, then the notices.
 		if(Player.IsTutorialEnd(false)){
-			xf.PushState(0, InformationWindowState);
-			xf.PushState(0, HomeBonusState);
+			sm.PushState(0, InformationWindowState);
+			sm.PushState(0, HomeBonusState);
 		}
 	}
 
@@ -616,15 +616,15 @@ public partial class Home : SceneBase
 					continue;
 				}
 				if(Player.IsTermOfHtmlInformation(i)){ //Html版
-					xf.PushState(idx, InformationHtmlWindowSubState, null, i); //InformationWindowSubStateの子ウィンドウ
+					sm.PushState(idx, InformationHtmlWindowSubState, null, i); //InformationWindowSubStateの子ウィンドウ
 				}
 				else if(Player.InformationImgUrl[i].Trim().Length>0){ //NPC画面用に振り分けPHPに追加された
-					xf.PushState(idx, InformationWindowSubState, null, i);
+					sm.PushState(idx, InformationWindowSubState, null, i);
 				}
 			}
 		}else{
 			// Every sub window this pushed has closed, so this state pops itself.
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	#endregion
@@ -636,12 +636,12 @@ public partial class Home : SceneBase
 			// Only the newest perk notice, the highest index from 4 down, is shown.
 			for(int i=4;i>=0;i--){ //一番新しい一つだけ表示
 				if(Player.IsTokutenInformation(i)){ //特典
-					xf.ReplaceState(idx, InformationWindowSubState, null, i); //_InformationWindowSubState.特典表示は一つしかない
+					sm.ReplaceState(idx, InformationWindowSubState, null, i); //_InformationWindowSubState.特典表示は一つしかない
 					return;
 				}
 			}
 		}
-		xf.PopState(idx);
+		sm.PopState(idx);
 	}
 	#endregion
 
@@ -652,7 +652,7 @@ public partial class Home : SceneBase
 	}
 	private IEnumerator _InformationWindowSubState (int idx, uint loop, object dlv)
 	{
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			var info_idx = (int)dlv;
 
 			BlackOut.SetActive(true);
@@ -660,7 +660,7 @@ public partial class Home : SceneBase
 			// button tap.
 			if (loop == 0) {
 				if(dlv==null){
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 				// 画像ロード
@@ -674,7 +674,7 @@ public partial class Home : SceneBase
 
 				if (www.error != null) {
 					Debug.Log(""+Player.InformationImgUrl[info_idx]+":"+www.error);
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 
@@ -724,11 +724,11 @@ public partial class Home : SceneBase
 			var clk = Clicker.Get();
 			if (clk == NoticeButtonCancel) {
 				yield return StartCoroutine (_CloseNoticeWindow ());
-				xf.PopState (idx);
+				sm.PopState (idx);
 			}
 			else if (clk == NoticeInfoEventButton) {
 				StartCoroutine (_CloseNoticeWindow ());
-				xf.ReplaceState(idx,TokutenState);
+				sm.ReplaceState(idx,TokutenState);
 			}
 		}
 	}
@@ -739,12 +739,12 @@ public partial class Home : SceneBase
 	}
 	private IEnumerator _InformationHtmlWindowSubState (int idx, uint loop, object dlv)
 	{
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			var info_idx = (int)dlv;
 			BlackOut.SetActive(true);
 			if (loop == 0) {
 				if(dlv==null){
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 
@@ -842,7 +842,7 @@ public partial class Home : SceneBase
 				if(is_webview_cancel || is_webview_error){ //キャンセルorエラー
 					AppLifecycleComponent.SetBackKeyEnable(true);
 					yield return StartCoroutine (_CloseNoticeWindow());
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 
@@ -861,7 +861,7 @@ public partial class Home : SceneBase
 					// closing window.
 					webViewObject.SetVisibility(false); //一旦非表示。 // なんか表示が重なるので
 					yield return StartCoroutine(_CloseNoticeWindow());
-					xf.PopState(idx);
+					sm.PopState(idx);
 				}
 			}
 		}
@@ -942,10 +942,10 @@ public partial class Home : SceneBase
 	}
 	private IEnumerator _HomeBonusState (int idx, uint loop, object dlv)
 	{
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if (loop == 0) {
 				if (!HomeBonusCtrl.IsBonusAlive ()) {
-					xf.PopState (idx);
+					sm.PopState (idx);
 					yield break;
 				}
 				// 自分よりも手前に持ってくる
@@ -981,7 +981,7 @@ public partial class Home : SceneBase
 		// レイヤーを元に戻す
 		for (int i = 0; i < Player.CharacterNum; i++) MoveToLayer (Player.ControllerN [i].transform, 0);
 		// The bonus state is always in slot 0, so closing pops that slot.
-		xf.PopState (0);
+		sm.PopState (0);
 	}
 
     #region キャラステータス画面。
@@ -992,7 +992,7 @@ public partial class Home : SceneBase
 	}
 	private IEnumerator _CharacterStatusState (int idx, uint loop, object dlv)
 	{
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if (loop == 0) {
 				SePlay.Play (9);
 				ButtonStatus.SetActive(true);
@@ -1010,7 +1010,7 @@ public partial class Home : SceneBase
 				ButtonStatus.SetActive(false);
 				BlackOut.SetActive(false);
 
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -1023,7 +1023,7 @@ public partial class Home : SceneBase
 	}
 	private IEnumerator _IdleState (int idx, uint loop, object dlv)
 	{
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if(!MainMenuObject.activeSelf) {
 				BlackOut.SetActive(false);
 			}
@@ -1087,7 +1087,7 @@ public partial class Home : SceneBase
 			if (clk == ButtonEquip) {
 				SePlay.Play (9);
 				ButtonEquipNewMark.SetActive (false); //ボタンの NEW を消す
-				xf.PushState (idx, EquipState, null, false); //カードドックを開く
+				sm.PushState (idx, EquipState, null, false); //カードドックを開く
 				yield break;
 			}
 			// During the tutorial only the equip button works.
@@ -1095,7 +1095,7 @@ public partial class Home : SceneBase
 				yield break;
 			}
 			if (clk == HitArea) {
-				xf.PushState(idx, CharacterStatusState);
+				sm.PushState(idx, CharacterStatusState);
 			}
 			else if (clk == ButtonItem) {
 				SePlay.Play(4);
@@ -1111,10 +1111,10 @@ public partial class Home : SceneBase
 				}
 			}
 			else if(clk == NoticeInfoEventButton2){
-				xf.PushState(idx, TokutenWindowState); //特典表示
+				sm.PushState(idx, TokutenWindowState); //特典表示
 			}
 			else if(clk == NoticeInfoButton){
-				xf.PushState(idx, InformationWindowState, null, true); //Html型対応 //お知らせ強制表示
+				sm.PushState(idx, InformationWindowState, null, true); //Html型対応 //お知らせ強制表示
 			}
 			else if (clk == this.ButtonRanking) {
 				SePlay.Play(4);
@@ -1136,7 +1136,7 @@ public partial class Home : SceneBase
 	}
 	private IEnumerator _DialogState (int idx, uint loop, object dlv)
 	{
-		using(xf.Bind(idx)) {
+		using(sm.Bind(idx)) {
 			var prm = (DialogParams)dlv;
 			if(loop==0) {
 				BlackOut.SetActive(true);
@@ -1172,7 +1172,7 @@ public partial class Home : SceneBase
 					BlackOut.SetActive(false);
 					NGUIGameBlock.SetActive( false );
 				}
-				xf.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 		}
@@ -1183,7 +1183,7 @@ public partial class Home : SceneBase
 		StartCoroutine(_EquipState(idx, loop, dlv));
 	}
 	private IEnumerator _EquipState(int idx, uint loop, object dlv) {
-		using(xf.Bind(idx)) {
+		using(sm.Bind(idx)) {
 			// Setup runs only on the first frame and only when entering from another mode, so
 			// re-entering EQUIP does not build the dock twice.
 			if(loop==0 && currentHomeMode!=HomeMode.EQUIP) {
@@ -1372,7 +1372,7 @@ public partial class Home : SceneBase
 			NoticeInfoEventButton2.SetActive(false);
 		}
 		// The equip state is always in slot 0, so this pops it.
-		xf.PopState(0);
+		sm.PopState(0);
 	}
 
 	public void OnCardDetailDecideClick(TCard card)
@@ -1724,7 +1724,7 @@ public partial class Home : SceneBase
 		}
 		prm.is_gray = false;
 		prm.after_block_off = true;
-		xf.PushState(0, DialogState, null, prm);
+		sm.PushState(0, DialogState, null, prm);
 	}
 
 	private void OnTabbedSell(TCard card) {
@@ -1771,7 +1771,7 @@ public partial class Home : SceneBase
 		prm.msg = "「"+card_name+"」を\n\n"+plus_gold+" Goldで、\n売却しました。";
 		prm.is_gray = false;
 		prm.after_block_off = true;
-		xf.PushState(0, DialogState, null, prm);
+		sm.PushState(0, DialogState, null, prm);
 	}
 
 	private void OnTabbedAllSell (List<int> card_idx_lst, int plus_gold, int rare)
@@ -1830,7 +1830,7 @@ public partial class Home : SceneBase
 		prm.msg = String.Format("{0} Goldで、\n一括売却しました。", ""+plus_gold);
 		prm.is_gray = false;
 		prm.after_block_off = true;
-		xf.PushState (0, DialogState, null, prm);
+		sm.PushState (0, DialogState, null, prm);
 	}
 
 	private void OnTabbedCancel(TCard card, int selectedTabIndex) {

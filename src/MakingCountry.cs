@@ -39,13 +39,13 @@ public class MakingCountry : SceneBase
             StartCoroutine(api_conn.connect(null));
         }
         // State 0 runs the how-to dialog first; closing it pushes IdleState.
-        xf = new jp.co.quaronex.common.StateMachine(1, 8);
-        xf.PushState(0, HowtoState, null, null);
+        sm = new jp.co.quaronex.common.StateMachine(1, 8);
+        sm.PushState(0, HowtoState, null, null);
     }
 	
     void Update()
     {
-        xf.UpdateAll();
+        sm.UpdateAll();
     }
 
     private void HowtoState(int idx, uint loop, object dlv)
@@ -54,7 +54,7 @@ public class MakingCountry : SceneBase
     }
     private IEnumerator _HowtoState(int idx, uint loop, object dlv)
     {
-        using (xf.Bind(idx))
+        using (sm.Bind(idx))
         {
             // On the first loop pass the dialog is built once and reused. Later passes poll for a
             // click and wait for cancel.
@@ -89,7 +89,7 @@ public class MakingCountry : SceneBase
                 {
                     this.CommonDialogInst.CloseAnimation();
                     this.NationDetailBlackOut.SetActive(false);
-                    xf.PushState(idx, IdleState, null, null);
+                    sm.PushState(idx, IdleState, null, null);
                 }
             }
         }
@@ -100,17 +100,17 @@ public class MakingCountry : SceneBase
         var clk = Clicker.Get();
         if (clk == IconValentia)
         {
-            xf.PushState(idx, NationDetailState, null, Const.COUNTRY_VAL);
+            sm.PushState(idx, NationDetailState, null, Const.COUNTRY_VAL);
         }
         else if (clk == IconVasconia)
         {
-            xf.PushState(idx, NationDetailState, null, Const.COUNTRY_VAS);
+            sm.PushState(idx, NationDetailState, null, Const.COUNTRY_VAS);
         }
         else if (clk == IconLednica)
         {
             // Each icon passes its nation value as the state's payload, which NationDetailState
             // reads back as an int.
-            xf.PushState(idx, NationDetailState, null, Const.COUNTRY_LED);
+            sm.PushState(idx, NationDetailState, null, Const.COUNTRY_LED);
         }
     }
 
@@ -154,12 +154,12 @@ public class MakingCountry : SceneBase
             close_controller.Close("Window_zoom_out");
             NationDetailBlackOut.SetActive(false);
             // Popping returns to IdleState so another nation can be picked.
-            xf.PopState(idx);
+            sm.PopState(idx);
         }
         else if(clk == this.NationDetailButtonDecide)
         {
             // Pushes an empty state so no more clicks are handled while the scene changes.
-            xf.PushState(idx, null, null, null);
+            sm.PushState(idx, null, null, null);
             SePlay.Play((int)SE_LIST.DECIDE);
             SceneChange("01_31_MakingMovieCharacter");
         }

@@ -61,19 +61,19 @@ public class OthersEquip : SceneBase {
 
 	//Initialize the state in the scene
 	void Start() {
-		xf = new StateMachine(1, 10);
+		sm = new StateMachine(1, 10);
 		Player.SetHistory(Application.loadedLevelName , false);
 		if (SoundPlay.isPlayingIndex() != 0) {
 			SoundPlay.Play(0);
 		}
 		Player.HideGameObject();
 		
-		xf.PushState(0, StateLoadModel, null, null);
+		sm.PushState(0, StateLoadModel, null, null);
 	}
 
 	// Update is called once per frame
 	void Update() {
-		xf.UpdateAll();
+		sm.UpdateAll();
 	}
 
 	void StateLoadModel(int idx, uint loop, object dlv) {
@@ -81,7 +81,7 @@ public class OthersEquip : SceneBase {
 	}
 
 	IEnumerator _StateLoadModel(int idx, uint loop, object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if (loop == 0) {
 				// loop 0 is the first call of the state, so the request is sent once only.
 				CharaIdx = 0;
@@ -104,7 +104,7 @@ public class OthersEquip : SceneBase {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい";
 					prm.is_gray = false;
-					xf.ReplaceState(idx, StateDialog, null, prm);
+					sm.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 				
@@ -113,14 +113,14 @@ public class OthersEquip : SceneBase {
 				if (reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ただいまメンテナンス中です";
-					xf.ReplaceState(idx, StateDialog, null, prm);
+					sm.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 				if (reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS) {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい";
 					prm.is_gray = false;
-					xf.ReplaceState(idx, StateDialog, null, prm);
+					sm.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 				
@@ -130,7 +130,7 @@ public class OthersEquip : SceneBase {
 					DialogParams prm = new DialogParams();
 					prm.msg = "ユーザーデータが\n存在しませんでした";
 					prm.is_gray = false;
-					xf.ReplaceState(idx, StateDialog, null, prm);
+					sm.ReplaceState(idx, StateDialog, null, prm);
 					yield break;
 				}
 
@@ -191,7 +191,7 @@ public class OthersEquip : SceneBase {
 				}
 
 				//Shift to main state
-				xf.PushState(idx, StateMain, null, null);
+				sm.PushState(idx, StateMain, null, null);
 			}
 		}
 	}
@@ -252,42 +252,42 @@ public class OthersEquip : SceneBase {
 			if (EquipItems[CharaIdx].armor >= 0)
 			{
 				SePlay.Play(4);
-				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].armor);
+				sm.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].armor);
 			}
 		}
 		else if (clk == ButtonWeapon) {
 			if (EquipItems[CharaIdx].weapon >= 0)
 			{
 				SePlay.Play(4);
-				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].weapon);
+				sm.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].weapon);
 			}
 		}
 		else if (clk == ButtonShield) {
 			if (EquipItems[CharaIdx].shield >= 0)
 			{
 				SePlay.Play(4);
-				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].shield);
+				sm.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].shield);
 			}
 		}
 		else if (clk == ButtonHelmet) {
 			if (EquipItems[CharaIdx].helmet >= 0)
 			{
 				SePlay.Play(4);
-				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].helmet);
+				sm.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].helmet);
 			}
 		}
 		else if (clk == ButtonMask) {
 			if (EquipItems[CharaIdx].mask >= 0)
 			{
 				SePlay.Play(4);
-				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].mask);
+				sm.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].mask);
 			}
 		}
 		else if (clk == ButtonAcce) {
 			if (EquipItems[CharaIdx].acce >= 0)
 			{
 				SePlay.Play(4);
-				xf.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].acce);
+				sm.PushState(idx, StateEquipDetail, null, EquipItems[CharaIdx].acce);
 			}
 		}
 	}
@@ -308,12 +308,12 @@ public class OthersEquip : SceneBase {
 	}
 
 	IEnumerator _StateEquipDetail(int idx, uint loop, object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if (loop == 0) {
 				// dlv is the boxed item id pushed by StateMain.
 				int item_id = (int)dlv;
 				if (item_id < 0) {
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 
@@ -338,7 +338,7 @@ public class OthersEquip : SceneBase {
 				// Waits for the zoom-out before hiding and popping back to the main state.
 				yield return new WaitForSeconds(0.3f);
 				ItemDetail.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -366,7 +366,7 @@ public class OthersEquip : SceneBase {
 	}
 
 	IEnumerator _StateDialog(int idx, uint loop, object dlv) {
-		using (xf.Bind(idx)) {
+		using (sm.Bind(idx)) {
 			if (loop == 0) {
 				BlackOut.SetActive(true);
 

@@ -5,7 +5,7 @@ using jp.co.quaronex.common;
 using UnityEngine;
 
 /// <summary>
-/// Quest-map scene controller. Every UI phase is a state function pushed onto the StateMachine xf;
+/// Quest-map scene controller. Every UI phase is a state function pushed onto the StateMachine sm;
 /// slot 0 holds the main UI flow, slot 1 the background scroll and HUD refresh, and slot 2 the
 /// tutorial overrides. The static fields below outlive a scene reload, which is how results travel
 /// between this scene and the battle scene.
@@ -286,7 +286,7 @@ public class Quest : SceneBase
 			InitTutorialHook();
 		}
 
-		xf = new StateMachine(3, 8);
+		sm = new StateMachine(3, 8);
 		TopMenuScript = TopMenuObject.GetComponent<TopMenu>();
 		TopMenuScript.Active(false);
 
@@ -380,18 +380,18 @@ public class Quest : SceneBase
 
 		// Subsystem slots are pushed before slot 0, so the HUD and tutorial guards are in place
 		// when the first UI state runs.
-		xf.PushState(1, BackgroundSubState);
+		sm.PushState(1, BackgroundSubState);
 
 		// TUTORIAL
-		xf.PushState(2, TutorialSubState);
+		sm.PushState(2, TutorialSubState);
 
 		MainMenuCtrl.AddListener(MenuOpenListener, MenuCloseListener);
 
 		// 新規マップリリースがあっていたら表示。
 		if (ReleaseNewMap)
 		{
-			xf.PushState(0, MapState);
-			xf.PushState(0, NewMapDialogState);
+			sm.PushState(0, MapState);
+			sm.PushState(0, NewMapDialogState);
 		}
 		else
 		{
@@ -402,36 +402,36 @@ public class Quest : SceneBase
 			case QuestUiStatus.QUEST:
 				if (SelectQuestId >= 0)
 				{
-					xf.PushState(0, QuestWindowState);
+					sm.PushState(0, QuestWindowState);
 				}
 				else
 				{
-					xf.PushState(0, MapState);
+					sm.PushState(0, MapState);
 				}
 				break;
 
 			case QuestUiStatus.BATTLE_RESULT:
-				xf.PushState(0, AfterExecQuestState);
+				sm.PushState(0, AfterExecQuestState);
 				break;
 
 			case QuestUiStatus.QUEST_RESULT:
-				xf.PushState(0, QuestResultState);
+				sm.PushState(0, QuestResultState);
 				break;
 
 			case QuestUiStatus.BOSS:
-				xf.PushState(0, QuestBossWindowState);
+				sm.PushState(0, QuestBossWindowState);
 				break;
 
 			case QuestUiStatus.BOSS_KILL:
-				xf.PushState(0, QuestBossKillState);
+				sm.PushState(0, QuestBossKillState);
 				break;
 
 			case QuestUiStatus.NEWCHARACTER:
-				xf.PushState(0, NewCharacterState);
+				sm.PushState(0, NewCharacterState);
 				break;
 
 			default:
-				xf.PushState(0, MapState);
+				sm.PushState(0, MapState);
 				break;
 			}
 		}
@@ -457,7 +457,7 @@ public class Quest : SceneBase
 	{
 		// While the debug overlay is open the state machine is frozen, so no taps reach the game.
 		if (isDebugOpen) return;
-		xf.UpdateAll();
+		sm.UpdateAll();
 	}
 
 	private void SetBlackOut(bool mode_show, bool is_front = true)
@@ -477,12 +477,12 @@ public class Quest : SceneBase
 	private void MenuOpenListener()
 	{
 		Scroller.Invalid_all = true;
-		xf.PushState(0, DummyState);
+		sm.PushState(0, DummyState);
 	}
 	private void MenuCloseListener()
 	{
 		Scroller.Invalid_all = false;
-		xf.PopState(0);
+		sm.PopState(0);
 	}
 
 
@@ -547,7 +547,7 @@ public class Quest : SceneBase
 		{
 			if (clk == QuestBooth[i])
 			{
-				xf.PushState(idx, QuestWindowState, null, new QuestWindowParam(i, true));
+				sm.PushState(idx, QuestWindowState, null, new QuestWindowParam(i, true));
 				yield break;
 			}
 		}
@@ -555,7 +555,7 @@ public class Quest : SceneBase
 		// クエストショートカットボタン
 		if (clk == QuestMapButtonAreaMap)
 		{
-			xf.PushState(idx, AreaMapDialogState);
+			sm.PushState(idx, AreaMapDialogState);
 			yield break;
 		}
 	}
@@ -587,7 +587,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _QuestWindowState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			SetBlackOut(true,false);
 			if (loop == 0)
@@ -616,13 +616,13 @@ public class Quest : SceneBase
 				// proceed yet" dialog instead of the run button.
 				if (SelectQuestId == 289)
 				{
-					xf.PushState(idx, DialogState, null, new DialogParam("本バージョンでは、\nまだこの先に行くことが\nできません。アップデートを\nお待ちください。", DialogParam.BUTTON_TYPE_CANCEL));
+					sm.PushState(idx, DialogState, null, new DialogParam("本バージョンでは、\nまだこの先に行くことが\nできません。アップデートを\nお待ちください。", DialogParam.BUTTON_TYPE_CANCEL));
 					yield break;
 				}
 
 				// ボス戦初手判定/////////////////////////////////////
 				if (IsBossBattleTiming(SelectQuestId)) {
-					xf.PushState(idx, QuestBossWindowState);
+					sm.PushState(idx, QuestBossWindowState);
 					yield break;
 				}
 				SetupQuestWindowButton();
@@ -643,14 +643,14 @@ public class Quest : SceneBase
 			if (clk == QuestWindowButtonCancel)
 			{
 				yield return StartCoroutine(_CloseQuestWindow());
-				xf.PushState(idx, MapState);
+				sm.PushState(idx, MapState);
 				yield break;
 			}
 			// アイテムが選択された
 			if (clk == QuestWindowBonusItem)
 			{
 				int bonus_item = QuestMaster.GetClearBonus(SelectQuestId, Player.QuestProgressNum[SelectQuestId]);
-				xf.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(bonus_item, false, false));
+				sm.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(bonus_item, false, false));
 				yield break;
 			}
 			// クエスト実行ボタン
@@ -659,11 +659,11 @@ public class Quest : SceneBase
 				// AP is checked again on tap. The button may have been enabled before AP changed.
 				if (Player.NowAp >= QuestMaster.GetApResult(SelectQuestId))
 				{// AP足りてる
-					xf.PushState(idx, BeforeExecQuestState);
+					sm.PushState(idx, BeforeExecQuestState);
 				}
 				else
 				{// 足りない
-					xf.PushState(idx, EmptyApState);
+					sm.PushState(idx, EmptyApState);
 				}
 			}
 		}
@@ -925,7 +925,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _QuestBossWindowState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -956,13 +956,13 @@ public class Quest : SceneBase
 			if (clk == QuestWindowButtonCancel)
 			{
 				yield return StartCoroutine(_CloseQuestWindow());
-				xf.PushState(idx, MapState);
+				sm.PushState(idx, MapState);
 				yield break;
 			}
 			// クエスト実行ボタン
 			if (clk == QuestBossButtonDecide)
 			{
-				xf.PushState(idx, BeforeExecQuestState);
+				sm.PushState(idx, BeforeExecQuestState);
 				yield break;
 			}
 		}
@@ -974,7 +974,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _AreaMapDialogState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -1030,7 +1030,7 @@ public class Quest : SceneBase
 				SetBlackOut(true, false);
 				// This pops slot 0 and not idx. The area-map dialog is expected to sit directly on
 				// MapState in slot 0.
-				xf.PopState(0);
+				sm.PopState(0);
 				yield break;
 			}
 			if (clk == QuestAreaMapButton1)
@@ -1039,28 +1039,28 @@ public class Quest : SceneBase
 				UiStatus = QuestUiStatus.MAP;
 				// ChangeArea reloads the scene. PushState(idx) with no state clears this slot so
 				// the dialog stops reading taps during the fade.
-				xf.PushState(idx);
+				sm.PushState(idx);
 				yield break;
 			}
 			if (clk == QuestAreaMapButton2)
 			{
 				ChangeArea(1);
 				UiStatus = QuestUiStatus.MAP;
-				xf.PushState(idx);
+				sm.PushState(idx);
 				yield break;
 			}
 			if (clk == QuestAreaMapButton3)
 			{
 				ChangeArea(2);
 				UiStatus = QuestUiStatus.MAP;
-				xf.PushState(idx);
+				sm.PushState(idx);
 				yield break;
 			}
 			if (clk == QuestAreaMapButton4)
 			{
 				ChangeArea(3);
 				UiStatus = QuestUiStatus.MAP;
-				xf.PushState(idx);
+				sm.PushState(idx);
 				yield break;
 			}
 		}
@@ -1072,14 +1072,14 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _DialogState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
 				// A missing param closes the dialog immediately instead of showing empty text.
 				if (dlv == null)
 				{
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 
@@ -1148,7 +1148,7 @@ public class Quest : SceneBase
 				SePlay.Play(5);
 				yield return new WaitForSeconds(0.3f);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 			if (clk == QuestDialogButtonTop)
@@ -1158,7 +1158,7 @@ public class Quest : SceneBase
 				SePlay.Play(5);
 				yield return new WaitForSeconds(0.3f);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 		}
@@ -1173,7 +1173,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _BeforeExecQuestState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			TopMenuScript.Active(false);
 			AppLifecycleComponent.SetBackKeyEnable(false);
@@ -1215,7 +1215,7 @@ public class Quest : SceneBase
 				StartCoroutine(_BattleStart());
 				// PushNoneState leaves slot idx idle while _BattleStart runs on its own and
 				// finally switches the scene.
-				xf.PushNoneState(idx);
+				sm.PushNoneState(idx);
 			}
 			else if (SelectedEventNo == QuestEvent.BATTLE)
 			{
@@ -1228,7 +1228,7 @@ public class Quest : SceneBase
 				QuestWindowButtonDecide.SetActive(false);
 				QuestWindowButtonDecideOff.SetActive(true);
 				StartCoroutine(_BattleStart());
-				xf.PushNoneState(idx);
+				sm.PushNoneState(idx);
 			}
 			else
 			{
@@ -1237,7 +1237,7 @@ public class Quest : SceneBase
 				ResultProgress = QuestMaster.GetAchieveResult(SelectQuestId);
 				Player.NowAp -= use_ap;
 				Player.Stone -= use_stone;
-				xf.PushState(idx, AfterExecQuestState);
+				sm.PushState(idx, AfterExecQuestState);
 			}
 
 			AppLifecycleComponent.SetBackKeyEnable(true);
@@ -1446,17 +1446,17 @@ public class Quest : SceneBase
 					temp_bossObj.SetActive(false);
 				}
 				
-				xf.PushState(idx, QuestBossKillState);
+				sm.PushState(idx, QuestBossKillState);
 				
 			}else{
 				// ボス戦クエストなら、ボス戦ウィンドウを表示する
-				xf.PushState(idx, QuestBossWindowState, null, false);
+				sm.PushState(idx, QuestBossWindowState, null, false);
 			}
 		}
 		else
 		{
 			// クエスト結果状態
-			xf.PushState(idx, QuestResultState);
+			sm.PushState(idx, QuestResultState);
 		}
 
 		// ポップアップ表示中ではないならバックキーを有効にする
@@ -1728,7 +1728,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _OpenSuccessEffectState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			SetBlackOut(true,true);
 
@@ -1770,7 +1770,7 @@ public class Quest : SceneBase
 				yield return new WaitForSeconds(3.0f);
 				QuestEffectSuccess.SetActive(false);
 			}
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	
@@ -1783,13 +1783,13 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _ParameterDetailDialogState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
 				if (dlv == null)
 				{
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 			
@@ -1798,7 +1798,7 @@ public class Quest : SceneBase
 				// without showing anything.
 				if (prm.cardId < 0 || prm.cardId >= 100000)
 				{
-					xf.PopState(idx);
+					sm.PopState(idx);
 					yield break;
 				}
 				
@@ -1876,7 +1876,7 @@ public class Quest : SceneBase
 				yield return new WaitForSeconds(0.3f);
 				ItemDetail.SetActive(false);
 				ItemFullWindow.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 		}
@@ -1888,7 +1888,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _PopupResultCardState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			// dlv must be a boxed int, or this unboxing throws. The effect shows the rarity of
 			// card_id but sets CardId from ResultCard.
@@ -1942,7 +1942,7 @@ public class Quest : SceneBase
 
 			yield return StartCoroutine(AssetBundleManager.WaitRoutine());
 			SePlay.Play(8);
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 
@@ -1952,7 +1952,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _ResultItemOrOrbDialogState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -1993,7 +1993,7 @@ public class Quest : SceneBase
 				
 				//消しとかないと、何回でも小さくしてく儀式が始まります。
 				DeleteWindow();
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -2004,7 +2004,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _ResultGoldOrStoneDialogState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2070,7 +2070,7 @@ public class Quest : SceneBase
 				QuestDialogTop.animation.Play("Window_zoom_out");
 				yield return new WaitForSeconds(0.3f);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -2084,7 +2084,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _QuestResultState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2094,23 +2094,23 @@ public class Quest : SceneBase
 			}
 			if (loop == 1)
 			{
-				xf.PushState(idx, GaugeUpState);
+				sm.PushState(idx, GaugeUpState);
 				
 				// Result popups are pushed in reverse order of display. OpenSuccessEffectState
 				// runs first, then the reward dialog, and GaugeUpState runs last.
 				if (ResultItem >= 100000 && ResultItem <= 100109)
 				{// アイテム・オーブ取得
-					xf.PushState(idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem, ResultItemNum, false));
+					sm.PushState(idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem, ResultItemNum, false));
 				}
 				else if (ResultCard >= 0 && ResultCard < 100000)
 				{// カード取得
-					xf.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultCard, true, ResultCardLost));
+					sm.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultCard, true, ResultCardLost));
 				}
 				else if(ResultGold > 0 || ResultItem == 100150) 
 				{
-					xf.PushState(idx, ResultGoldOrStoneDialogState);
+					sm.PushState(idx, ResultGoldOrStoneDialogState);
 				}
-				xf.PushState(idx, OpenSuccessEffectState, null, true);
+				sm.PushState(idx, OpenSuccessEffectState, null, true);
 			}
 			if (loop == 2)
 			{
@@ -2118,12 +2118,12 @@ public class Quest : SceneBase
 				{
 					// Each pushed child pops back here with a higher loop count. Loop 2 runs after
 					// the whole chain from loop 1 has finished.
-					xf.PushState(idx, QuestClearState);
+					sm.PushState(idx, QuestClearState);
 				}
 				else
 				{
 					TopMenuScript.Active(true);
-					xf.PushState(idx, QuestWindowState);
+					sm.PushState(idx, QuestWindowState);
 				}
 			}
 			TutorialHook();
@@ -2136,7 +2136,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _GaugeUpState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2197,7 +2197,7 @@ public class Quest : SceneBase
 			}
 			else if (GaugeMove < -30)
 			{
-				xf.PopState(idx);
+				sm.PopState(idx);
 			}
 		}
 	}
@@ -2208,7 +2208,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _ClearEffectState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			SetBlackOut(true,true);
 			SePlay.Play(2);
@@ -2230,7 +2230,7 @@ public class Quest : SceneBase
 
 			yield return new WaitForSeconds(3.0f);
 			QuestEffectClear.SetActive(false);
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	
@@ -2243,7 +2243,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _QuestClearState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2251,13 +2251,13 @@ public class Quest : SceneBase
 				// クエストクリアボーナス取得
 				if (ResultBonus >= 100000 && ResultBonus <= 100109)
 				{
-					xf.PushState(idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultBonus, ResultBonusNum, true));
+					sm.PushState(idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultBonus, ResultBonusNum, true));
 				}
 				else if (ResultBonus >= 0)
 				{
-					xf.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultBonus, true, ResultBonusLost));
+					sm.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultBonus, true, ResultBonusLost));
 				}
-				xf.PushState(idx, ClearEffectState);
+				sm.PushState(idx, ClearEffectState);
 			}
 			if (loop == 1)
 			{
@@ -2268,7 +2268,7 @@ public class Quest : SceneBase
 				// instead of the release animation.
 				if (Player.QuestProgressNum[SelectQuestId] == clear_max && boss_id[0] >= 0 && Player.QuestBoss[SelectQuestId] == 0)
 				{
-					xf.PushState(idx, QuestBossWindowState);
+					sm.PushState(idx, QuestBossWindowState);
 					yield break;
 				}
 				else
@@ -2282,14 +2282,14 @@ public class Quest : SceneBase
 
 					if (ReleaseNewMap)
 					{
-						xf.PushState(idx, NewMapDialogState);
+						sm.PushState(idx, NewMapDialogState);
 						yield break;
 					}
 				}
 			}
 			if (loop == 2)
 			{
-				xf.PushState(idx, MapState);
+				sm.PushState(idx, MapState);
 			
 				// 新キャラがいるか確認
 				for (int i = 0; i < 2; i++)
@@ -2299,7 +2299,7 @@ public class Quest : SceneBase
 					// twice.
 					if (Player.CharacterNum <= (i + 1) && SelectQuestId == QuestMaster.CharacterAddition[i] && Player.QuestProgressNum[SelectQuestId] == 1)
 					{
-						xf.PushState(idx, NewCharacterState);
+						sm.PushState(idx, NewCharacterState);
 						break;
 					}
 				}
@@ -2318,7 +2318,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _QuestBossKillState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2328,19 +2328,19 @@ public class Quest : SceneBase
 				// ドロップ画面・ウィンドウ表示
 				if (ResultItem >= 100000 && ResultItem <= 100109)
 				{// アイテム・オーブ獲得
-					xf.PushState(idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem, ResultItemNum, false));
+					sm.PushState(idx, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(ResultItem, ResultItemNum, false));
 				}
 				else if (ResultCard >= 0 && ResultItem < 100000)
 				{// カード獲得
 					ResultItem = 0;
 					ResultItemNum = 0;
-					xf.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultCard, true, ResultCardLost));
+					sm.PushState(idx, ParameterDetailDialogState, null, new ParameterDetailParam(ResultCard, true, ResultCardLost));
 				}
 				else if(ResultGold > 0 || ResultItem == 100150) 
 				{
-					xf.PushState(idx, ResultGoldOrStoneDialogState);
+					sm.PushState(idx, ResultGoldOrStoneDialogState);
 				}
-				xf.PushState(idx, OpenBossKillEffectState);
+				sm.PushState(idx, OpenBossKillEffectState);
 				yield break;
 			}
 
@@ -2355,21 +2355,21 @@ public class Quest : SceneBase
 
 				if (ReleaseNewMap)
 				{
-					xf.PushState(idx, NewMapDialogState);
+					sm.PushState(idx, NewMapDialogState);
 					yield break;
 				}
 			}
 
 			if (loop == 2)
 			{
-				xf.PushState(idx, MapState);
+				sm.PushState(idx, MapState);
 			
 				// 新キャラがいるか確認
 				for (int i = 0; i < 2; i++)
 				{
 					if (Player.CharacterNum <= (i + 1) && SelectQuestId == QuestMaster.CharacterAddition[i] && Player.QuestProgressNum[SelectQuestId] == 1)
 					{
-						xf.PushState(idx, NewCharacterState);
+						sm.PushState(idx, NewCharacterState);
 						break;
 					}
 				}
@@ -2384,14 +2384,14 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _OpenBossKillEffectState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			SetBlackOut(true,true);
 
 			SePlay.Play(2);
 			QuestEffectBossKill.SetActive(true);
 			yield return new WaitForSeconds(3.0f);
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 
@@ -2785,7 +2785,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _EmptyApState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2841,7 +2841,7 @@ public class Quest : SceneBase
 				yield return new WaitForSeconds(0.3f);
 				SetBlackOut(true,false);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 			if (clk == QuestDialogButtonTop)
@@ -2868,7 +2868,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _NewCharacterState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2927,7 +2927,7 @@ public class Quest : SceneBase
 	}
 	private IEnumerator _NewMapDialogState(int idx, uint loop, System.Object dlv)
 	{
-		using (xf.Bind(idx))
+		using (sm.Bind(idx))
 		{
 			if (loop == 0)
 			{
@@ -2963,7 +2963,7 @@ public class Quest : SceneBase
 
 				yield return new WaitForSeconds(0.3f);
 				QuestDialogTop.SetActive(false);
-				xf.PopState(idx);
+				sm.PopState(idx);
 				yield break;
 			}
 		}
@@ -4170,7 +4170,7 @@ public class Quest : SceneBase
 			{
 				Tutorial.isTouch = false;
 				SetBlackOut(true,true);
-				xf.PushState(0, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(100100, Player.Orb[0], false));
+				sm.PushState(0, ResultItemOrOrbDialogState, null, new ResultItemOrOrbParam(100100, Player.Orb[0], false));
 				TutorialScript.Npc(false);
 				
 				Tutorial.Status ++;
@@ -4254,8 +4254,8 @@ public class Quest : SceneBase
 			}
 
 			GUI.Button(new Rect(0,0+(btn_ct++ *40),400,40), "UiStatus="+UiStatus+", Tutorial="+Tutorial.Status);
-			GUI.Button(new Rect(0,0+(btn_ct++ *40),280,40), "cur : "+xf.DebugCurState(0));
-			GUI.Button(new Rect(0,0+(btn_ct++ *40),280,40), "prev: "+xf.DebugPrevState(0));
+			GUI.Button(new Rect(0,0+(btn_ct++ *40),280,40), "cur : "+sm.DebugCurState(0));
+			GUI.Button(new Rect(0,0+(btn_ct++ *40),280,40), "prev: "+sm.DebugPrevState(0));
 
 			if (GUI.Button(new Rect(0,0+(btn_ct++ *40),300,40), "Reboot:"+SceneBase.IsForceBoot)) {
 				SceneBase.IsForceBoot=true;

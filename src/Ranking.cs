@@ -216,16 +216,16 @@ public class Ranking : SceneBase
     
     void Start ()
     {
-        xf = new jp.co.quaronex.common.StateMachine();
+        sm = new jp.co.quaronex.common.StateMachine();
         SceneChangeBg.SetActive( true);
         Player.HideGameObject();
         Player.SetHistory(Application.loadedLevelName, false);
-        xf.PushState(0, InitState, null, null);
+        sm.PushState(0, InitState, null, null);
     }
 
     void Update ()
     {
-        xf.UpdateAll();
+        sm.UpdateAll();
     }
 
     // 情報のロード
@@ -235,7 +235,7 @@ public class Ranking : SceneBase
     }
     IEnumerator _InitState(int idx, uint loop, object dlv)
     {
-        using(xf.Bind(idx))
+        using(sm.Bind(idx))
         {
             // Runs only on the state's first frame: it sets up the menu, BGM and fade, waits for
             // any info web page to close, then pushes the list state.
@@ -274,7 +274,7 @@ public class Ranking : SceneBase
 
                 // The list state is pushed only after the web view closes, so list input cannot
                 // run while the page is showing.
-                xf.PushState(idx, RankListState, null, null);
+                sm.PushState(idx, RankListState, null, null);
             }
         }
         yield break;
@@ -292,7 +292,7 @@ public class Ranking : SceneBase
     /// </summary>
     IEnumerator _RankListState(int idx, uint loop, object dlv)
     {
-        using(xf.Bind(idx))
+        using(sm.Bind(idx))
         {
             if (loop == 0)
             {
@@ -344,13 +344,13 @@ public class Ranking : SceneBase
                 if (reply_flag == APIResponseReply.RESPONSE_REPLAY_SYSTEM_ERROR)
                 {
                     TopMenuScript.Active(true);
-                    xf.PushState(idx, DialogState, null, new DialogParam("ただいまメンテナンス中です", true ));
+                    sm.PushState(idx, DialogState, null, new DialogParam("ただいまメンテナンス中です", true ));
                     yield break;
                 }
                 else if (reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS)
                 {
                     TopMenuScript.Active(true);
-                    xf.PushState(idx, DialogState, null, new DialogParam("ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい", true ));
+                    sm.PushState(idx, DialogState, null, new DialogParam("ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい", true ));
                     yield break;
                 }
 
@@ -362,7 +362,7 @@ public class Ranking : SceneBase
                 {
                     ListItemNum = 0;
                     TopMenuScript.Active(true);
-                    xf.PushState(idx, DialogState, null, new DialogParam("データがありません。"));
+                    sm.PushState(idx, DialogState, null, new DialogParam("データがありません。"));
                     yield break;
                 }
                 
@@ -465,7 +465,7 @@ public class Ranking : SceneBase
                     IsMyRank = 1;
                     PageNo = 0;
                     SePlay.Play(6);
-                    xf.PushState(idx, RankListState, null, null);
+                    sm.PushState(idx, RankListState, null, null);
                     yield break;
                 }
                 // [ トップランク表示 ] マイランク周辺からトップランクへ取って返す
@@ -474,7 +474,7 @@ public class Ranking : SceneBase
                     IsMyRank = 0;
                     PageNo = 0;
                     SePlay.Play(6);
-                    xf.PushState(idx, RankListState, null, null);
+                    sm.PushState(idx, RankListState, null, null);
                     yield break;
                 }
                 // [ YELLOW BTN ] Gacha2 へ行く
@@ -485,7 +485,7 @@ public class Ranking : SceneBase
                     yield return StartCoroutine(_ChangeListPre(SLIDE_TYPE_NEXT));
                     // The state stack is emptied before the scene change so no state reads clicks
                     // during the fade.
-                    xf.PushNoneState( idx );
+                    sm.PushNoneState( idx );
                     // Tells the Gacha2 scene to open in its yellow-only mode.
                     Gacha2.sIsYellowOnly = true;
                     SceneChange("07_Gacha2");
@@ -495,7 +495,7 @@ public class Ranking : SceneBase
                 if (obj == BtnInfo)
                 {
                     SePlay.Play(6);
-                    xf.PushState(idx, InfoState, null, null);
+                    sm.PushState(idx, InfoState, null, null);
                     yield break;
                 }
                 // [ TAB ]
@@ -507,7 +507,7 @@ public class Ranking : SceneBase
                     RankType = type;
                     PageNo = 0;
                     SePlay.Play(6);
-                    xf.PushState(idx, RankListState, null, null);
+                    sm.PushState(idx, RankListState, null, null);
                     yield break;
                 }
 
@@ -519,7 +519,7 @@ public class Ranking : SceneBase
                         SePlay.Play(6);
                         
                         int no = PageNo * RANK_LIST_PAGE_MAX + j;
-                        xf.PushState(idx, MemberEquipState, null, no);
+                        sm.PushState(idx, MemberEquipState, null, no);
                         yield break;
                     }
                 }
@@ -540,7 +540,7 @@ public class Ranking : SceneBase
     string RankingInfoHtml = "info/info.html";
     IEnumerator _InfoState( int idx, uint loop, object dlv )
     {
-        using(xf.Bind(idx))  
+        using(sm.Bind(idx))  
         {
             // Scrolling is blocked while the web page covers the list, then restored when it
             // closes.
@@ -558,7 +558,7 @@ public class Ranking : SceneBase
             }
             Scroller.Invalid_all = false;
             RakingUiCtrl.Show(null);
-            xf.PopState(idx);
+            sm.PopState(idx);
         }
     }    
     
@@ -607,11 +607,11 @@ public class Ranking : SceneBase
 
     IEnumerator _DialogState( int idx, uint loop, object dlv)
     {
-        using(xf.Bind(idx))
+        using(sm.Bind(idx))
         {
             // A dialog state pushed without a DialogParam pops itself.
             if (dlv == null)
-                xf.PopState(idx);
+                sm.PopState(idx);
             var prm = (DialogParam)dlv;
 
             SetBlackOut(true, true);
@@ -643,7 +643,7 @@ public class Ranking : SceneBase
                 SetBlackOut ( false );
 
                 yield return new WaitForSeconds (0.5f);
-                xf.PopState(idx);
+                sm.PopState(idx);
             }
             // [ｷｬﾝｾﾙ]
             if (CommonDialogInst.IsCancelClick(obj))
@@ -654,7 +654,7 @@ public class Ranking : SceneBase
                 SetBlackOut ( false );
                 
                 yield return new WaitForSeconds (0.5f);
-                xf.PopState(idx);
+                sm.PopState(idx);
             }
         }
     }
@@ -1076,14 +1076,14 @@ public class Ranking : SceneBase
     /// </summary>
     IEnumerator _MemberEquipState(int idx, uint loop, object dlv)
     {
-        using(xf.Bind(idx))  
+        using(sm.Bind(idx))  
         {
             if (loop == 0)
             {
                 // dlv is the row index into the Member arrays, as built in RankListState.
                 if (dlv == null)
                 {
-                    xf.PopState(idx);
+                    sm.PopState(idx);
                     yield break;
                 }
                 
@@ -1115,7 +1115,7 @@ public class Ranking : SceneBase
                     BlackOutEquip.SetActive(false);
                     // Failures replace this state with the dialog, so closing the dialog goes back
                     // to the list, not to an empty equip view.
-                    xf.ReplaceState(idx, DialogState, null, new DialogParam("ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい", true ));
+                    sm.ReplaceState(idx, DialogState, null, new DialogParam("ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい", true ));
                     yield break;
                 }
 
@@ -1126,14 +1126,14 @@ public class Ranking : SceneBase
                 {
                     TopMenuScript.Active(true);
                     BlackOutEquip.SetActive(false);
-                    xf.ReplaceState(idx, DialogState, null, new DialogParam("ただいまメンテナンス中です", true ));
+                    sm.ReplaceState(idx, DialogState, null, new DialogParam("ただいまメンテナンス中です", true ));
                     yield break;
                 }
                 else if (reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS)
                 {
                     TopMenuScript.Active(true);
                     BlackOutEquip.SetActive(false);
-                    xf.ReplaceState(idx, DialogState, null, new DialogParam("ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい", true ));
+                    sm.ReplaceState(idx, DialogState, null, new DialogParam("ネットワークの接続に\n失敗しました。\n通信環境の良いところで\nアプリを再起動して下さい", true ));
                     yield break;
                 }
 
@@ -1144,7 +1144,7 @@ public class Ranking : SceneBase
                 {
                     TopMenuScript.Active(true);
                     BlackOutEquip.SetActive(false);
-                    xf.PopState(idx);
+                    sm.PopState(idx);
                     yield break;
                 }
                 
@@ -1234,7 +1234,7 @@ public class Ranking : SceneBase
                     {
                         Player.ControllerN[j].Active(false);
                     }
-                    xf.PopState(idx);
+                    sm.PopState(idx);
                 });
 
                 // 装備ボタンを出して、装備名を代入
@@ -1335,37 +1335,37 @@ public class Ranking : SceneBase
         if (obj == ButtonArmor && EquipItems[CharaIdx].armor >= 0)
         {
             SePlay.Play(4);
-            xf.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].armor);
+            sm.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].armor);
         }
         // [WEAPON]
         else if (obj == ButtonWeapon && EquipItems[CharaIdx].weapon >= 0)
         {
             SePlay.Play(4);
-            xf.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].weapon);
+            sm.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].weapon);
         }
         // [SHIELD]
         else if (obj == ButtonShield && EquipItems[CharaIdx].shield >= 0)
         {
             SePlay.Play(4);
-            xf.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].shield);
+            sm.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].shield);
         }
         // [HELMET]
         else if (obj == ButtonHelmet && EquipItems[CharaIdx].helmet >= 0)
         {
             SePlay.Play(4);
-            xf.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].helmet);
+            sm.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].helmet);
         }
         // [MASK]
         else if (obj == ButtonMask && EquipItems[CharaIdx].mask >= 0)
         {
             SePlay.Play(4);
-            xf.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].mask);
+            sm.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].mask);
         }
         // [ACCESSARY]
         else if (obj == ButtonAcce && EquipItems[CharaIdx].acce >= 0)
         {
             SePlay.Play(4);
-            xf.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].acce);
+            sm.PushState(idx, MemberEquipDetailState, null, EquipItems[CharaIdx].acce);
         }
         // [BATTLE]
         else if (obj == BattleButton)
@@ -1375,7 +1375,7 @@ public class Ranking : SceneBase
             BattleData.SetupBridgeData(MemberEquipList);
             SceneChange ("13_Battle");
             // The stack is emptied so no equip input runs while the battle scene loads.
-            xf.PushNoneState(idx);
+            sm.PushNoneState(idx);
         }
     }
     
@@ -1409,7 +1409,7 @@ public class Ranking : SceneBase
 
     IEnumerator _MemberEquipDetailState(int idx, uint loop, object dlv)
     {
-        using(xf.Bind(idx))  
+        using(sm.Bind(idx))  
         {
             // 初回画面表示
             if (loop == 0)
@@ -1456,7 +1456,7 @@ public class Ranking : SceneBase
                 CloseController cc = ItemDetailCtrl.gameObject.GetComponent<CloseController>();
                 cc.Close("Window_zoom_out");
                 SetBlackOut(false, false);
-                xf.PopState(idx);
+                sm.PopState(idx);
                 yield break;
             }
         }

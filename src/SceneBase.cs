@@ -12,7 +12,7 @@ using UnityEngine;
 /// </summary>
 public class SceneBase : MonoBehaviour
 {
-	protected StateMachine				xf;
+	protected StateMachine				sm;
 
 	// ボタンなど
 	public GameObject					MainMenuObject;
@@ -132,7 +132,7 @@ public class SceneBase : MonoBehaviour
 			CloseDialog();
 			// The state is popped as soon as the close animation starts; the dialog itself hides
 			// 0.3 s later.
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 
@@ -167,7 +167,7 @@ public class SceneBase : MonoBehaviour
 			SePlay.Play((int)SE.Cancel);
 			
 			CloseDialog();
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 	
@@ -200,7 +200,7 @@ public class SceneBase : MonoBehaviour
 			SePlay.Play((int)SE.Cancel);
 			
 			CloseDialog();
-			xf.PopState(idx);
+			sm.PopState(idx);
 		}
 	}
 

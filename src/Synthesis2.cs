@@ -69,8 +69,8 @@ public class Synthesis2 : SceneBase
             return;
         int i = 0;
         int h = Screen.height / 10;
-        GUI.Button(new Rect(0, i++ * h, 280, h), "cur : " + xf.DebugCurState(0));
-        GUI.Button(new Rect(0, i++ * h, 280, h), "prev: " + xf.DebugPrevState(0));
+        GUI.Button(new Rect(0, i++ * h, 280, h), "cur : " + sm.DebugCurState(0));
+        GUI.Button(new Rect(0, i++ * h, 280, h), "prev: " + sm.DebugPrevState(0));
         GUI.Button(new Rect(0, i++ * h, 280, h), "IDX : " + (LocalTime.time / 86400) % Const.CARD_INDEX_CHARM_TBL.Length);
 
     }
@@ -139,7 +139,7 @@ public class Synthesis2 : SceneBase
 
         SetCenterButton(false);
         //--プログレス初期化。
-        xf = new StateMachine(2, 8);
+        sm = new StateMachine(2, 8);
     }
 
 
@@ -170,8 +170,8 @@ public class Synthesis2 : SceneBase
 
         yield return new WaitForSeconds(1.0f);
 
-        xf.PushState(0, IdleState, null, null);
-        xf.PushState(0, WebViewState, null, null);
+        sm.PushState(0, IdleState, null, null);
+        sm.PushState(0, WebViewState, null, null);
     }
 
 
@@ -182,10 +182,10 @@ public class Synthesis2 : SceneBase
     /// </summary>
     void Update()
     {
-        if (xf == null)
+        if (sm == null)
             return;
 
-        xf.UpdateAll();
+        sm.UpdateAll();
     }
 
 
@@ -216,7 +216,7 @@ public class Synthesis2 : SceneBase
 
         GameObject.Destroy( WebViewComp.gameObject );   // 全情報表示終了.
 
-        xf.PopState(0);
+        sm.PopState(0);
     }
 
 
@@ -240,7 +240,7 @@ public class Synthesis2 : SceneBase
             CloseEvolutionParameterDetail();
 
             SePlay.Play(4);
-            xf.PushState(0, EvoSynthesisState, null, null);
+            sm.PushState(0, EvoSynthesisState, null, null);
             return;
         }
     }
@@ -261,7 +261,7 @@ public class Synthesis2 : SceneBase
 
     IEnumerator _DialogState(int idx, uint loop, System.Object dlv)
     {
-        using (xf.Bind(idx))
+        using (sm.Bind(idx))
         {
             SetNGuiActive(false);
 
@@ -303,7 +303,7 @@ public class Synthesis2 : SceneBase
 
                 BlackOut.SetActive(false);
 
-                xf.PopState(idx);
+                sm.PopState(idx);
                 yield break;
             }
         }
@@ -317,7 +317,7 @@ public class Synthesis2 : SceneBase
     }
     IEnumerator _EvoSynthesisState(int idx, uint loop, System.Object dlv)
     {
-        using (xf.Bind(idx))
+        using (sm.Bind(idx))
         {
             if (loop > 0)
                 yield break;
@@ -370,7 +370,7 @@ public class Synthesis2 : SceneBase
                 DialogParams prm = new DialogParams();
                 prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\n実行して下さい。";
                 prm.is_gray = true;
-                xf.ReplaceState(0, DialogState, null, prm);
+                sm.ReplaceState(0, DialogState, null, prm);
                 yield break;
             }
 
@@ -382,7 +382,7 @@ public class Synthesis2 : SceneBase
                 DialogParams prm = new DialogParams();
                 prm.msg = "ネットワークの接続に\n失敗しました。\n通信環境の良いところで\n実行して下さい。";
                 prm.is_gray = true;
-                xf.ReplaceState(0, DialogState, null, prm);
+                sm.ReplaceState(0, DialogState, null, prm);
                 yield break;
             }
 
@@ -623,7 +623,7 @@ public class Synthesis2 : SceneBase
     IEnumerator _OnTabbedRankUp(TCard card, int num)
     {
         //ステートの変更（多重タッチされると困る
-        xf.ReplaceState(0, TabbedState, null, null);
+        sm.ReplaceState(0, TabbedState, null, null);
         //SE再生
         SePlay.Play(16);
 
@@ -657,7 +657,7 @@ public class Synthesis2 : SceneBase
         //ランクアップ処理
         if ( !Player.SaveCardRankUp(card, nextRank ) ) {
             //終了
-            xf.ReplaceState(0, IdleState, null, null);
+            sm.ReplaceState(0, IdleState, null, null);
             TopMenuCtl.Active(true);
             yield break;
         }
@@ -736,13 +736,13 @@ public class Synthesis2 : SceneBase
 
         prm.is_gray = false;
         //メッセージボックス表示用ステート移動
-        xf.ReplaceState(0, IdleState, null, null);
-        xf.PushState(0, DialogState, null, prm);
+        sm.ReplaceState(0, IdleState, null, null);
+        sm.PushState(0, DialogState, null, prm);
     }
 
     void OnTabbedSell(TCard card)
     {
-        xf.ReplaceState(0, TabbedState, null, null);
+        sm.ReplaceState(0, TabbedState, null, null);
         SePlay.Play(19);
 
         CardDetailCtl.Clear();
@@ -814,13 +814,13 @@ public class Synthesis2 : SceneBase
         DialogParams prm = new DialogParams();
         prm.msg = "「" + name + "」を\n\n" + gold + " Goldで、\n売却しました。";
         prm.is_gray = false;
-        xf.ReplaceState(0, IdleState, null, null);
-        xf.PushState(0, DialogState, null, prm);
+        sm.ReplaceState(0, IdleState, null, null);
+        sm.PushState(0, DialogState, null, prm);
     }
 
     void OnTabbedAllSell(List<int> card_idx_lst, int plus_gold, int rare)
     {
-        xf.ReplaceState(0, TabbedState, null, null);
+        sm.ReplaceState(0, TabbedState, null, null);
         SePlay.Play(19);
 
         // 振込ログのデータ作成.
@@ -882,8 +882,8 @@ public class Synthesis2 : SceneBase
         prm.msg = "" + plus_gold + " Goldで、\n一括売却しました。";
         prm.is_gray = false;
 
-        xf.ReplaceState(0, IdleState, null, null);
-        xf.PushState(0, DialogState, null, prm);
+        sm.ReplaceState(0, IdleState, null, null);
+        sm.PushState(0, DialogState, null, prm);
     }
 
     void OnTabbedCancel(TCard card, int selectedTabIndex)

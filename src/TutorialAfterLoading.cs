@@ -58,8 +58,8 @@ public class TutorialAfterLoading : SceneBase
 		if( !Const.IsDebugBuild() ) return;
 	
 		int i = 4;
-		GUI.Button(new Rect(0, i++ * 30, 280, 30), "cur : " + xf.DebugCurState(0));
-		GUI.Button(new Rect(0, i++ * 30, 280, 30), "prev: " + xf.DebugPrevState(0));
+		GUI.Button(new Rect(0, i++ * 30, 280, 30), "cur : " + sm.DebugCurState(0));
+		GUI.Button(new Rect(0, i++ * 30, 280, 30), "prev: " + sm.DebugPrevState(0));
 		
 		if( Ldr != null )
 		{
@@ -83,7 +83,7 @@ public class TutorialAfterLoading : SceneBase
 
 	IEnumerator Start()
 	{
-		xf = new StateMachine( 3 , 8 );
+		sm = new StateMachine( 3 , 8 );
 		
 		SceneChangeBg.SetActive( true );
 		
@@ -117,12 +117,12 @@ public class TutorialAfterLoading : SceneBase
 		{
 			MessageIdx = 21;
 			
-			xf.PushState( 0 , PreLoopState );
-			xf.PushState( 1 , LoadingProgressState );
+			sm.PushState( 0 , PreLoopState );
+			sm.PushState( 1 , LoadingProgressState );
 		}
 		else
 		{
-			xf.PushState( 0 , EndLoopState );
+			sm.PushState( 0 , EndLoopState );
 		}
 
 		if( Ldr != null )
@@ -135,7 +135,7 @@ public class TutorialAfterLoading : SceneBase
 
 	void Update()
 	{
-		xf.UpdateAll();
+		sm.UpdateAll();
 	}
 	
 	void LoadingProgressState( int idx , uint loop , object dlv )
@@ -215,13 +215,13 @@ public class TutorialAfterLoading : SceneBase
 		{
 			GrimoireWindow.SetActive( true );
 			GrimoireWindow.animation.Play( "Window_zoom_in" );
-			xf.PushState( idx , LoopState );
+			sm.PushState( idx , LoopState );
 		}
 		else
 		{
-			xf.PushState( 0 , EndLoopState );
-			xf.PushState( 1 , null );
-			xf.PushState( 2 , null );
+			sm.PushState( 0 , EndLoopState );
+			sm.PushState( 1 , null );
+			sm.PushState( 2 , null );
 		}
 	}
 	
@@ -231,7 +231,7 @@ public class TutorialAfterLoading : SceneBase
 	}
 	IEnumerator _PreLoopState( int idx , uint loop , object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
@@ -253,7 +253,7 @@ public class TutorialAfterLoading : SceneBase
 				if( MessageIdx > 22 )
 				{
 					TutorialScript.Npc( false );
-					xf.PushState( idx , LoopState );
+					sm.PushState( idx , LoopState );
 				}
 				else
 				{
@@ -277,13 +277,13 @@ public class TutorialAfterLoading : SceneBase
 		if( clk == GrimoireButtonOn )
 		{
 			SePlay.Play( 21 );
-			xf.PushState( idx , PlayGachaState );
+			sm.PushState( idx , PlayGachaState );
 		}
 
 		if( clk == SampleButton )
 		{
 			SePlay.Play( 4 );
-			xf.PushState( idx , SampleState );
+			sm.PushState( idx , SampleState );
 		}
 	}
 	
@@ -293,7 +293,7 @@ public class TutorialAfterLoading : SceneBase
 	}
 	IEnumerator _EndLoopState( int idx , uint loop , object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
@@ -328,7 +328,7 @@ public class TutorialAfterLoading : SceneBase
 						// path needs it to stay alive.
 						Ldr.Clear();
 
-						xf.PushState( idx , NetworkErrorDialogState );
+						sm.PushState( idx , NetworkErrorDialogState );
 						yield break;
 					}
 					else
@@ -367,7 +367,7 @@ public class TutorialAfterLoading : SceneBase
 	}
 	IEnumerator _PlayGachaState( int idx , uint loop , object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
@@ -401,7 +401,7 @@ public class TutorialAfterLoading : SceneBase
 				// the movie ends.
 				if( Player.CardNowNum <= 3 )
 				{
-					xf.PushState( idx , MovieState );
+					sm.PushState( idx , MovieState );
 				}
 				
 				yield break;
@@ -447,7 +447,7 @@ public class TutorialAfterLoading : SceneBase
 	}
 	IEnumerator _SampleState( int idx , uint loop , object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
@@ -494,7 +494,7 @@ public class TutorialAfterLoading : SceneBase
 				Misc.GC();
 				GrimoireWindow.SetActive(true);
 				GrimoireWindow.animation.Play( "Window_zoom_in" );
-				xf.PushState( idx , LoopState );
+				sm.PushState( idx , LoopState );
 				yield break;
 			}
 		}
@@ -545,7 +545,7 @@ public class TutorialAfterLoading : SceneBase
 
 			// Pops back to the paused PlayGachaState, which continues at loop 1 and runs the bonus
 			// effect.
-			xf.PopState( idx );
+			sm.PopState( idx );
 		}
 	}
 	
@@ -566,7 +566,7 @@ public class TutorialAfterLoading : SceneBase
 	
 	IEnumerator _NetworkErrorDialogState( int idx , uint loop , object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{

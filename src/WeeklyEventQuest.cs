@@ -44,8 +44,8 @@ public class WeeklyEventQuest : EventQuest
 		int cnt = 0;
 		int hight = Screen.height / 16;
 		if( GUI.Button( new Rect( 0, cnt++ * hight, 300, hight ), "ESC emurate" ) ) AppLifecycleComponent.ForceBackKey();
-		GUI.Button( new Rect( 0, cnt++ * hight, 300, hight ), "cur : " + xf.DebugCurState(0) );
-		GUI.Button( new Rect( 0, cnt++ * hight, 300, hight ), "prev: " + xf.DebugPrevState(0) );
+		GUI.Button( new Rect( 0, cnt++ * hight, 300, hight ), "cur : " + sm.DebugCurState(0) );
+		GUI.Button( new Rect( 0, cnt++ * hight, 300, hight ), "prev: " + sm.DebugPrevState(0) );
 
 		int EvtBooth =  Player.EventBoothNo;
 
@@ -276,13 +276,13 @@ public class WeeklyEventQuest : EventQuest
 
 	protected override IEnumerator _OnStartAfter( int idx )
 	{
-		xf.PushState( idx, SyncAfterState );
+		sm.PushState( idx, SyncAfterState );
 
 		// A first-time joiner leaves through the ranking scene, so the combo and ticker sub-states
 		// are not started.
 		if( !Is1stJoin ) {
-			xf.PushState( 3, ComboTimeSubState );
-			xf.PushState( 4, CommentScrollSubState );
+			sm.PushState( 3, ComboTimeSubState );
+			sm.PushState( 4, CommentScrollSubState );
 		}
 
 		yield break;
@@ -344,7 +344,7 @@ public class WeeklyEventQuest : EventQuest
 
 	private IEnumerator _ComboTimeSubState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			int ComboTime = ComboTimer.GetLeftTime();
 			SetComboTimeWindow( ComboTime, ComboMulti );
@@ -466,7 +466,7 @@ public class WeeklyEventQuest : EventQuest
 				IsTeamBoothAhead = false;
 				// The reload is pushed first so it runs after the dialogs pushed above it have
 				// closed.
-				xf.PushState( idx, ReloadSceneState );
+				sm.PushState( idx, ReloadSceneState );
 
 				if( IsOnlyClearBonus )
 				{
@@ -475,19 +475,19 @@ public class WeeklyEventQuest : EventQuest
 					// ID goes to the parameter dialog.
 					if( EventQuest.ResultBonus >= 100000 && EventQuest.ResultBonus <= 100109 )
 					{
-						xf.PushState( idx, ResultItemOrOrbDialogState, null,
+						sm.PushState( idx, ResultItemOrOrbDialogState, null,
 									  new EventQuest.ResultItemOrOrbParam(
 									  EventQuest.ResultBonus, EventQuest.ResultBonusNum, true));
 					}
 					else if( EventQuest.ResultBonus >= 0 )
 					{
-						xf.PushState( idx, ParameterDetailDialogState, null,
+						sm.PushState( idx, ParameterDetailDialogState, null,
 									  new EventQuest.ParameterDetailParam(
 									  EventQuest.ResultBonus, true, EventQuest.IsResultBonusLost ) );
 					}
 				}
 
-				xf.PushState( idx, TeamBoothAheadDialogState );
+				sm.PushState( idx, TeamBoothAheadDialogState );
 			}
 		}
 
@@ -498,14 +498,14 @@ public class WeeklyEventQuest : EventQuest
 		if( loop == 2 )
 		{
 			// The sync-after state ends on its third frame.
-			xf.PopState( idx );
+			sm.PopState( idx );
 		}
 	}
 
 	// Map状態複製
 	protected override IEnumerator _MapState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			TopMenuScript.Active( true );		// Clickerオブジェクトを作るために必ず生成しなくてはならない
 			UiStatus = QuestUiStatus.MAP;
@@ -521,7 +521,7 @@ public class WeeklyEventQuest : EventQuest
 			{
 				if( clk == QuestBooth[i] )
 				{
-					xf.PushState( idx, QuestWindowState, null, new EventQuest.QuestWindowParam( i, true ) );
+					sm.PushState( idx, QuestWindowState, null, new EventQuest.QuestWindowParam( i, true ) );
 					yield break;
 				}
 			}
@@ -529,7 +529,7 @@ public class WeeklyEventQuest : EventQuest
 			// オプションボタン
 			if( clk == EventOptionalButton )
 			{
-				xf.PushNoneState( idx );
+				sm.PushNoneState( idx );
 				OnClickEventOptionalButton();
 
 				yield break;
@@ -546,7 +546,7 @@ public class WeeklyEventQuest : EventQuest
 
 	protected IEnumerator _TeamBoothAheadDialogState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
@@ -601,7 +601,7 @@ public class WeeklyEventQuest : EventQuest
 					yield break;
 				}
 
-				xf.PopState( idx );
+				sm.PopState( idx );
 				yield break;
 			}
 		}
@@ -650,7 +650,7 @@ public class WeeklyEventQuest : EventQuest
 		{
 			UiStatus = QuestUiStatus.MAP;
 			SceneChange("20_WeeklyEventQuest", false);
-			xf.PushState(idx, null);
+			sm.PushState(idx, null);
 			yield break;
 		}
 
@@ -799,7 +799,7 @@ public class WeeklyEventQuest : EventQuest
 
 	protected override IEnumerator _QuestBossWindowState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
@@ -831,16 +831,16 @@ public class WeeklyEventQuest : EventQuest
 			{
 				yield return new WaitForSeconds(0.5f);
 				yield return StartCoroutine( _CloseQuestWindow() );
-				xf.PushState( idx, MapState );
+				sm.PushState( idx, MapState );
 				yield break;
 			}
 
 			// クリアボーナスアイコン
 			if( clk == QuestWindowBonusItem )
 			{
-				xf.PushState( idx, SetBlackOutBackState );
+				sm.PushState( idx, SetBlackOutBackState );
 				int bonus_item = EventQuestMaster.GetClearBonus( SelectBoothNo, 1 );
-				xf.PushState( idx, ParameterDetailDialogState, null,
+				sm.PushState( idx, ParameterDetailDialogState, null,
 							  new EventQuest.ParameterDetailParam( bonus_item, false, false ) );
 				yield break;
 			}
@@ -849,9 +849,9 @@ public class WeeklyEventQuest : EventQuest
 			if( clk == QuestWindowButtonDecide )
 			{
 				if( Player.NowAp >= EventQuestMaster.GetApResult( SelectBoothNo ) )
-					xf.PushState( idx, BeforeExecQuestState );
+					sm.PushState( idx, BeforeExecQuestState );
 				else
-					xf.PushState( idx, EmptyApState );
+					sm.PushState( idx, EmptyApState );
 				yield break;
 			}
 		}
@@ -864,10 +864,10 @@ public class WeeklyEventQuest : EventQuest
 
 	protected IEnumerator _ShowWindowState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			yield return StartCoroutine( _OpenQuestWindow( Player.EventBoothNo, false, false, true ) );
-			xf.PopState( idx );
+			sm.PopState( idx );
 		}
 	}
 
@@ -880,30 +880,30 @@ public class WeeklyEventQuest : EventQuest
 	protected override void OnBossBattleAfter( int idx )
 	{
 		// The gauge state is pushed first, so it runs after the dialogs pushed above it.
-		xf.PushState( idx, HpGaugeDownState );
+		sm.PushState( idx, HpGaugeDownState );
 
 		// IDs below 100000 go to the parameter dialog, IDs from 100000 to 100109 go to the
 		// item/orb dialog, and gold or ID 100150 go to the gold/stone dialog.
 		if( EventQuest.ResultItem >= 100000 && EventQuest.ResultItem <= 100109 )
 		{
-			xf.PushState( idx, ResultItemOrOrbDialogState, null,
+			sm.PushState( idx, ResultItemOrOrbDialogState, null,
 						  new EventQuest.ResultItemOrOrbParam(
 						  EventQuest.ResultItem, EventQuest.ResultItemNum, false));
 		}
 		else if( EventQuest.ResultItem >= 0 && EventQuest.ResultItem < 100000 )
 		{
-			xf.PushState( idx, ParameterDetailDialogState, null,
+			sm.PushState( idx, ParameterDetailDialogState, null,
 						  new EventQuest.ParameterDetailParam(
 						  EventQuest.ResultItem, true, EventQuest.IsResultItemLost ) );
 		}
 		else if( EventQuest.ResultGold > 0 || EventQuest.ResultItem == 100150 )
 		{
-			xf.PushState( idx, ResultGoldOrStoneDialogState );
+			sm.PushState( idx, ResultGoldOrStoneDialogState );
 		}
 
 		// This makes the next quest window show BossHpCalc.
 		IsBossBattleAfter = true;
-		xf.PushState( idx, ShowWindowState );
+		sm.PushState( idx, ShowWindowState );
 	}
 
 	private void HpGaugeDownState( int idx, uint loop, System.Object dlv )
@@ -913,7 +913,7 @@ public class WeeklyEventQuest : EventQuest
 
 	private IEnumerator _HpGaugeDownState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			SetBlackOut( true, false );
 
@@ -949,7 +949,7 @@ public class WeeklyEventQuest : EventQuest
 
 			if( BossHpCalc <= BossHp ) {
 				yield return new WaitForSeconds(0.5f);
-				xf.PopState( idx );
+				sm.PopState( idx );
 				yield break;
 			}
 		}
@@ -959,13 +959,13 @@ public class WeeklyEventQuest : EventQuest
 
 	protected override IEnumerator _QuestBossKillState( int idx, uint loop, System.Object dlv )
 	{
-		using( xf.Bind( idx ) )
+		using( sm.Bind( idx ) )
 		{
 			if( loop == 0 )
 			{
 				TopMenuScript.Active( false );
 				UiStatus = QuestUiStatus.BOSS_KILL;
-				xf.PushState( idx, OpenBossKillEffectState );
+				sm.PushState( idx, OpenBossKillEffectState );
 				yield break;
 			}
 
@@ -973,13 +973,13 @@ public class WeeklyEventQuest : EventQuest
 			{
 				if( EventQuest.ResultBonus >= 100000 && EventQuest.ResultBonus <= 100109 )
 				{
-					xf.PushState( idx, ResultItemOrOrbDialogState, null,
+					sm.PushState( idx, ResultItemOrOrbDialogState, null,
 								  new EventQuest.ResultItemOrOrbParam(
 								  EventQuest.ResultBonus, EventQuest.ResultBonusNum, true));
 				}
 				else if( EventQuest.ResultBonus >= 0 )
 				{
-					xf.PushState( idx, ParameterDetailDialogState, null,
+					sm.PushState( idx, ParameterDetailDialogState, null,
 								  new EventQuest.ParameterDetailParam(
 								  EventQuest.ResultBonus, true, EventQuest.IsResultBonusLost ) );
 				}
@@ -990,11 +990,11 @@ public class WeeklyEventQuest : EventQuest
 			{
 				if( IsEventClear )
 				{
-					xf.PushState( idx, ClearDialogState );
+					sm.PushState( idx, ClearDialogState );
 				}
 				else if( IsReleaseNewFloor )
 				{
-					xf.PushState( idx, NewFloorDialogState );
+					sm.PushState( idx, NewFloorDialogState );
 				}
 				yield break;
 			}
@@ -1004,7 +1004,7 @@ public class WeeklyEventQuest : EventQuest
 					yield return new WaitForSeconds(0.5f);
 					yield return StartCoroutine( _CloseQuestWindow() );
 					yield return StartCoroutine( _OpenQuestReleaseAnimation() );
-					xf.PushState( idx, MapState );
+					sm.PushState( idx, MapState );
 			}
 		}
 	}

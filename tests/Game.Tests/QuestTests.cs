@@ -107,9 +107,9 @@ public class QuestTests : IDisposable
 		GameObject script = GameObject.Find("Script");
 		SceneBase scene = script == null ? null : script.GetComponent<SceneBase>();
 		if (scene == null) return null;
-		var xf = (jp.co.quaronex.common.StateMachine)typeof(SceneBase).GetField("xf", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
-		if (xf == null || xf.CurState(slot) == null) return null;
-		return xf.CurState(slot).Method.Name;
+		var sm = (jp.co.quaronex.common.StateMachine)typeof(SceneBase).GetField("sm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+		if (sm == null || sm.CurState(slot) == null) return null;
+		return sm.CurState(slot).Method.Name;
 	}
 
 	// Touches the tutorial's message until the step is reached.

@@ -143,8 +143,8 @@ public class SocialTests : IDisposable
 	{
 		GameObject script = GameObject.Find("Script");
 		SceneBase scene = script == null ? null : script.GetComponent<SceneBase>();
-		var xf = scene == null ? null : (jp.co.quaronex.common.StateMachine)typeof(SceneBase).GetField("xf", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
-		return xf == null || xf.CurState(0) == null ? null : xf.CurState(0).Method.Name;
+		var sm = scene == null ? null : (jp.co.quaronex.common.StateMachine)typeof(SceneBase).GetField("sm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+		return sm == null || sm.CurState(0) == null ? null : sm.CurState(0).Method.Name;
 	}
 
 	bool Loaded(string scene, int frames = 600)
