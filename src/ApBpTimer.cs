@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class ApBpTimer : MonoBehaviour
 {
-	//#49525 環境依存のLocalTimeを使用していたため、ローカル時間を調整して動作しないケースに対応するためサーバから時刻を取得するように対応
+	//環境依存のLocalTimeを使用していたため、ローカル時間を調整して動作しないケースに対応するためサーバから時刻を取得するように対応
 	public static int HEAL_TIME = 180;
 	public static int HEAL_TIME_BP = 600;
 	public static readonly DateTime EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -82,7 +82,7 @@ public class ApBpTimer : MonoBehaviour
 		{
 			//Time.time(秒をfloatで返す。少数もありうるhはず)は起動時間を元にしてるはずなので使わない
 			long diffAp = NowTImeAp - ApTimeStamp;	//AP直前に回復した時刻から現在までの秒数
-			//#44265-iOS端末でフリーズする不具合を修正
+			//iOS端末でフリーズする不具合を修正
 			for (; diffAp > HEAL_TIME; diffAp -= HEAL_TIME) {
 				Player.NowAp++; //180秒毎にAPを回復
 				DataMgr.SetInt("NowAp", Player.NowAp);
@@ -119,7 +119,7 @@ public class ApBpTimer : MonoBehaviour
 		{
 			//Time.time(秒をfloatで返す。少数もありうるhはず)は起動時間を元にしてるはずなので使わない
 			long diffBp = NowTImeBp - BpTimeStamp;	//BP直前に回復した時刻から現在までの秒数
-			//#44265-iOS端末でフリーズする不具合を修正
+			//iOS端末でフリーズする不具合を修正
 			for (; diffBp > HEAL_TIME_BP; diffBp -= HEAL_TIME_BP) {
 				Player.NowBp++; //600秒毎にBPを回復
 				DataMgr.SetInt("NowBp", Player.NowBp);

@@ -191,7 +191,7 @@ public class AppLifecycleComponent : MonoBehaviour {
 		}else{
 			if(!Player.IsTutorialEnd(false)){ //チュートリアル中なら
 				SceneBase.IsForceBoot = false; //ユーザー情報取得フラグを降ろす
-				//ISSUE#39876 2点シーンに飛ぶのではなく一度ブートを通した上でシーンを飛ばす
+				//2点シーンに飛ぶのではなく一度ブートを通した上でシーンを飛ばす
 			}
 			Player.SetHistory(Application.loadedLevelName); //終了前の状態を保存してブートから直でシーンを飛ばすようにする
 			Application.LoadLevel("00_Boot2nd"); //一時ロード用シーンに切り替え

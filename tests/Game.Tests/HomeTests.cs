@@ -96,7 +96,7 @@ public class HomeTests : IDisposable
 		Assert.True(s.Tap("CodeWindowButtonOn", 30));
 	}
 
-	// Issue 8: the notice's perk grants its card once; a second code is refused.
+	// The notice's perk grants its card once; a second code is refused.
 	[Fact]
 	public void ThePerkIsGrantedOnce()
 	{

@@ -3,7 +3,7 @@ using jp.co.quaronex.common;
 using UnityEngine;
 using Xunit;
 
-// Rules decided by mending the places where the game's files disagreed (issue 3).
+// Rules decided where the game's files disagreed, as their callers use them.
 public class MendTests
 {
 	[Fact]
