@@ -32,6 +32,18 @@ public class BootTests : IDisposable
 		Assert.True(s.RunUntil(() => s.Find("TitleLogo") != null, 3000));
 	}
 
+	// Start as a new player: the opening, then a nation, up to the hero's making.
+	static void ToMakingCharacter(Session s)
+	{
+		BootAsNewPlayer(s);
+		Assert.True(s.Tap("ButtonStart"));
+		Assert.True(s.RunUntil(() => s.Find("common/cancelButton") != null, 600));
+		Assert.True(s.Tap("common/cancelButton"));
+		Assert.True(s.Tap("IconLednica", 60));
+		Assert.True(s.Tap("NationDetailButtonDecide", 60));
+		Assert.True(s.RunUntil(() => s.Scene == "01_41_MakingCharacter", 600));
+	}
+
 	static string Text(Session s, string name)
 	{
 		GameObject go = s.Find(name);
@@ -122,13 +134,7 @@ public class BootTests : IDisposable
 	{
 		using (var s = new Session(dir, server))
 		{
-			BootAsNewPlayer(s);
-			Assert.True(s.Tap("ButtonStart"));
-			Assert.True(s.RunUntil(() => s.Find("common/cancelButton") != null, 600));
-			Assert.True(s.Tap("common/cancelButton"));
-			Assert.True(s.Tap("IconLednica", 60));
-			Assert.True(s.Tap("NationDetailButtonDecide", 60));
-			Assert.True(s.RunUntil(() => s.Scene == "01_41_MakingCharacter", 600));
+			ToMakingCharacter(s);
 			s.Type("Aldo");
 			Assert.True(s.Tap("EditNameFrame"));
 			Assert.True(s.RunUntil(() => Text(s, "EditNameText") == "Aldo", 10));
@@ -173,13 +179,7 @@ public class BootTests : IDisposable
 	{
 		using (var s = new Session(dir, server))
 		{
-			BootAsNewPlayer(s);
-			Assert.True(s.Tap("ButtonStart"));
-			Assert.True(s.RunUntil(() => s.Find("common/cancelButton") != null, 600));
-			Assert.True(s.Tap("common/cancelButton"));
-			Assert.True(s.Tap("IconLednica", 60));
-			Assert.True(s.Tap("NationDetailButtonDecide", 60));
-			Assert.True(s.RunUntil(() => s.Scene == "01_41_MakingCharacter", 600));
+			ToMakingCharacter(s);
 			int cards = Player.CardNowNum, slots = Player.CardMaxNum;
 			Assert.True(s.Tap("ButtonNext"));
 			server.Maintenance = true;

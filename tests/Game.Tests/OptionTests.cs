@@ -21,6 +21,18 @@ public class OptionTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
+	// From home through the main menu to the options, once their menu shows.
+	static Option OpenOption(Session s)
+	{
+		HomeStart.ToIdle(s);
+		Assert.True(s.Tap("ButtonMainMenu"));
+		Assert.True(s.Tap("ButtonOption", 30));
+		Assert.True(s.RunUntil(() => s.Scene == "10_Option", 300));
+		Option option = GameObject.Find("Script").GetComponent<Option>();
+		Assert.True(s.RunUntil(() => option.OptionTop.activeSelf && !option.SceneChangeBg.activeSelf, 60));
+		return option;
+	}
+
 	// Opens a settings window, flips its row and closes it again.
 	static void Toggle(Session s, Option option, string window, string row)
 	{
@@ -38,12 +50,7 @@ public class OptionTests : IDisposable
 	{
 		using (var s = new Session(dir, server))
 		{
-			HomeStart.ToIdle(s);
-			Assert.True(s.Tap("ButtonMainMenu"));
-			Assert.True(s.Tap("ButtonOption", 30));
-			Assert.True(s.RunUntil(() => s.Scene == "10_Option", 300));
-			Option option = GameObject.Find("Script").GetComponent<Option>();
-			Assert.True(s.RunUntil(() => option.OptionTop.activeSelf && !option.SceneChangeBg.activeSelf, 60));
+			Option option = OpenOption(s);
 
 			Assert.True(s.Tap("ButtonHelp"));
 			Assert.True(s.RunUntil(() => s.Pages().Count > 0, 120));
@@ -60,12 +67,7 @@ public class OptionTests : IDisposable
 	{
 		using (var s = new Session(dir, server))
 		{
-			HomeStart.ToIdle(s);
-			Assert.True(s.Tap("ButtonMainMenu"));
-			Assert.True(s.Tap("ButtonOption", 30));
-			Assert.True(s.RunUntil(() => s.Scene == "10_Option", 300));
-			Option option = GameObject.Find("Script").GetComponent<Option>();
-			Assert.True(s.RunUntil(() => option.OptionTop.activeSelf && !option.SceneChangeBg.activeSelf, 60));
+			Option option = OpenOption(s);
 
 			Toggle(s, option, "ButtonSound", "Option1ButtonLeft");
 			Assert.Equal(0, Player.SoundBgm);
