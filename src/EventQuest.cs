@@ -2097,6 +2097,7 @@ public abstract class EventQuest : EventQuestBase {
 		// event.
 		IsEventClear = false;
 		IsReleaseNewFloor = false;
+		int cur_booth = Player.EventBoothNo;
 		int cur_floor = EventQuestMaster.GetFloorNo(Player.EventBoothNo);
 		int id1 = EventQuestMaster.GetNextId1( Player.EventBoothNo );
 		//
@@ -2117,7 +2118,7 @@ public abstract class EventQuest : EventQuestBase {
 			Player.SaveEventQuestAll();	// 進行中のものを終了させる
 		}
 
-		int id2 = EventQuestMaster.GetNextId2( Player.EventBoothNo );
+		int id2 = EventQuestMaster.GetNextId2( cur_booth );
 		// A second path can open a booth on top of the first one. When both are on a later floor,
 		// the second one becomes current.
 		if( id2 > 0 && Player.EventBoothRelease[id2] == 0 ) {
