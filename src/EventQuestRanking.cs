@@ -1273,6 +1273,8 @@ public class EventQuestRanking : SceneBase
 			if(conn.IsError()) {
 				IsMemberEquipMode = false;
 				TopMenuScript.Active(true);
+				BlackOutEquip.SetActive(false);
+				sm.PushState(0, NetworkErrorDialogState);
 				yield break;
 			}
 			
@@ -1281,11 +1283,15 @@ public class EventQuestRanking : SceneBase
 			if(reply_flag == APIResponseReply.RESPONSE_REPLAY_MAINTE) {
 				IsMemberEquipMode = false;
 				TopMenuScript.Active(true);
+				BlackOutEquip.SetActive(false);
+				sm.PushState(0, MainteDialogState);
 				yield break;
 			}
 			if(reply_flag != APIResponseReply.RESPONSE_REPLAY_SUCCESS) {
 				IsMemberEquipMode = false;
 				TopMenuScript.Active(true);
+				BlackOutEquip.SetActive(false);
+				sm.PushState(0, NetworkErrorDialogState);
 				yield break;
 			}
 
@@ -1295,6 +1301,7 @@ public class EventQuestRanking : SceneBase
 		if(chara_lst == null || chara_lst.Count <= 0) {
 			IsMemberEquipMode = false;
 			TopMenuScript.Active(true);
+			BlackOutEquip.SetActive(false);
 			yield break;
 		}
 
