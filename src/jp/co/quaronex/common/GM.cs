@@ -18,10 +18,10 @@ namespace jp.co.quaronex.common
     {
         public int Compare(MsgWrap m1, MsgWrap m2)
         {
-            // Earlier due time first, then lower level; two messages with equal time and level
-            // compare equal, and the second Add throws.
+            // Earlier due time first, then lower level, then the order they were sent in, so
+            // every message is a distinct key.
             float ret_t = m1.tm - m2.tm;
-            if (ret_t == 0) return m1.lv - m2.lv;
+            if (ret_t == 0) return m1.lv != m2.lv ? m1.lv - m2.lv : m1.seq.CompareTo(m2.seq);
             else if (ret_t > 0) return 1;
             else return -1;
         }
@@ -41,6 +41,7 @@ namespace jp.co.quaronex.common
         /// runtime type.
         /// </summary>
         private static SortedDictionary<MsgWrap, object> sMsgPool = new SortedDictionary<MsgWrap, object>(new MsgWrapCmp());
+        private static long sMsgSeq;
         public static void Clear()
         {
             sIdGeDic.Clear();
@@ -91,6 +92,7 @@ namespace jp.co.quaronex.common
             mwp.lv = lv;
             // Due time is absolute game time; a delay of 0 is delivered on the next Dispatch.
             mwp.tm = Time.time + delay;
+            mwp.seq = ++sMsgSeq;
 
             sMsgPool.Add(mwp, to_id);
         }
@@ -100,6 +102,7 @@ namespace jp.co.quaronex.common
             mwp.msg = msg;
             mwp.lv = lv;
             mwp.tm = Time.time + delay;
+            mwp.seq = ++sMsgSeq;
 
             sMsgPool.Add(mwp, to_id_set);
         }
@@ -178,7 +181,11 @@ namespace jp.co.quaronex.common
                 IGameEntity ge = gwp.ge;
                 List<Message> msg_lst = gmt.Value;
 
-                // msg_lst is not passed on; the per-entity inbox is cleared right after OnUpdate.
+                // The entity's messages are handed on before its update; the inbox is cleared after.
+                foreach (Message msg in msg_lst)
+                {
+                    ge.OnMessage(msg);
+                }
                 ge.OnUpdate(mb);
                 if (sGeMsgDic[gwp].Count > 0)
                 {

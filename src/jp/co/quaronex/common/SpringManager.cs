@@ -21,6 +21,7 @@ namespace jp.co.quaronex.common
 	public struct MsgWrap{
 		public int lv;
 		public float tm;
+		public long seq;
 		public Message msg;
 	}
 }
