@@ -192,7 +192,7 @@ public class Ranking : SceneBase
     private int[]    MemberAcceLevel   = new int[MEMBER_LIST_MAX];    // アクセサリの強化レベル
 
     private int[]    MemberCellStatus = new int[MEMBER_LIST_MAX];    // リスト要素の状態
-    private int[]    MemberArrowType  = new int[MEMBER_LIST_MAX];    // ランクの上下矢印の方向 0=なし 1=下向き -1=上向き
+    private int[]    MemberArrowType  = new int[MEMBER_LIST_MAX];    // ランクの上下矢印の方向 0=なし 1=上向き -1=下向き
     
     protected override void Awake()
     {
@@ -723,11 +723,11 @@ public class Ranking : SceneBase
         {
             if (rank_tmp < old_rank_tmp)
             {
-                MemberArrowType[idx] = 1;   // 下向き
+                MemberArrowType[idx] = 1;   // 上向き
             }
             else if (rank_tmp > old_rank_tmp)
             {
-                MemberArrowType[idx] = -1;  // 上向き
+                MemberArrowType[idx] = -1;  // 下向き
             }
         }        
         
