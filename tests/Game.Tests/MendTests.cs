@@ -102,4 +102,26 @@ public class MendTests
 
 		Assert.False(gauge.GaugeObjectRoot.activeSelf);
 	}
+
+	class Inbox : IGameEntity
+	{
+		public readonly List<int> Got = new List<int>();
+		public string GameEntityId { get { return "inbox"; } }
+		public void OnUpdate(MonoBehaviour mb) { }
+		public void OnMessage(Message msg) { Got.Add(msg.msgId); }
+	}
+
+	// Messages reach their entity's OnMessage, two sent alike in one frame included, in the order sent.
+	[Fact]
+	public void GmHandsEveryMessageToItsEntity()
+	{
+		GM.Clear();
+		var inbox = new Inbox();
+		GM.Add(inbox, 0);
+		GM.MessageTo("inbox", new Message(1, null, null), 0f, 0);
+		GM.MessageTo("inbox", new Message(2, null, null), 0f, 0);
+		GM.Dispatch(null);
+
+		Assert.Equal(new[] { 1, 2 }, inbox.Got);
+	}
 }

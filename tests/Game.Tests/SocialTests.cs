@@ -471,6 +471,30 @@ public class SocialTests : IDisposable
 		Assert.True(Battle.TeamNum2 > 0);
 	}
 
+	// A booth whose first path leads up a floor still opens its second path, read from that booth.
+	[Fact]
+	public void DailyEventBoothOpensItsSecondPathBesideANewFloor()
+	{
+		Boot(() => Player.EntryEventQuest(1, 1));
+		string data = Path.Combine(server.StaticDir, "data", "Hound_Data3_");
+		// Booth 0 (floor 0) leads to booth 2 (floor 1) and to booth 1 (floor 0).
+		string booths = File.ReadAllText(data + "Daily1.csv").Replace(",1,-1,100,200", ",2,1,100,200");
+		EventQuestMaster.SetCsv(typeof(DailyEventQuest), booths, File.ReadAllText(data + "KindTable.csv"), File.ReadAllText(data + "DailyBG.csv"));
+		EventQuest.UiStatus = QuestUiStatus.MAP;
+		Load("20_DailyEventQuest");
+		Assert.True(s.RunUntil(() => State() == "MapState", 300));
+
+		Player.EventBoothNo = 0;
+		typeof(EventQuest).GetMethod("SetBoothRelease", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameObject.Find("Script").GetComponent<EventQuest>(), null);
+		Assert.Equal(2, Player.EventBoothNo);
+		Assert.True(EventQuest.IsReleaseNewFloor);
+		Assert.Equal(1, Player.EventBoothRelease[1]);
+		Assert.Equal(1, EventQuest.ReleaseAnimation2);
+		// The map's new-floor dialog and release animation would take these; later tests start without them.
+		EventQuest.IsReleaseNewFloor = false;
+		EventQuest.ReleaseAnimation2 = -1;
+	}
+
 	// Giving up wipes the run; the server learns it from the upload, so the list shows again.
 	[Fact]
 	public void DailyEventGiveUpReturnsToTheList()
@@ -566,6 +590,22 @@ public class SocialTests : IDisposable
 		TapUntil("FollowButton", () => Me.Follows.Contains(rival));
 
 		Assert.True(s.RunUntil(() => Text("DialogText").StartsWith("フォローしました"), 60));
+	}
+
+	// A team mate's gear that the server does not send lifts the dim layer and says why; the list goes on.
+	[Fact]
+	public void RankingTeamMateGearRefusedLiftsTheDimLayer()
+	{
+		OpenTeamRanking();
+		server.Maintenance = true;
+		TapUntil(() => Child(Member("Rival"), "ThumbHitArea"), () => Text("DialogText") == "ただいまメンテナンス中です");
+		Assert.Null(s.Find("BlackOutEquip"));
+		Assert.Null(s.Find("EquipUiTop"));
+
+		// Once the dialog is closed, the list opens the gear again.
+		server.Maintenance = false;
+		TapUntil("DialogButtonCancel", () => State() != "MainteDialogState");
+		TapUntil(() => Child(Member("Rival"), "ThumbHitArea"), () => Text("EquipHelmet") == CardMaster.GetName(6000));
 	}
 
 	// ---- 00_ReplyFlagErrPage
